@@ -1,0 +1,12 @@
+namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
+{
+    public enum ToolBtnShowEnum
+    {
+        Default,
+        File,
+        Files,
+        Folder,
+        Folders,
+        FileAndFolder,
+    }
+}

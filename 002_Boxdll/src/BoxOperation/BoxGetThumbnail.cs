@@ -1,0 +1,29 @@
+using ToolHelper.Serializa;
+using ToolHelper.SysLog;
+using HttpLib;
+using Boxdll.BoxUrl;
+
+namespace Boxdll.BoxOperation
+{
+    public class BoxGetThumbnail
+    {
+        public HttpResponse GetThumbnails<T>(T t, string fileId,string stuff,int w, int h)
+        {
+            var access_token = t as string;
+            if (string.IsNullOrEmpty(access_token))
+            {
+                LogMessager.WriteInfo("Box get Thumbnails token is NullOrEmpty");
+                return null;
+            }
+            var bu = new BoxUtilities();
+            if(stuff!="png")
+            {
+                stuff = "jpg";
+            }
+            var httpReq = new HttpReqNetClient(bu.ThumbnailUrl(fileId,stuff,w,h), "GET");
+            httpReq.TimeOutSet(10000);
+            httpReq.AddHead("Authorization", $"Bearer {access_token}");
+            return httpReq.GetThumbnailResponse("");
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using HttpLib;
+using LogLib.SysLog;
+using ToolHelper.Serializa;
+using CloudObject;
+
+namespace Instagramdll.InstagramOperation
+{
+    public sealed class InstagramFileSearch
+    {
+    }
+}

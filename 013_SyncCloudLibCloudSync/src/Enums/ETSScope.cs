@@ -1,0 +1,17 @@
+namespace SyncCloudLib.CloudSync.Enums
+{
+    public enum ETSScope
+    {
+        None,
+        
+        /// <summary>
+        ///  folder（default）
+        /// </summary>
+        folder,
+
+        /// <summary>
+        /// file
+        /// </summary>
+        file,
+    }
+}
