@@ -105,7 +105,7 @@ namespace CloudObject.EventHandler
         /// <param name="fileItem">当前进度文件</param>
         /// <param name="fileItemlist">当前进度文件集合</param>
         /// <param name="folderempty">是否文件夹</param>
-        public FinishEventhandler(string cloudId, string taskId, FileInformation fileItem, List<FileInformation> fileItemlist, bool folderempty = false)
+        public FinishEventhandler(string cloudId, string taskId, FileInformation fileItem = null, List<FileInformation> fileItemlist = null, bool folderempty = false)
         {
             CloudId = cloudId;
             TaskId = taskId;

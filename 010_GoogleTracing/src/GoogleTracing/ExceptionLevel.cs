@@ -7,6 +7,30 @@ namespace GoogleTracing {
         /// <summary>
         /// 严重的
         /// </summary>
-        severity
+        severity,
+        /// <summary>
+        /// 中等
+        /// </summary>
+        Medium,
+        /// <summary>
+        /// 信息
+        /// </summary>
+        INFO,
+        /// <summary>
+        /// 错误
+        /// </summary>
+        Error,
+        /// <summary>
+        /// 错误
+        /// </summary>
+        ERROR,
+        /// <summary>
+        /// 异常
+        /// </summary>
+        Exception,
+        /// <summary>
+        /// 崩溃
+        /// </summary>
+        Crash
     }
 }
