@@ -7,7 +7,7 @@ using ToolHelper.Serializa;
 using System.Threading.Tasks;
 using System.Threading;
 using System.IO;
-using static CloudObject.EventHandler;
+using CloudObject.EventHandler;
 using CloudObject.Model;
 using HttpLib;
 using Boxdll.BoxModel;

@@ -211,6 +211,7 @@ namespace CloudManagerment
                         UserRealInfo.Password = pwdEncrypt;
                         var userLoginDB = UserLoginDB.getInstence();
                         var loginDBResult = userLoginDB.RecordUserLogin(UserRealInfo.email, pwdEncrypt, false);
+                        userLoginDB.CurrentUserLogin = userLoginDB.QueryUserLogin(UserRealInfo.email);
                         if (loginDBResult == 0)
                         {
                             var imageName = userLoginDB.GetUserImage(UserRealInfo.loginName);
@@ -648,6 +649,7 @@ namespace CloudManagerment
                         UserRealInfo.Password = pwdEncrypt;
                         var userLoginDB = UserLoginDB.getInstence();
                         var loginDBResult = userLoginDB.RecordUserLogin(username, pwdEncrypt, remember_me);
+                        userLoginDB.CurrentUserLogin = userLoginDB.QueryUserLogin(username);
                         if (loginDBResult == 0)
                         {
                             var imageName = userLoginDB.GetUserImage(username);
@@ -1653,6 +1655,9 @@ namespace CloudManagerment
                 case "googlephoto":
                     cloudclass = new GooglePhotoManager();
                     break;
+                case "instagram":
+                    cloudclass = new Instagramdll.InstagramManager();
+                    break;
             }
 
             if (cloudclass != null)
@@ -2643,7 +2648,7 @@ namespace CloudManagerment
                    {
                        var result = await feedbackUpload.UpLoadFile(UserRealInfo.token, fbmodel, taskid, (progress, filesize, taskId) =>
                        {
-                           OnCloudProgress(new ProgressEventhandler("", taskId, progress, filesize));
+                           OnCloudProgress(new ProgressEventhandler("", taskId, progress, filesize, 0));
                        }, (response) =>
                        {
                            var responseModel = SerializerHelper.DeserializeObject<Feedbackfile>(response);
@@ -3137,7 +3142,7 @@ namespace CloudManagerment
                 if (cloudclass != null)
                 {
                     RefreshCloudToken(cloudid);
-                    if (cloudclass.Cloud.CloudService == "google_photo") 
+                    if (cloudclass.Cloud.CloudService == "googlephoto") 
                     {
                         result = cloudclass.SearchInfo(folderId, albumid);
                     }

@@ -806,7 +806,7 @@ namespace GoogleDrivedll
                             }
                             catch (Exception ex)
                             {
-                                SysLog.LogMessager.WriteInfo("googledrive upload start task exception : " + ex.StackTrace);
+                                ToolHelper.SysLog.LogMessager.WriteInfo("googledrive upload start task exception : " + ex.StackTrace);
 
                             }
                         }
@@ -830,7 +830,7 @@ namespace GoogleDrivedll
                             }
                             catch (Exception ex)
                             {
-                                SysLog.LogMessager.WriteInfo("googledrive download start task exception : " + ex.StackTrace);
+                                ToolHelper.SysLog.LogMessager.WriteInfo("googledrive download start task exception : " + ex.StackTrace);
                             }
                         }
                     }

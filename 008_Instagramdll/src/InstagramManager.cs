@@ -117,6 +117,7 @@ namespace Instagramdll
                     downLoad.ProgressEvent += new Action<double,long , double, string>(InstagramDownload_ProgressEvent);
                     downLoad.FinishedEvent += new Action<string>(InstagramDownload_FinishedEvent);
                     downLoad.FailedEvent += new Action<string,string>(InstagramDownload_FailedEvent);
+                    result = downLoad.DownloadFile<string>(Cloud.CloudToken, source, target, taskId, System.Threading.CancellationToken.None).Result;
                     break;
                 default:
                     break;

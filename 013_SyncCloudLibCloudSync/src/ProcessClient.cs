@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using ToolHelper.Serializa;
 using ToolHelper.SysLog;
 using WebSocketSharp;
+using SyncCloudLib.CloudSync.Classes;
 
 namespace SyncCloudLib.CloudSync
 {

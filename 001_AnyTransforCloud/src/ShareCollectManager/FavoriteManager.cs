@@ -6,6 +6,7 @@ using System.Windows;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.Utilities;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
+using CloudUtilityViewModel = AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel;
 using CloudManagerment;
 using GoogleTracing;
 using System.Windows.Threading;

@@ -26,6 +26,7 @@ using ToolHelper.DiskHelper;
 using System.IO;
 using AnyTrans_for_Cloud.Enumeration;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
+using CloudUtilityViewModel = AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel;
 using AnyTrans_for_Cloud.Utilities.HistoryMonitor;
 using System.Threading.Tasks;
 

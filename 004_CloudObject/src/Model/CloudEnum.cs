@@ -38,7 +38,27 @@ namespace CloudObject.Model
         /// <summary>
         /// 相册
         /// </summary>
-        Albums
+        Albums,
+
+        /// <summary>
+        /// 全部
+        /// </summary>
+        All,
+
+        /// <summary>
+        /// 图片
+        /// </summary>
+        Picture,
+
+        /// <summary>
+        /// 音乐
+        /// </summary>
+        Music,
+
+        /// <summary>
+        /// 办公文档
+        /// </summary>
+        Offce
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using CloudObject;
 using HttpLib;
-using LogLib.SysLog;
+using ToolHelper.SysLog;
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -47,17 +47,19 @@ namespace Instagramdll.InstagramOperation
             {
                 LoadEntity entity = new LoadEntity()
                 {
+                    Url = source.file_url,
                     FileSize = source.FileSize,
                     ChunkSize = 1048576,
                     TaskId = taskId,
                     CancelToken = ct
                 };
 
-                await new NetUtil() .LoadAsync(entity, localPath, null, ProgressEvent);
+                bool loaded = await new NetUtil() .LoadAsync(entity, localPath, null, ProgressEvent);
                 if (FinishedEvent != null)
                 {
-                    FinishedEvent("finish");
+                    FinishedEvent(taskId);
                 }
+                return loaded;
             }
             catch (Exception ex)
             {

@@ -1,5 +1,5 @@
 using HttpLib;
-using LogLib.SysLog;
+using ToolHelper.SysLog;
 using ToolHelper.Serializa;
 using CloudObject;
 

@@ -1,5 +1,5 @@
 using Instagramdll.InstagramModel;
-using LogLib.SysLog;
+using ToolHelper.SysLog;
 using System;
 using HttpLib;
 using ToolHelper.Serializa;

@@ -18,5 +18,15 @@ namespace SyncCloudLib.CloudSync.Enums
         ///  快速
         /// </summary>
         fast,
+
+        Timer,
+
+        FileSave,
+
+        CloudChannel,
+
+        sticky,
+
+        Amazon_Cloud,
     }
 }

@@ -18,5 +18,9 @@ namespace SyncCloudLib.CloudSync.Enums
         /// skip the source 
         /// </summary>
         skip,
+
+        left2right,
+
+        right2left,
     }
 }

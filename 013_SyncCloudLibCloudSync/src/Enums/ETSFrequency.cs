@@ -20,5 +20,11 @@ namespace SyncCloudLib.CloudSync.Enums
         /// 每月执行
         /// </summary>
         month,
+
+        Once,
+
+        Now,
+
+        Monthly,
     }
 }

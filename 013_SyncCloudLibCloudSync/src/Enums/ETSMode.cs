@@ -20,5 +20,11 @@ namespace SyncCloudLib.CloudSync.Enums
         /// social share
         /// </summary>
         social ,
+
+        Merge,
+
+        InsertOrUpdate,
+
+        Sync,
     }
 }

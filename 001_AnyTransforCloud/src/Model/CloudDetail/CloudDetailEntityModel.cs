@@ -6,6 +6,7 @@ using ToolHelper.Common;
 using CloudObject.Model;
 using AnyTrans_for_Cloud.ViewModel;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
+using CloudUtilityViewModel = AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;

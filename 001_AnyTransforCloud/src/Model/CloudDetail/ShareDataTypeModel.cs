@@ -86,6 +86,20 @@ namespace AnyTrans_for_Cloud.Model.CloudDetail
             }
         }
 
+        private bool _isSelected;
+        /// <summary>
+        /// 当前选中的分享类型
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set
+            {
+                _isSelected = value;
+                OnPropertyChanged("IsSelected");
+            }
+        }
+
         private Visibility _borderLineVisual;
 
         public Visibility BorderLineVisual

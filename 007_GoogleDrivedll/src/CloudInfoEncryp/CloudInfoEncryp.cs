@@ -1,0 +1,4 @@
+// Imported by GoogleDriveManager; it holds no types.
+namespace GoogleDrivedll.CloudInfoEncryp
+{
+}

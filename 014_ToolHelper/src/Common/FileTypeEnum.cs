@@ -1,0 +1,24 @@
+namespace ToolHelper.Common
+{
+    /// <summary>
+    /// 文件类型
+    /// </summary>
+    public enum FileTypeEnum
+    {
+        UnKnow,
+        Other,
+        Folder,
+        folder,
+        FOLDER,
+        File_Folder,
+        Menu_History,
+        Image,
+        Picture,
+        Video,
+        Audio,
+        Record,
+        WORD,
+        DOCX,
+        XLS
+    }
+}

@@ -1,0 +1,5 @@
+namespace Clouder.Share
+{
+    // Only imported by the program; a type keeps the namespace in the assembly.
+    internal static class NamespaceMarker { }
+}

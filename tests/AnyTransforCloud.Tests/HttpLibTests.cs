@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Threading.Tasks.Schedulers;
+using HttpLib;
+using Xunit;
+
+namespace AnyTransforCloud.Tests
+{
+    public class HttpLibTests
+    {
+        /// <summary>A loopback HTTP server on a free port that records each request (path, Range, body).</summary>
+        private sealed class Loopback : IDisposable
+        {
+            private readonly HttpListener listener = new HttpListener();
+            public readonly string Url;
+            public readonly List<Tuple<string, string, byte[]>> Requests = new List<Tuple<string, string, byte[]>>();
+
+            public Loopback(Action<HttpListenerContext> handle)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+                probe.Stop();
+                listener.Prefixes.Add(Url);
+                listener.Start();
+                Task.Run(async () =>
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context;
+                        try { context = await listener.GetContextAsync(); } catch { return; }
+                        var body = new MemoryStream();
+                        context.Request.InputStream.CopyTo(body);
+                        lock (Requests) Requests.Add(Tuple.Create(context.Request.Url.AbsolutePath, context.Request.Headers["Range"], body.ToArray()));
+                        handle(context);
+                    }
+                });
+            }
+
+            public static void Reply(HttpListenerContext context, int status, byte[] body)
+            {
+                context.Response.StatusCode = status;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }
+
+            public void Dispose() => listener.Close();
+        }
+
+        private static readonly byte[] Content = Encoding.ASCII.GetBytes("0123456789");
+
+        [Theory]
+        [InlineData(201, "Created")]
+        [InlineData(404, "NotFound")]
+        [InlineData(422, "422")]
+        public void ResponseCodeIsTheStatusNameOrItsDigits_WithTheBody(int status, string code)
+        {
+            using (var server = new Loopback(c => Loopback.Reply(c, status, Encoding.UTF8.GetBytes("body " + status))))
+            {
+                var response = new HttpReqNetClient(server.Url + "x", "POST").GetHttpResponse("{}");
+                Assert.Equal(code, response.ResponseCode);
+                Assert.Equal("body " + status, response.ResponseBody);
+                Assert.False(string.IsNullOrEmpty(response.ResponseDateTime));
+            }
+        }
+
+        [Fact]
+        public void ResponseCodeIsTheWebExceptionStatusWhenNoResponseCame()
+        {
+            using (var server = new Loopback(c => { }))
+            {
+                var client = new HttpReqNetClient(server.Url + "slow");
+                client.TimeOutSet(500);
+                Assert.Equal("Timeout", client.GetHttpResponse("").ResponseCode);
+            }
+        }
+
+        private static UploadEntity UploadOf(string url, CancellationToken ct)
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, Content);
+            return new UploadEntity { Url = url + "start", Method = "PUT", SourcePath = path, SourceName = "f.txt", FileSize = Content.Length, ChunkSize = 4, TaskId = "t", CancelToken = ct };
+        }
+
+        [Fact]
+        public async Task ChunkedUploadSendsEveryChunkAndFollowsNewUrl()
+        {
+            using (var server = new Loopback(c => Loopback.Reply(c, 308, new byte[0])))
+            {
+                var ranges = new List<string>();
+                var codes = new List<string>();
+                double percent = 0;
+                bool result = await new UploadFileUtil().UploadFile(UploadOf(server.Url, CancellationToken.None), new Dictionary<string, string> { { "Authorization", "Bearer k" } },
+                    (client, info, bytes) =>
+                    {
+                        ranges.Add(info.NumChunk + "/" + info.NumChunks + ":" + info.Offset + "+" + info.BlockSize);
+                        info.NewUrl = server.Url + "next";
+                    },
+                    (p, total, speed, id) => percent = p, 0, (response, proceed) => codes.Add(response.ResponseCode));
+                Assert.True(result);
+                Assert.Equal(new[] { "1/3:0+4", "2/3:4+4", "3/3:8+2" }, ranges);
+                Assert.Equal(new[] { "/start", "/next", "/next" }, server.Requests.Select(r => r.Item1));
+                Assert.Equal(Content, server.Requests.SelectMany(r => r.Item3));
+                Assert.Equal(new[] { "308", "308", "308" }, codes);
+                Assert.Equal(100, percent);
+            }
+        }
+
+        [Fact]
+        public async Task ChunkedUploadStopsWhenProceedIsFalse()
+        {
+            using (var server = new Loopback(c => Loopback.Reply(c, 500, new byte[0])))
+            {
+                bool result = await new UploadFileUtil().UploadFile(UploadOf(server.Url, CancellationToken.None), new Dictionary<string, string>(), null, null, 0,
+                    (response, proceed) => proceed.Proceed = response.ResponseCode == "OK");
+                Assert.False(result);
+                Assert.Single(server.Requests);
+            }
+        }
+
+        [Fact]
+        public async Task ChunkedUploadStopsWhenCancelled()
+        {
+            using (var server = new Loopback(c => Loopback.Reply(c, 200, new byte[0])))
+            using (var cts = new CancellationTokenSource())
+            {
+                bool result = await new UploadFileUtil().UploadFile(UploadOf(server.Url, cts.Token), new Dictionary<string, string>(), null, null, 0, (response, proceed) => cts.Cancel());
+                Assert.False(result);
+                Assert.Single(server.Requests);
+            }
+        }
+
+        private static Loopback RangeServer() => new Loopback(c =>
+        {
+            var range = c.Request.Headers["Range"].Substring("bytes=".Length).Split('-').Select(int.Parse).ToArray();
+            c.Response.Headers["Content-Range"] = string.Format("bytes {0}-{1}/{2}", range[0], range[1], Content.Length);
+            Loopback.Reply(c, 206, Content.Skip(range[0]).Take(range[1] - range[0] + 1).ToArray());
+        });
+
+        [Fact]
+        public async Task RangedDownloadWritesTheFileInTheTargetFolder()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            using (var server = RangeServer())
+            {
+                var progress = new List<double>();
+                var entity = new LoadEntity { Url = server.Url + "file", FileSize = Content.Length, ChunkSize = 4, TaskId = "t" };
+                bool result = await new DownloadUtil().DownloadFile(entity, folder, "a:b.txt", null, (p, total, speed, id) => progress.Add(p), null);
+                Assert.True(result);
+                Assert.Equal(new[] { "bytes=0-3", "bytes=4-7", "bytes=8-9" }, server.Requests.Select(r => r.Item2));
+                Assert.Equal(Content, File.ReadAllBytes(Path.Combine(folder, ToolHelper.FileNameTools.FileNameTool.GetValidFileName("a:b.txt"))));
+                Assert.Equal(new[] { 40.0, 80, 100 }, progress);
+            }
+        }
+
+        [Fact]
+        public async Task RangedDownloadStopsWhenCancelled()
+        {
+            using (var server = RangeServer())
+            using (var cts = new CancellationTokenSource())
+            {
+                var entity = new LoadEntity { Url = server.Url + "file", FileSize = Content.Length, ChunkSize = 4, TaskId = "t", CancelToken = cts.Token };
+                bool result = await new DownloadUtil().DownloadFile(entity, Path.GetTempPath(), Guid.NewGuid() + ".bin", null, (p, total, speed, id) => cts.Cancel(), null);
+                Assert.False(result);
+                Assert.Single(server.Requests);
+            }
+        }
+
+        [Fact]
+        public void SchedulerNeverRunsMoreThanItsLimitAtOnce()
+        {
+            var scheduler = new LimitedConcurrencyLevelTaskScheduler(2);
+            int running = 0, most = 0;
+            var tasks = Enumerable.Range(0, 8).Select(i => Task.Factory.StartNew(() =>
+            {
+                int now = Interlocked.Increment(ref running);
+                lock (scheduler) most = Math.Max(most, now);
+                Thread.Sleep(50);
+                Interlocked.Decrement(ref running);
+            }, CancellationToken.None, TaskCreationOptions.None, scheduler)).ToArray();
+            Task.WaitAll(tasks);
+            Assert.Equal(2, most);
+        }
+    }
+}
