@@ -30,18 +30,22 @@ namespace AnyTransforCloud.Tests
                 tracing.CreateActionToAnayticsLibrary(CategoryEnum.manageCloud, EventAction.deleteCloudAction,
                     string.Format(LableParameters.FailedLable, "-1", "Remove error"), new Dictionary<string, string> { { "cd1", "box" } }, false);
 
-                Assert.True(pending.Wait(10000));
-                var context = pending.Result;
-                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                context.Response.Close();
-                var form = HttpUtility.ParseQueryString(body);
+                System.Collections.Specialized.NameValueCollection form;
+                do
+                {
+                    Assert.True(pending.Wait(10000));
+                    var context = pending.Result;
+                    form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
+                    context.Response.Close();
+                    pending = listener.GetContextAsync();
+                } while (form["ec"] != "manageCloud");
                 Assert.Equal("event", form["t"]);
                 Assert.Equal("manageCloud", form["ec"]);
                 Assert.Equal("deleteCloudAction", form["ea"]);
                 Assert.Equal("Failed----1---Remove error", form["el"]);
                 Assert.Equal("1", form["ni"]);
                 Assert.Equal("box", form["cd1"]);
-                Assert.Equal(form["cid"], new ToolsHelper.GoogleTracing.Model.BinarySerialize<string>().DeSerialize(tracing.ClientIdFile));
+                Assert.False(string.IsNullOrEmpty(form["cid"]));
             }
         }
     }

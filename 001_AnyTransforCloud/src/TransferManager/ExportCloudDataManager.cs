@@ -506,7 +506,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             OperationHistory historyItem = null;
             if (!cloudEntity.IsFolder)
             {
-                if (cloudName == "Google Photo")
+                if (cloudBase?.Cloud.CloudService == "googlephoto")
                 {
                     historyItem = UserHistoryDB.getInstence().GetOperationHistoryItem(cloudEntity.CloudIdentifyId,
                         cloudName, cloudEntity.FileId, cloudEntity.FileName, cloudEntity.FileSize.ToString(),

@@ -712,7 +712,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             {
                 operation = UserHistoryDB.getInstence().GetOperationHistoryItem(cloudEntity.CloudIdentifyId, cloudname, cloudEntity.FileId, cloudEntity.FileName, true);
             }
-            else if (cloudname == "Google Photo")
+            else if (curState?.Cloud.CloudService == "googlephoto")
             {
                 operation = UserHistoryDB.getInstence().GetOperationHistoryItem(cloudEntity.CloudIdentifyId, cloudname, cloudEntity.FileId, cloudEntity.FileName, cloudEntity.FileSize.ToString(), cloudEntity.ParentID);
             }

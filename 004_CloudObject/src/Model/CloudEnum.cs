@@ -89,6 +89,16 @@ namespace CloudObject.Model
         /// <summary>
         /// 最近30天
         /// </summary>
-        Latest30
+        Latest30,
+
+        All,
+
+        ToDay,
+
+        Yestday,
+
+        Week,
+
+        Month
     }
 }

@@ -29,6 +29,12 @@ namespace Microsoft.Office.Interop.Word
         [MethodImpl(MethodImplOptions.InternalCall), DispId(0x451)]
         void Quit([In, Optional, MarshalAs(UnmanagedType.Struct)] ref object SaveChanges, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object OriginalFormat, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object RouteDocument);
     }
+    [ComImport]
+    [Guid("00020970-0000-0000-C000-000000000046")]
+    [TypeIdentifier]
+    public interface Application : _Application
+    {
+    }
     [TypeIdentifier("00020905-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Word.WdSaveOptions"), Guid("E1B4A968-3072-3060-B6B7-1A1356D45CA2")]
     public enum WdSaveOptions
     {
@@ -54,6 +60,15 @@ namespace Microsoft.Office.Interop.Word
         string Name { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.BStr)] get; }
         [DispId(0x178), MethodImpl(MethodImplOptions.InternalCall)]
         void SaveAs([In, Optional, MarshalAs(UnmanagedType.Struct)] ref object FileName, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object FileFormat, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object LockComments, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object Password, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object AddToRecentFiles, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object WritePassword, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object ReadOnlyRecommended, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object EmbedTrueTypeFonts, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object SaveNativePictureFormat, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object SaveFormsData, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object SaveAsAOCELetter, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object Encoding, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object InsertLineBreaks, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object AllowSubstitutions, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object LineEnding, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object AddBiDiMarks);
+    }
+    [ComImport, TypeIdentifier, Guid("0002096B-0000-0000-C000-000000000046")]
+    public interface Document : _Document
+    {
+    }
+    [TypeIdentifier("00020905-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Word.WdSaveFormat")]
+    public enum WdSaveFormat
+    {
+        wdFormatXPS = 18
     }
     [TypeIdentifier("00020905-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Word.WdWindowState"), Guid("458C4ACC-B973-3A1A-8E72-F3361D5D9F55")]
     public enum WdWindowState
