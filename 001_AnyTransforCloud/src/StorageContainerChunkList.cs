@@ -3,6 +3,7 @@ using Google.ProtocolBuffers.Descriptors;
 using System.Collections.Generic;
 using pb = global::Google.ProtocolBuffers;
 using scg = global::System.Collections.Generic;
+namespace TransMob.Profile;
 public sealed class StorageContainerChunkList : Google.ProtocolBuffers.GeneratedMessage<StorageContainerChunkList, StorageContainerChunkList.Builder> {
   private static readonly StorageContainerChunkList defaultInstance;
   public static StorageContainerChunkList DefaultInstance {
@@ -194,11 +195,11 @@ public sealed class StorageContainerChunkList : Google.ProtocolBuffers.Generated
     }
     
     public override Google.ProtocolBuffers.Descriptors.MessageDescriptor DescriptorForType {
-      get { return global::StorageContainerChunkList.Descriptor; }
+      get { return global::TransMob.Profile.StorageContainerChunkList.Descriptor; }
     }
     
     public override StorageContainerChunkList DefaultInstanceForType {
-      get { return global::StorageContainerChunkList.DefaultInstance; }
+      get { return global::TransMob.Profile.StorageContainerChunkList.DefaultInstance; }
     }
     
     public override StorageContainerChunkList BuildPartial() {
@@ -221,7 +222,7 @@ public sealed class StorageContainerChunkList : Google.ProtocolBuffers.Generated
     }
     
     public override Builder MergeFrom(StorageContainerChunkList other) {
-      if (other == global::StorageContainerChunkList.DefaultInstance) return this;
+      if (other == global::TransMob.Profile.StorageContainerChunkList.DefaultInstance) return this;
       if (other.HasStorageContainerKey) {
         StorageContainerKey = other.StorageContainerKey;
       }

@@ -1,129 +1,151 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using CloudManagerment;
+using StandIns;
 using Xunit;
 
 namespace AnyTransforCloud.Tests
 {
     /// <summary>
-    /// CloudManager as the program calls it, run in an app domain whose config carries the appSettings key
-    /// "AccountServer" (CloudManagerment reads it once).
+    /// The account server's stand-in, and one app domain whose config names its address (URLManager reads the setting
+    /// "AccountServer" once an app domain) where CloudManager runs as the program calls it. Shared by the collection Name.
     /// </summary>
-    public sealed class AccountClient : MarshalByRefObject
+    public sealed class AccountFixture : IDisposable
     {
-        public string[] Login(string user, string password)
-        {
-            bool signedIn = CloudManager.Login(user, password, false);
-            return new[] { signedIn.ToString(), CloudManager.UserRealInfo.token, CloudManager.UserRealInfo.isvipaccount.ToString() };
-        }
-
-        public string DriveExceptionOfExpiredSession()
-        {
-            string code = null;
-            CloudManager.UserRealInfo.token = "expired";
-            CloudManager.DriveException += (errorCode, message, cloudId, service) => code = errorCode;
-            CloudManager.GetUserInfo();
-            return code;
-        }
-    }
-
-    /// <summary>
-    /// A loopback HttpListener at a free port plays the account server; the app domain's config points at it.
-    /// </summary>
-    public sealed class LoopbackAccountServer : IDisposable
-    {
-        private readonly HttpListener listener = new HttpListener();
+        public const string Name = "Account server";
+        public const string Password = "secret1";
+        public readonly AccountServerStandIn Server = new AccountServerStandIn();
         private readonly AppDomain domain;
-        public readonly List<string> Requests = new List<string>();
-        public Func<string, (int, string)> Answer;
-        public readonly AccountClient Client;
+        private readonly ProgramDomain program;
+        private int accounts;
 
-        public LoopbackAccountServer()
+        public AccountFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
-            listener.Prefixes.Add(url);
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
-
-            string temp = Path.Combine(Path.GetTempPath(), "cm-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(temp);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", temp);
-            string config = Path.Combine(temp, "app.config");
-            File.WriteAllText(config, "<configuration><appSettings><add key=\"AccountServer\" value=\"" + url + "\" /></appSettings></configuration>");
-            string bin = Path.GetDirectoryName(typeof(AccountClient).Assembly.Location);
-            domain = AppDomain.CreateDomain("account", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
-            Client = (AccountClient)domain.CreateInstanceAndUnwrap(typeof(AccountClient).Assembly.FullName, typeof(AccountClient).FullName);
+            string temp = Directory.CreateDirectory(TempAppData.Ensure()).FullName;
+            Server.Start();
+            string config = Path.Combine(temp, "account-server.config");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"AccountServer\" value=\"" + Server.Url + "\" /></appSettings></configuration>");
+            string bin = Path.GetDirectoryName(typeof(ProgramDomain).Assembly.Location);
+            domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
+            program = (ProgramDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramDomain).Assembly.FullName, typeof(ProgramDomain).FullName);
         }
 
-        private void Serve()
+        /// <summary>
+        /// Runs job in the program's app domain: it may capture nothing, values go in as arg and come back serializable
+        /// </summary>
+        public T Run<T>(Func<T> job) => (T)program.Invoke(job);
+
+        public T Run<TArg, T>(TArg arg, Func<TArg, T> job) => (T)program.Invoke(job, arg);
+
+        /// <summary>
+        /// Sends the program's requests for https://host/ to the stand-in at url
+        /// </summary>
+        public void Redirect(string host, string url) => program.Redirect(host, url);
+
+        public string NewEmail() => "user" + Interlocked.Increment(ref accounts) + "@example.com";
+
+        /// <summary>
+        /// Signs a new account up through CloudManager (signed in after), binds drives of the services at the stand-in and
+        /// loads the drive list as the sign-in screen does; returns the account's email
+        /// </summary>
+        public string SignUp(params string[] services)
         {
-            while (true)
+            string email = NewEmail();
+            Assert.True(Run(email, e => CloudManager.CreateAccount(e, Password, Password)));
+            foreach (string service in services)
             {
-                HttpListenerContext context;
-                try { context = listener.GetContext(); } catch (Exception) { return; }
-                var request = context.Request;
-                string body = new StreamReader(request.InputStream).ReadToEnd();
-                lock (Requests)
-                {
-                    Requests.Add(string.Format("{0} {1} auth={2} client={3} accept={4} lang={5} {6}", request.HttpMethod, request.Url.AbsolutePath,
-                        request.Headers["Authorization"], request.Headers["Client"], request.Headers["Accept"], request.Headers["Accept-Language"], body));
-                }
-                var (status, json) = Answer(request.Url.AbsolutePath);
-                byte[] bytes = Encoding.UTF8.GetBytes(json);
-                context.Response.StatusCode = status;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                Server.AddDrive(email, service);
             }
+            Assert.True(Run(() => CloudManager.GetCouldListPHP()));
+            return email;
         }
 
         public void Dispose()
         {
             AppDomain.Unload(domain);
-            listener.Close();
+            Server.Dispose();
         }
     }
 
-    public class CloudManagermentTests : IClassFixture<LoopbackAccountServer>
+    /// <summary>
+    /// The program's side of AccountFixture, in its app domain
+    /// </summary>
+    public sealed class ProgramDomain : MarshalByRefObject, IWebRequestCreate
     {
-        private readonly LoopbackAccountServer server;
+        private static readonly Dictionary<string, string> hosts = new Dictionary<string, string>();
 
-        public CloudManagermentTests(LoopbackAccountServer server)
+        public object Invoke(Delegate job, params object[] args) => job.DynamicInvoke(args);
+
+        public void Redirect(string host, string url)
         {
-            this.server = server;
-            lock (server.Requests) server.Requests.Clear();
+            lock (hosts)
+            {
+                if (!hosts.ContainsKey(host))
+                {
+                    WebRequest.RegisterPrefix("https://" + host + "/", this);
+                }
+                hosts[host] = url;
+            }
+        }
+
+        public WebRequest Create(Uri uri)
+        {
+            lock (hosts) return WebRequest.CreateDefault(new Uri(hosts[uri.Host] + uri.PathAndQuery.TrimStart('/')));
+        }
+
+        public override object InitializeLifetimeService() => null;
+    }
+
+    [CollectionDefinition(AccountFixture.Name)]
+    public class AccountServerCollection : ICollectionFixture<AccountFixture>
+    {
+    }
+
+    [Collection(AccountFixture.Name)]
+    public class CloudManagermentTests
+    {
+        private readonly AccountFixture program;
+
+        public CloudManagermentTests(AccountFixture program)
+        {
+            this.program = program;
         }
 
         [Fact]
-        public void Login_SignsInAtTheConfiguredAccountServer()
+        public void Login_SendsTheClientHeadersAndTheHashedPassword_ThenUsesTheSessionToken()
         {
-            server.Answer = path => path == "/api/login"
-                ? (200, "{\"email\":\"ann@example.com\",\"nickname\":\"Ann\",\"token\":\"tok-1\"}")
-                : (200, "{\"email\":\"ann@example.com\",\"vip_days\":0}");
+            string email = program.SignUp();
+            int seen = program.Server.Requests.Count;
+            string token = program.Run(email, e => CloudManager.Login(e, AccountFixture.Password, false) ? CloudManager.UserRealInfo.token : null);
 
-            Assert.Equal(new[] { "True", "tok-1", "False" }, server.Client.Login("ann@example.com", "secret1"));
-
-            string sha1 = CloudManager.ConvertToSHA1Lower("secret1", Encoding.Default);
+            string sha1 = CloudManager.ConvertToSHA1Lower(AccountFixture.Password, Encoding.Default);
             Assert.Equal(new[]
             {
-                "POST /api/login auth= client=Cloud Drive/1.0.0 accept=application/json lang=en-US;en;q=0.9 {\"email\":\"ann@example.com\",\"password\":\"" + sha1 + "\"}",
-                "GET /api/user auth=Bearer tok-1 client=Cloud Drive/1.0.0 accept=application/json lang=en-US;en;q=0.9 ",
-            }, server.Requests);
+                "POST /api/login auth= client=Cloud Drive/1.0.0 accept=application/json lang=en-US;en;q=0.9 {\"email\":\"" + email + "\",\"password\":\"" + sha1 + "\"}",
+                "GET /api/user auth=Bearer " + token + " client=Cloud Drive/1.0.0 accept=application/json lang=en-US;en;q=0.9 ",
+            }, program.Server.Requests.Skip(seen).Select(r => string.Format("{0} {1} auth={2} client={3} accept={4} lang={5} {6}", r.Method, r.Path,
+                r.Headers["Authorization"], r.Headers["Client"], r.Headers["Accept"], r.Headers["Accept-Language"], r.Text)));
         }
 
         [Fact]
         public void UnauthorizedAnswer_ReachesTheSignOutBranchAs401()
         {
-            server.Answer = path => (401, "{\"message\":\"Unauthenticated.\"}");
-
-            Assert.Equal("401", server.Client.DriveExceptionOfExpiredSession());
+            program.SignUp();
+            Assert.Equal("401 Unauthenticated.", program.Run(() =>
+            {
+                string raised = null;
+                Action<string, string, string, string> handler = (code, message, cloudId, service) => raised = code + " " + message;
+                CloudManager.DriveException += handler;
+                CloudManager.UserRealInfo.token = "expired";
+                CloudManager.GetUserInfo();
+                CloudManager.DriveException -= handler;
+                return raised;
+            }));
         }
     }
 }

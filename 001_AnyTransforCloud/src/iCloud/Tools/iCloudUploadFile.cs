@@ -440,7 +440,7 @@ namespace AnyTrans_for_Cloud.iCloud.Tools
                         parentFolder.childFile = new List<DirectoryTempModel>();
                     }
                     parentFolder.childFile.Add(model);
-                    if (Directory.GetDirectories(entrys[i]).Length > 0)
+                    if (Directory.Exists(entrys[i]))
                     {
                         iCloudOperationInfo operateInfo = new iCloudOperationInfo();
                         operateInfo.operateType = iCloudOperatType.CreateFolder;

@@ -1,0 +1,127 @@
+// Generated pattern of ProtoGen 2.4.1; the fields of this message are not known here and are kept as unknown fields.
+using pb = global::Google.ProtocolBuffers;
+using pbd = global::Google.ProtocolBuffers.Descriptors;
+
+namespace Cloud.Protocol {
+
+  [global::Google.ProtocolBuffers.ProtocolBufferGeneratedCode("ProtoGen", "2.4.1.555")]
+  public sealed partial class ErrorResponse : pb::GeneratedMessage<ErrorResponse, ErrorResponse.Builder> {
+    private static readonly ErrorResponse defaultInstance = new Builder().BuildPartial();
+    public static ErrorResponse DefaultInstance {
+      get { return defaultInstance; }
+    }
+  
+    public override ErrorResponse DefaultInstanceForType {
+      get { return defaultInstance; }
+    }
+  
+    protected override ErrorResponse ThisMessage {
+      get { return this; }
+    }
+  
+    public static pbd::MessageDescriptor Descriptor {
+      get { return global::Cloud.Protocol.Protocol.internal__static_ErrorResponse__Descriptor; }
+    }
+  
+    protected override pb::FieldAccess.FieldAccessorTable<ErrorResponse, ErrorResponse.Builder> InternalFieldAccessors {
+      get { return global::Cloud.Protocol.Protocol.internal__static_ErrorResponse__FieldAccessorTable; }
+    }
+  
+    public override bool IsInitialized {
+      get { return true; }
+    }
+  
+    public override void WriteTo(pb::CodedOutputStream output) {
+      UnknownFields.WriteTo(output);
+    }
+  
+    public override int SerializedSize {
+      get { return UnknownFields.SerializedSize; }
+    }
+  
+    public static Builder CreateBuilder() { return new Builder(); }
+    public override Builder ToBuilder() { return CreateBuilder(this); }
+    public override Builder CreateBuilderForType() { return new Builder(); }
+    public static Builder CreateBuilder(ErrorResponse prototype) {
+      return new Builder().MergeFrom(prototype);
+    }
+  
+    static ErrorResponse() {
+      object.ReferenceEquals(global::Cloud.Protocol.Protocol.Descriptor, null);
+    }
+  
+    [global::Google.ProtocolBuffers.ProtocolBufferGeneratedCode("ProtoGen", "2.4.1.555")]
+    public sealed partial class Builder : pb::GeneratedBuilder<ErrorResponse, Builder> {
+      protected override Builder ThisBuilder {
+        get { return this; }
+      }
+    
+      private ErrorResponse result = new ErrorResponse();
+    
+      protected override ErrorResponse MessageBeingBuilt {
+        get { return result; }
+      }
+    
+      public override Builder Clear() {
+        result = new ErrorResponse();
+        return this;
+      }
+    
+      public override Builder Clone() {
+        return new Builder().MergeFrom(result);
+      }
+    
+      public override pbd::MessageDescriptor DescriptorForType {
+        get { return global::Cloud.Protocol.ErrorResponse.Descriptor; }
+      }
+    
+      public override ErrorResponse DefaultInstanceForType {
+        get { return global::Cloud.Protocol.ErrorResponse.DefaultInstance; }
+      }
+    
+      public override ErrorResponse BuildPartial() {
+        if (result == null) {
+          throw new global::System.InvalidOperationException("build() has already been called on this Builder");
+        }
+        ErrorResponse returnMe = result;
+        result = null;
+        return returnMe;
+      }
+    
+      public override Builder MergeFrom(pb::IMessage other) {
+        if (other is ErrorResponse) {
+          return MergeFrom((ErrorResponse) other);
+        } else {
+          base.MergeFrom(other);
+          return this;
+        }
+      }
+    
+      public override Builder MergeFrom(ErrorResponse other) {
+        if (other == global::Cloud.Protocol.ErrorResponse.DefaultInstance) return this;
+        this.MergeUnknownFields(other.UnknownFields);
+        return this;
+      }
+    
+      public override Builder MergeFrom(pb::CodedInputStream input) {
+        return MergeFrom(input, pb::ExtensionRegistry.Empty);
+      }
+    
+      public override Builder MergeFrom(pb::CodedInputStream input, pb::ExtensionRegistry extensionRegistry) {
+        pb::UnknownFieldSet.Builder unknownFields = null;
+        uint tag;
+        while ((tag = input.ReadTag()) != 0 && !pb::WireFormat.IsEndGroupTag(tag)) {
+          if (unknownFields == null) {
+            unknownFields = pb::UnknownFieldSet.CreateBuilder(this.UnknownFields);
+          }
+          ParseUnknownField(input, unknownFields, extensionRegistry, tag);
+        }
+        if (unknownFields != null) {
+          this.UnknownFields = unknownFields.Build();
+        }
+        return this;
+      }
+    }
+  }
+
+}

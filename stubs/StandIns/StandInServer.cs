@@ -1,0 +1,143 @@
+// Base of the stand-ins for the servers the program talks to (shared/PLAN.md, "Servers the program talks to"): an
+// HttpListener on 127.0.0.1 at a free port, started and stopped by the caller, that records every request and answers
+// it from the stand-in's in-memory state.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Web.Script.Serialization;
+
+namespace StandIns
+{
+    /// <summary>
+    /// A request a stand-in got, with the status, Date and body it answered
+    /// </summary>
+    public sealed class StandInRequest
+    {
+        public string Method { get; internal set; }
+        public string Path { get; internal set; }
+        public NameValueCollection Query { get; internal set; }
+        public NameValueCollection Headers { get; internal set; }
+        public byte[] Body { get; internal set; }
+        public string Text => Encoding.UTF8.GetString(Body);
+        public int Status { get; internal set; }
+        public DateTime Date { get; internal set; }
+        public string Answer { get; internal set; }
+    }
+
+    public abstract class StandInServer : IDisposable
+    {
+        protected static readonly JavaScriptSerializer Serializer = new JavaScriptSerializer();
+        /// <summary>
+        /// Held while a request is answered, and while the caller changes the state
+        /// </summary>
+        protected readonly object Gate = new object();
+        private readonly HttpListener listener = new HttpListener();
+        private readonly List<StandInRequest> requests = new List<StandInRequest>();
+
+        /// <summary>
+        /// Base address, "http://127.0.0.1:port/"
+        /// </summary>
+        public string Url { get; private set; }
+
+        public List<StandInRequest> Requests
+        {
+            get { lock (Gate) return requests.ToList(); }
+        }
+
+        public void Start()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            listener.Prefixes.Add(Url);
+            listener.Start();
+            new Thread(Serve) { IsBackground = true, Name = GetType().Name }.Start();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        /// <summary>
+        /// The status and the body (sent as JSON) of the answer
+        /// </summary>
+        protected abstract (int status, object body) Answer(StandInRequest request, Dictionary<string, object> json);
+
+        protected internal static Dictionary<string, object> Obj(params object[] pairs)
+        {
+            var result = new Dictionary<string, object>();
+            for (int i = 0; i < pairs.Length; i += 2)
+            {
+                result[(string)pairs[i]] = pairs[i + 1];
+            }
+            return result;
+        }
+
+        protected static string Str(Dictionary<string, object> json, string key)
+        {
+            return json.TryGetValue(key, out object value) && value != null ? Convert.ToString(value, CultureInfo.InvariantCulture) : null;
+        }
+
+        private void Serve()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); } catch (Exception) { return; }
+                var request = new StandInRequest
+                {
+                    Method = context.Request.HttpMethod,
+                    Path = context.Request.Url.AbsolutePath,
+                    Query = context.Request.QueryString,
+                    Headers = context.Request.Headers,
+                    Date = new DateTime(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Utc),
+                };
+                (int status, object body) answer;
+                try
+                {
+                    using (var memory = new MemoryStream())
+                    {
+                        context.Request.InputStream.CopyTo(memory);
+                        request.Body = memory.ToArray();
+                    }
+                    bool json = (context.Request.ContentType ?? "").StartsWith("application/json") && request.Body.Length > 0;
+                    lock (Gate)
+                    {
+                        answer = request.Body.LongLength < context.Request.ContentLength64 ? (400, Obj("message", "The body is incomplete."))
+                            : Answer(request, json ? (Dictionary<string, object>)Serializer.DeserializeObject(request.Text) : new Dictionary<string, object>());
+                    }
+                }
+                catch (Exception ex)
+                {
+                    answer = (400, Obj("message", ex.Message));
+                }
+                request.Status = answer.status;
+                request.Answer = Serializer.Serialize(answer.body);
+                lock (Gate) requests.Add(request);
+                try
+                {
+                    byte[] bytes = Encoding.UTF8.GetBytes(request.Answer);
+                    context.Response.StatusCode = answer.status;
+                    context.Response.ContentType = "application/json";
+                    context.Response.Headers["Date"] = request.Date.ToString("r", CultureInfo.InvariantCulture);
+                    context.Response.ContentLength64 = bytes.Length;
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+                catch (Exception)
+                {
+                    context.Response.Abort();
+                }
+            }
+        }
+    }
+}
