@@ -91,7 +91,7 @@ namespace Boxdll
                         }
                         var searchResult = SerializerHelper.DeserializeObject<SearchList>(response.ResponseBody);
                         var havePage = searchCloud.Limit + int.Parse(searchCloud.NextLink);
-                        if (havePage > searchResult.total_count)
+                        if (havePage >= searchResult.total_count)
                         {
                             searchCloud.IsNextPage = false;
                         }
@@ -166,7 +166,7 @@ namespace Boxdll
                         }
                         var searchResult = SerializerHelper.DeserializeObject<SearchList>(response.ResponseBody);
                         var havePage = searchCloud.Limit + int.Parse(searchCloud.NextLink);
-                        if (havePage > searchResult.total_count)
+                        if (havePage >= searchResult.total_count)
                         {
                             searchCloud.IsNextPage = false;
                         }

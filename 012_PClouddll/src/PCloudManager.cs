@@ -248,7 +248,7 @@ namespace PClouddll
                         var fileLists = SerializerHelper.DeserializeObject<PCloudSearchModel>(searchResult.ResponseBody);
                         if (fileLists.result == "0")
                         {
-                            var folderInfo = new FileInformation
+                            return new FileInformation
                             {
                                 ParentId = fileLists.metadata.parentfolderid
                             };
@@ -980,7 +980,7 @@ namespace PClouddll
 
         private void PcloudOnProgressEvent(double progerss, long total,double speed, string taskId)
         {
-            OnProgress(new ProgressEventhandler(Cloud.CloudToken, taskId, progerss, total, speed));
+            OnProgress(new ProgressEventhandler(CloudId, taskId, progerss, total, speed));
         }
 
         private void PcloudOnFinishedEvent(string taskid, string operaType, FileInformation fileItem, List<FileInformation> uploadlist)

@@ -29,6 +29,11 @@ namespace StandIns
         public int Status { get; internal set; }
         public DateTime Date { get; internal set; }
         public string Answer { get; internal set; }
+
+        /// <summary>
+        /// Headers the stand-in adds to its answer (Location, Range...)
+        /// </summary>
+        public NameValueCollection AnswerHeaders { get; } = new NameValueCollection();
     }
 
     public abstract class StandInServer : IDisposable
@@ -68,7 +73,7 @@ namespace StandIns
         }
 
         /// <summary>
-        /// The status and the body (sent as JSON) of the answer
+        /// The status and the body (sent as JSON, or as is when it is a byte[]) of the answer
         /// </summary>
         protected abstract (int status, object body) Answer(StandInRequest request, Dictionary<string, object> json);
 
@@ -121,14 +126,15 @@ namespace StandIns
                     answer = (400, Obj("message", ex.Message));
                 }
                 request.Status = answer.status;
-                request.Answer = Serializer.Serialize(answer.body);
+                request.Answer = answer.body is byte[] ? "" : Serializer.Serialize(answer.body);
                 lock (Gate) requests.Add(request);
                 try
                 {
-                    byte[] bytes = Encoding.UTF8.GetBytes(request.Answer);
+                    byte[] bytes = answer.body as byte[] ?? Encoding.UTF8.GetBytes(request.Answer);
                     context.Response.StatusCode = answer.status;
-                    context.Response.ContentType = "application/json";
+                    context.Response.ContentType = answer.body is byte[] ? "application/octet-stream" : "application/json";
                     context.Response.Headers["Date"] = request.Date.ToString("r", CultureInfo.InvariantCulture);
+                    context.Response.Headers.Add(request.AnswerHeaders);
                     context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();

@@ -9,6 +9,17 @@ namespace AnyTrans_for_Cloud.ViewModel
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        private bool _isSelected;
+
+        /// <summary>
+        /// Whether the item is selected in its list
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set { _isSelected = value; OnPropertyChanged("IsSelected"); }
+        }
+
         /// <summary>
         /// Tells the bindings that a property changed.
         /// </summary>

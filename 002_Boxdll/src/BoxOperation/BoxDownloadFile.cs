@@ -142,7 +142,7 @@ namespace Boxdll.BoxOperation
                     downloadList.Add(source);
                     if (source.LastFile)
                     {
-                        FinishedEvent?.Invoke(taskId, "Download", source, null);
+                        FinishedEvent?.Invoke(taskId, "Download", null, downloadList);
                     }
                 }
                 else

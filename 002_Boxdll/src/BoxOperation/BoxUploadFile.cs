@@ -310,7 +310,7 @@ namespace Boxdll.BoxOperation
                             {
                                 speed = readsize / 1024 / spandtime;
                             }
-                            double progress = (double)loadsize / totalsize * 100;
+                            double progress = (double)(loadsize + source.FileSize) / totalsize * 100;
                             this.ProgressEvent.Invoke(progress, totalsize, speed, taskId);
                             source.LoadStatus = true;
                             uploadList.Add(source);
@@ -528,7 +528,7 @@ namespace Boxdll.BoxOperation
             string beginbatastr = sb.ToString();
 
             byte[] startbytes = Encoding.UTF8.GetBytes(beginbatastr);
-            string endstr = $"\r\n\r\n\r\n--{boundary}--\r\n";
+            string endstr = $"\r\n--{boundary}--\r\n";
             byte[] endbytes = Encoding.UTF8.GetBytes(endstr);
             using (MemoryStream ms = new MemoryStream())
             {

@@ -60,6 +60,13 @@ namespace CloudManagerment.Utility
         public static readonly string URL_FavoriteShare = Host + "/api/favorite-shares/{0}";
         #endregion
 
+        #region 同步任务
+        public static readonly string URL_SyncTasks = Host + "/api/sync-tasks";
+        public static readonly string URL_SyncTasksRunning = Host + "/api/sync-tasks/running";
+        public static readonly string URL_SyncTasksWaiting = Host + "/api/sync-tasks/waiting";
+        public static readonly string URL_SyncTasksCompleted = Host + "/api/sync-tasks/completed";
+        #endregion
+
         #region 反馈
         public static readonly string URL_Feedback = Host + "/api/feedback";
         public static readonly string URL_Feedbackupload = Host + "/api/feedback/upload";

@@ -1,0 +1,6 @@
+namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
+{
+    public class SyncFileTaskViewModel : ViewModelBase
+    {
+    }
+}

@@ -1,0 +1,890 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using AnyTrans_for_Cloud.Enumeration;
+using AnyTrans_for_Cloud.iCloud.Model;
+using AnyTrans_for_Cloud.Model;
+using AnyTrans_for_Cloud.Model.CloudDetail;
+using AnyTrans_for_Cloud.ShareCollectManager;
+using AnyTrans_for_Cloud.TransferManager;
+using AnyTrans_for_Cloud.Utilities;
+using AnyTrans_for_Cloud.Utilities.Caches;
+using AnyTrans_for_Cloud.View.ChildWindow;
+using AnyTrans_for_Cloud.View.CustomControl;
+using AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel;
+using AnyTrans_for_Cloud.ViewModel.RightSlideViewModel;
+using CloudManagerment;
+using Clouder;
+using CloudObject;
+using ToolHelper.Common;
+using ToolHelper.FileNameTools;
+using ToolHelper.SysLog;
+
+namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
+{
+    /// <summary>
+    /// Base of the lists that show cloud items (a drive, iCloud, history, favorites, shares, search results):
+    /// the current list and nodes, selection, tool buttons and the operations they share
+    /// </summary>
+    public abstract class DetailBaseViewModel : ViewModelBase
+    {
+        /// <summary>
+        /// Buttons that act without a selection
+        /// </summary>
+        private static readonly ToolButtonEnum[] NoSelectButtons = { ToolButtonEnum.UploadFile, ToolButtonEnum.UploadFolder, ToolButtonEnum.CreateFolder, ToolButtonEnum.Past, ToolButtonEnum.Refresh };
+
+        /// <summary>
+        /// Buttons that act on one item only
+        /// </summary>
+        private static readonly ToolButtonEnum[] SingleButtons = { ToolButtonEnum.Preview, ToolButtonEnum.Rename, ToolButtonEnum.Share, ToolButtonEnum.ShowInfo };
+
+        private ViewEnum viewType;
+        private ObservableCollection<CloudDetailEntityModel> _cloudCurrentDetailList = new ObservableCollection<CloudDetailEntityModel>();
+        private CloudDetailEntityModel _cloudParentNode;
+        private CloudDetailEntityModel _selectedFileNode;
+        private CloudDetailEntityModel _detailFileInfoNode;
+        private bool? _isParentChecked = false;
+        private NoDataControl _noDataView;
+        private Visibility _headerSourceVisibility = Visibility.Collapsed;
+        private Visibility _headerTypeVisibility = Visibility.Collapsed;
+        private Visibility _navCatalogVisibility = Visibility.Visible;
+        private Visibility _navTipsTextVisibility = Visibility.Collapsed;
+        private string _navTipText;
+        private string _showModel;
+        private ObservableCollection<ToolButtonModel> _toolButtonList = new ObservableCollection<ToolButtonModel>();
+        private ObservableCollection<ToolButtonModel> _fileMenuList = new ObservableCollection<ToolButtonModel>();
+        private ObservableCollection<CloudDetailEntityModel> _backwardHistoryList = new ObservableCollection<CloudDetailEntityModel>();
+        private InformationViewModel _informationVM;
+        private ICommand _refreshCommand;
+        private ICommand _deleteCommand;
+
+        public bool isLoadingData;
+        public bool isRefresh;
+
+        /// <summary>
+        /// The folder whose children the list shows
+        /// </summary>
+        public CloudDetailEntityModel currentExpandedFolder;
+
+        /// <summary>
+        /// Items copied or cut, waiting for paste
+        /// </summary>
+        public List<CloudDetailEntityModel> copyPastItems;
+
+        /// <summary>
+        /// The iCloud account of an iCloud list
+        /// </summary>
+        public iCloudAccountModel icloudAccount;
+
+        /// <summary>
+        /// Item being renamed
+        /// </summary>
+        public CloudDetailEntityModel ModifyNodeModel;
+
+        /// <summary>
+        /// Files dropped on the list, imported by the next upload
+        /// </summary>
+        public bool IsDropImport;
+        public string[] DropFilePathes;
+
+        protected List<ToolButtonModel> cachesToolBtnList = new List<ToolButtonModel>();
+
+        protected DetailBaseViewModel()
+        {
+        }
+
+        protected DetailBaseViewModel(iCloudAccountModel account)
+        {
+            icloudAccount = account;
+        }
+
+        #region Properties
+
+        public ObservableCollection<CloudDetailEntityModel> CloudCurrentDetailList
+        {
+            get { return _cloudCurrentDetailList; }
+            set { _cloudCurrentDetailList = value; OnPropertyChanged("CloudCurrentDetailList"); }
+        }
+
+        public CloudDetailEntityModel CloudParentNode
+        {
+            get { return _cloudParentNode; }
+            set { _cloudParentNode = value; OnPropertyChanged("CloudParentNode"); }
+        }
+
+        public CloudDetailEntityModel SelectedFileNode
+        {
+            get { return _selectedFileNode; }
+            set { _selectedFileNode = value; OnPropertyChanged("SelectedFileNode"); }
+        }
+
+        /// <summary>
+        /// Item whose information the information panel shows
+        /// </summary>
+        public CloudDetailEntityModel DetailFileInfoNode
+        {
+            get { return _detailFileInfoNode; }
+            set { _detailFileInfoNode = value; OnPropertyChanged("DetailFileInfoNode"); }
+        }
+
+        /// <summary>
+        /// Select-all box: true all, false none, null some
+        /// </summary>
+        public bool? IsParentChecked
+        {
+            get { return _isParentChecked; }
+            set { _isParentChecked = value; OnPropertyChanged("IsParentChecked"); }
+        }
+
+        public NoDataControl NoDataView
+        {
+            get { return _noDataView; }
+            set { _noDataView = value; OnPropertyChanged("NoDataView"); }
+        }
+
+        public Visibility HeaderSourceVisibility
+        {
+            get { return _headerSourceVisibility; }
+            set { _headerSourceVisibility = value; OnPropertyChanged("HeaderSourceVisibility"); }
+        }
+
+        public Visibility HeaderTypeVisibility
+        {
+            get { return _headerTypeVisibility; }
+            set { _headerTypeVisibility = value; OnPropertyChanged("HeaderTypeVisibility"); }
+        }
+
+        public Visibility NavCatalogVisibility
+        {
+            get { return _navCatalogVisibility; }
+            set { _navCatalogVisibility = value; OnPropertyChanged("NavCatalogVisibility"); }
+        }
+
+        public Visibility NavTipsTextVisibility
+        {
+            get { return _navTipsTextVisibility; }
+            set { _navTipsTextVisibility = value; OnPropertyChanged("NavTipsTextVisibility"); }
+        }
+
+        public string NavTipText
+        {
+            get { return _navTipText; }
+            set { _navTipText = value; OnPropertyChanged("NavTipText"); }
+        }
+
+        /// <summary>
+        /// How the list shows its items (list or tiles), as the view names it
+        /// </summary>
+        public string ShowModel
+        {
+            get { return _showModel; }
+            set { _showModel = value; OnPropertyChanged("ShowModel"); }
+        }
+
+        /// <summary>
+        /// Buttons of the tool bar
+        /// </summary>
+        public ObservableCollection<ToolButtonModel> ToolButtonList
+        {
+            get { return _toolButtonList; }
+            set { _toolButtonList = value; OnPropertyChanged("ToolButtonList"); }
+        }
+
+        /// <summary>
+        /// Items of the right-click menu
+        /// </summary>
+        public ObservableCollection<ToolButtonModel> FileMenuList
+        {
+            get { return _fileMenuList; }
+            set { _fileMenuList = value; OnPropertyChanged("FileMenuList"); }
+        }
+
+        /// <summary>
+        /// Folders opened from the root, the path shown above the list
+        /// </summary>
+        public ObservableCollection<CloudDetailEntityModel> BackwardHistoryList
+        {
+            get { return _backwardHistoryList; }
+            set { _backwardHistoryList = value; OnPropertyChanged("BackwardHistoryList"); }
+        }
+
+        /// <summary>
+        /// The information panel of the list
+        /// </summary>
+        public InformationViewModel InformationVM
+        {
+            get { return _informationVM; }
+            set { _informationVM = value; OnPropertyChanged("InformationVM"); }
+        }
+
+        public ICommand RefreshCommand
+        {
+            get { return _refreshCommand; }
+            set { _refreshCommand = value; OnPropertyChanged("RefreshCommand"); }
+        }
+
+        public ICommand DeleteCommand
+        {
+            get { return _deleteCommand; }
+            set { _deleteCommand = value; OnPropertyChanged("DeleteCommand"); }
+        }
+
+        #endregion
+
+        #region Virtuals
+
+        public abstract void RefreshData();
+
+        public abstract void InitNoDataControl();
+
+        public abstract void BindingToolMenuButton();
+
+        public abstract void LoadCloudData(CloudDetailEntityModel currentEntityModel, bool isAnimation = true);
+
+        /// <summary>
+        /// Releases what the list holds; subclasses also leave the events they joined
+        /// </summary>
+        protected virtual void OnDispose()
+        {
+            copyPastItems = null;
+            if (ProgramCaches.getInstence().CopySourceDetailBaseVM == this)
+            {
+                ProgramCaches.getInstence().CopySourceDetailBaseVM = null;
+            }
+        }
+
+        public void Dispose()
+        {
+            OnDispose();
+        }
+
+        #endregion
+
+        #region Navigation and selection
+
+        /// <summary>
+        /// Reloads the list unless a refresh runs
+        /// </summary>
+        public void Refresh()
+        {
+            if (isRefresh)
+            {
+                return;
+            }
+            SelectedFileNode = null;
+            IsParentChecked = false;
+            RefreshData();
+        }
+
+        /// <summary>
+        /// Opens a folder of the list or of the path above it
+        /// </summary>
+        public virtual void GetNodeChildrenData(CloudDetailEntityModel node)
+        {
+            if (node == null || isLoadingData || Application.Current == null)
+            {
+                return;
+            }
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                int index = BackwardHistoryList.IndexOf(node);
+                if (node.IsRootNode)
+                {
+                    BackwardHistoryList.Clear();
+                }
+                else if (index >= 0)
+                {
+                    while (BackwardHistoryList.Count > index)
+                    {
+                        BackwardHistoryList.RemoveAt(BackwardHistoryList.Count - 1);
+                    }
+                }
+                SelectedFileNode = null;
+                IsParentChecked = false;
+            });
+            currentExpandedFolder = node;
+            LoadCloudData(node);
+            CreateToolBtnVarDifFile(ToolBtnShowEnum.Default);
+        }
+
+        /// <summary>
+        /// Selected items of the list
+        /// </summary>
+        public List<CloudDetailEntityModel> GetSelectItems()
+        {
+            List<CloudDetailEntityModel> items = CloudCurrentDetailList?.Where(p => p.IsSelected).ToList() ?? new List<CloudDetailEntityModel>();
+            if (items.Count == 0 && SelectedFileNode != null)
+            {
+                items.Add(SelectedFileNode);
+            }
+            return items;
+        }
+
+        /// <summary>
+        /// Takes an item off the list after it was deleted or moved
+        /// </summary>
+        public void RemoveUIFileList(string fileId)
+        {
+            if (string.IsNullOrEmpty(fileId) || CloudCurrentDetailList == null || Application.Current == null)
+            {
+                return;
+            }
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                CloudDetailEntityModel item = CloudCurrentDetailList.FirstOrDefault(p => p.FileId == fileId);
+                if (item != null)
+                {
+                    CloudCurrentDetailList.Remove(item);
+                    currentExpandedFolder?.CouldMoveDataList.Remove(item);
+                    if (SelectedFileNode == item)
+                    {
+                        SelectedFileNode = null;
+                    }
+                }
+                UpdateSelectAllState();
+            });
+            StatisticsStatusBarData();
+        }
+
+        /// <summary>
+        /// Checks or unchecks every item (the select-all box)
+        /// </summary>
+        public void SetParentCheckedStatus(bool isChecked)
+        {
+            if (CloudCurrentDetailList != null)
+            {
+                foreach (CloudDetailEntityModel item in CloudCurrentDetailList)
+                {
+                    item.IsSelected = isChecked;
+                }
+            }
+            UpdateSelectAllState();
+        }
+
+        /// <summary>
+        /// Sets the select-all box and the buttons from the selection
+        /// </summary>
+        public void UpdateSelectAllState()
+        {
+            List<CloudDetailEntityModel> selected = CloudCurrentDetailList?.Where(p => p.IsSelected).ToList() ?? new List<CloudDetailEntityModel>();
+            if (selected.Count == 0)
+            {
+                IsParentChecked = false;
+            }
+            else
+            {
+                IsParentChecked = selected.Count == CloudCurrentDetailList.Count ? (bool?)true : null;
+            }
+            ToolBtnShowEnum showType = ToolBtnShowEnum.Default;
+            int folderCount = selected.Count(p => p.IsFolder);
+            if (selected.Count == 1)
+            {
+                showType = folderCount == 1 ? ToolBtnShowEnum.Folder : ToolBtnShowEnum.File;
+            }
+            else if (selected.Count > 1)
+            {
+                showType = folderCount == 0 ? ToolBtnShowEnum.Files : (folderCount == selected.Count ? ToolBtnShowEnum.Folders : ToolBtnShowEnum.FileAndFolder);
+            }
+            CreateToolBtnVarDifFile(showType);
+        }
+
+        /// <summary>
+        /// Shows the list as list or tiles
+        /// </summary>
+        public void ChangeViewType(string showModel)
+        {
+            ShowModel = showModel;
+        }
+
+        #endregion
+
+        #region Tool buttons
+
+        /// <summary>
+        /// Creates the buttons a list of this kind offers
+        /// </summary>
+        protected void CreateButtonItems(ViewEnum view)
+        {
+            viewType = view;
+            ToolButtonEnum[] types;
+            switch (view)
+            {
+                case ViewEnum.DetailView:
+                    types = new[] { ToolButtonEnum.UploadFile, ToolButtonEnum.UploadFolder, ToolButtonEnum.CreateFolder, ToolButtonEnum.Past, ToolButtonEnum.Refresh, ToolButtonEnum.Download, ToolButtonEnum.Preview, ToolButtonEnum.Copy, ToolButtonEnum.Cut, ToolButtonEnum.Move, ToolButtonEnum.Rename, ToolButtonEnum.Share, ToolButtonEnum.Collect, ToolButtonEnum.Sync, ToolButtonEnum.Delete, ToolButtonEnum.ShowInfo };
+                    break;
+                case ViewEnum.iCloudDetailView:
+                    types = new[] { ToolButtonEnum.UploadFile, ToolButtonEnum.UploadFolder, ToolButtonEnum.CreateFolder, ToolButtonEnum.Past, ToolButtonEnum.Refresh, ToolButtonEnum.Download, ToolButtonEnum.Copy, ToolButtonEnum.Cut, ToolButtonEnum.Sync, ToolButtonEnum.Delete, ToolButtonEnum.ShowInfo };
+                    break;
+                case ViewEnum.iCloudPhotoView:
+                    types = new[] { ToolButtonEnum.Refresh, ToolButtonEnum.Download, ToolButtonEnum.Preview, ToolButtonEnum.Copy, ToolButtonEnum.Cut, ToolButtonEnum.Sync, ToolButtonEnum.Delete, ToolButtonEnum.ShowInfo };
+                    break;
+                case ViewEnum.HistoryView:
+                    types = new[] { ToolButtonEnum.Refresh, ToolButtonEnum.Download, ToolButtonEnum.Share, ToolButtonEnum.Collect, ToolButtonEnum.Sync, ToolButtonEnum.Delete, ToolButtonEnum.ShowInfo };
+                    break;
+                case ViewEnum.FavoriteView:
+                    types = new[] { ToolButtonEnum.Refresh, ToolButtonEnum.Download, ToolButtonEnum.Share, ToolButtonEnum.Sync, ToolButtonEnum.UnCollect, ToolButtonEnum.ShowInfo };
+                    break;
+                case ViewEnum.ShareView:
+                    types = new[] { ToolButtonEnum.Refresh, ToolButtonEnum.Download, ToolButtonEnum.CopyLink, ToolButtonEnum.ModifyShare, ToolButtonEnum.Cancel, ToolButtonEnum.UnCollectFavoriteShare };
+                    break;
+                default:
+                    types = new[] { ToolButtonEnum.Download, ToolButtonEnum.Share, ToolButtonEnum.Collect, ToolButtonEnum.Sync, ToolButtonEnum.ShowInfo };
+                    break;
+            }
+            cachesToolBtnList = types.Select(t => new ToolButtonModel { ButtonType = t, MenuNameKey = "ToolButton_" + t }).ToList();
+        }
+
+        /// <summary>
+        /// Shows the buttons that fit the selection (files, folders, one or many); isShowUpload false hides upload and new folder
+        /// </summary>
+        protected void CreateToolBtnVarDifFile(ToolBtnShowEnum showType, bool isShowUpload = true)
+        {
+            if (viewType == ViewEnum.ShareView || Application.Current == null)
+            {
+                return;
+            }
+            bool isSingle = showType == ToolBtnShowEnum.File || showType == ToolBtnShowEnum.Folder;
+            List<ToolButtonModel> buttons = cachesToolBtnList.Where(b =>
+            {
+                if (b.ButtonType == ToolButtonEnum.Refresh)
+                {
+                    return true;
+                }
+                if (showType == ToolBtnShowEnum.Default)
+                {
+                    if (b.ButtonType == ToolButtonEnum.Past)
+                    {
+                        return copyPastItems != null && copyPastItems.Count > 0 || ProgramCaches.getInstence().CopySourceDetailBaseVM?.copyPastItems?.Count > 0;
+                    }
+                    return NoSelectButtons.Contains(b.ButtonType) && (isShowUpload || b.ButtonType == ToolButtonEnum.Past);
+                }
+                if (NoSelectButtons.Contains(b.ButtonType))
+                {
+                    return false;
+                }
+                if (b.ButtonType == ToolButtonEnum.Preview)
+                {
+                    return showType == ToolBtnShowEnum.File;
+                }
+                return isSingle || !SingleButtons.Contains(b.ButtonType);
+            }).ToList();
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                ToolButtonList = new ObservableCollection<ToolButtonModel>(buttons);
+                FileMenuList = new ObservableCollection<ToolButtonModel>(buttons.Where(b => !NoSelectButtons.Contains(b.ButtonType)));
+            });
+        }
+
+        /// <summary>
+        /// The share list's buttons: starred shares can only be unstarred, own shares opened, copied, changed or cancelled
+        /// </summary>
+        protected void CreateShareMenu(bool isFavoriteShare)
+        {
+            if (Application.Current == null)
+            {
+                return;
+            }
+            ToolButtonEnum[] types = isFavoriteShare
+                ? new[] { ToolButtonEnum.Refresh, ToolButtonEnum.CopyLink, ToolButtonEnum.UnCollectFavoriteShare }
+                : new[] { ToolButtonEnum.Refresh, ToolButtonEnum.Download, ToolButtonEnum.CopyLink, ToolButtonEnum.ModifyShare, ToolButtonEnum.Cancel };
+            List<ToolButtonModel> buttons = cachesToolBtnList.Where(b => types.Contains(b.ButtonType)).ToList();
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                ToolButtonList = new ObservableCollection<ToolButtonModel>(buttons);
+                FileMenuList = new ObservableCollection<ToolButtonModel>(buttons.Where(b => b.ButtonType != ToolButtonEnum.Refresh));
+            });
+        }
+
+        #endregion
+
+        #region Shared operations
+
+        /// <summary>
+        /// Downloads the selected items (or the right-clicked one) to the folder the settings give or the user picks
+        /// </summary>
+        public void DownLoadToPC(bool isSingleCommand)
+        {
+            List<CloudDetailEntityModel> items = isSingleCommand && SelectedFileNode != null ? new List<CloudDetailEntityModel> { SelectedFileNode } : GetSelectItems();
+            if (items.Count == 0)
+            {
+                ToolsHelperView.OpenConfirmWindow(null, ButtonTypeEnum.Ok, LanguageResManager.GetResourceValue("CWTip_FileTransferNotSelect"), "");
+                return;
+            }
+            SoftwareConfiguration config = SoftwareConfiguration.GetInstance();
+            string folder = config.fileSavePath;
+            if (config.isAlwaysQuerySavePath || string.IsNullOrEmpty(folder))
+            {
+                folder = Application.Current == null ? "" : Application.Current.Dispatcher.Invoke(() => ToolsHelperView.FolderChooseDialog(config.fileSavePath));
+            }
+            if (string.IsNullOrEmpty(folder))
+            {
+                return;
+            }
+            ExportCloudDataManager exportManager = new ExportCloudDataManager();
+            exportManager.icloudManagerViewModel = this as iCLoudDriveDetailViewModel;
+            exportManager.ExportCloudData(items, folder);
+        }
+
+        /// <summary>
+        /// Uploads files (or a folder) the user picks, or the files dropped on the list, into the open folder
+        /// </summary>
+        public void UploadFile(bool importFiles = true)
+        {
+            List<string> files = new List<string>();
+            if (IsDropImport)
+            {
+                if (DropFilePathes != null)
+                {
+                    files = DropFilePathes.ToList();
+                }
+                IsDropImport = false;
+                DropFilePathes = null;
+            }
+            else if (importFiles)
+            {
+                System.Windows.Forms.OpenFileDialog fileDialog = new System.Windows.Forms.OpenFileDialog { Multiselect = true };
+                if (fileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                {
+                    return;
+                }
+                files = fileDialog.FileNames.ToList();
+            }
+            else
+            {
+                System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog();
+                if (folderDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                {
+                    return;
+                }
+                files.Add(folderDialog.SelectedPath);
+            }
+            if (files.Count == 0)
+            {
+                LogMessager.WriteInfo("Choose Files Is Null.");
+                return;
+            }
+            LogMessager.WriteInfo(string.Format("Import {0} file count:{1}", CloudParentNode.FileName, files.Count));
+            ProgramCaches.getInstence().MainCloudView?.MainTopControl?.OpenTransferTips(ListViewSourceTypeEnum.Upload, files.Count);
+            new UploadCloudDataManager().UploadCloudData(files, currentExpandedFolder, CloudParentNode.CloudIdentifyId, CloudParentNode.CloudType);
+        }
+
+        /// <summary>
+        /// Stars the selected items (or the right-clicked one)
+        /// </summary>
+        public void AddFavoriteData(bool isSingleCommand = false)
+        {
+            List<CloudDetailEntityModel> items = isSingleCommand && SelectedFileNode != null ? new List<CloudDetailEntityModel> { SelectedFileNode } : GetSelectItems();
+            if (items.Count == 0)
+            {
+                ToolsHelperView.OpenConfirmWindow(null, ButtonTypeEnum.Ok, LanguageResManager.GetResourceValue("CWTip_FileTransferNotSelect"), "");
+                return;
+            }
+            FavoriteManager.AddFavorite(items);
+        }
+
+        /// <summary>
+        /// Opens the sync dialog: from a drive's list with its selection, else with the checked items of this list
+        /// </summary>
+        public void TBSyncData(bool isFromCloudDetail = true)
+        {
+            if (Application.Current == null)
+            {
+                return;
+            }
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                SyncFilesControl syncFilesControl = new SyncFilesControl();
+                SyncFilesViewModel syncFilesViewModel = isFromCloudDetail ? new SyncFilesViewModel(true, true, false) : new SyncFilesViewModel(this);
+                syncFilesViewModel.viewControl = syncFilesControl;
+                syncFilesControl.DataContext = syncFilesViewModel;
+                ChildWindowManager.GetInstance().OpenChildWindow(syncFilesControl);
+            });
+        }
+
+        /// <summary>
+        /// Opens the preview window on a file, with the other files of the list to page through
+        /// </summary>
+        public void PreviewCommand(CloudDetailEntityModel previewItem)
+        {
+            if (previewItem == null || previewItem.IsFolder || Application.Current == null)
+            {
+                return;
+            }
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                PreviewWindow previewWindow = new PreviewWindow();
+                previewWindow.InitPreviewData(previewItem, CloudCurrentDetailList.Where(p => !p.IsFolder).ToList());
+                Window owner = Application.Current.MainWindow;
+                if (owner != null && owner.IsVisible)
+                {
+                    previewWindow.Owner = owner;
+                }
+                previewWindow.Show();
+            });
+        }
+
+        /// <summary>
+        /// Fills the information panel: the clicked item, else the list (favorites, history) or its drive; isFromSelect
+        /// only updates a panel that is open
+        /// </summary>
+        public void ShowDetailInfo(object dataContext, bool isFromSelect)
+        {
+            if (isFromSelect && InformationVM == null)
+            {
+                return;
+            }
+            if (Application.Current == null)
+            {
+                return;
+            }
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                string cloudId = CloudParentNode?.CloudIdentifyId;
+                InformationViewModel info = icloudAccount != null ? new InformationViewModel(icloudAccount)
+                    : new InformationViewModel(CloudManager.Clouds.FirstOrDefault(c => c.CloudId == cloudId));
+                CloudDetailEntityModel node = DetailFileInfoNode ?? SelectedFileNode;
+                if (node != null)
+                {
+                    info.UpdateFileDetail(node);
+                }
+                else if (!string.IsNullOrEmpty(cloudId))
+                {
+                    info.UpdateCloudDetail(cloudId);
+                }
+                else
+                {
+                    info.UpdateOtherViewDetail(dataContext);
+                }
+                InformationVM = info;
+            });
+        }
+
+        /// <summary>
+        /// Writes the list's item count in the status bar
+        /// </summary>
+        protected void StatisticsStatusBarData()
+        {
+            MainCloudViewModel mainViewModel = ProgramCaches.getInstence().MainCloudViewModel;
+            if (mainViewModel == null)
+            {
+                return;
+            }
+            int count = CloudCurrentDetailList?.Count ?? 0;
+            mainViewModel.StatusBarTips = string.Format("{0} {1}", count, LanguageResManager.GetResourceValue(count > 1 ? "Item_id_2" : "Item_id_1"));
+        }
+
+        /// <summary>
+        /// The list could not be loaded: the no-data view says so (with a retry hint when asked)
+        /// </summary>
+        protected void SetFailedNoData(bool isShowRetry)
+        {
+            if (Application.Current == null)
+            {
+                return;
+            }
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                TextBlock tip = new TextBlock { TextWrapping = TextWrapping.Wrap, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center };
+                tip.SetResourceReference(TextBlock.TextProperty, isShowRetry ? "NOData_Failed_Retry" : "NOData_Failed");
+                NoDataView = new NoDataControl(ListViewSourceTypeEnum.SearchDataFromNoCloudDrive) { Content = tip };
+            });
+        }
+
+        /// <summary>
+        /// Fetches the thumbnails of the pictures and videos shown
+        /// </summary>
+        protected void GetCurrentPanelThumbnail(List<CloudDetailEntityModel> items)
+        {
+            List<CloudDetailEntityModel> media = items?.Where(p => !p.IsFolder && (p.FileType == FileTypeEnum.Picture || p.FileType == FileTypeEnum.Video)).ToList();
+            if (media == null || media.Count == 0)
+            {
+                return;
+            }
+            ThreadPool.QueueUserWorkItem(p =>
+            {
+                foreach (CloudDetailEntityModel item in media)
+                {
+                    CloudImageHelp.getInstence().GetFileDetailInfo(item, ThumbnailSize.Small);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Sets an item's drive type, name and icon from the service name
+        /// </summary>
+        protected void GetCloudTypeAndDisplayName(CloudDetailEntityModel model, string cloudService)
+        {
+            model.CloudType = CloudDataHelp.GetCloudEnum(cloudService);
+            model.CloudDisplayName = CloudDataHelp.GetCloudDisplayName(model.CloudType);
+            if (Application.Current != null)
+            {
+                Application.Current.Dispatcher.Invoke(() => model.CloudIcon = CloudDataHelp.CreatCloudIcon(model.CloudType, CloudIConSize.size_40));
+            }
+        }
+
+        #endregion
+
+        #region Item models
+
+        /// <summary>
+        /// An item of a drive's list
+        /// </summary>
+        protected CloudDetailEntityModel CreateCloudUIModelFromWeb(FileInformation item)
+        {
+            CloudDetailEntityModel model = new CloudDetailEntityModel
+            {
+                ParentID = item.ParentId,
+                FileId = item.FileId,
+                DocumentId = item.DropboxId,
+                FileName = item.FileName,
+                FileSize = item.FileSize,
+                IsFolder = item.IsFolder,
+                SysFilePath = item.FilePath,
+                ChildCount = item.ChildCount,
+                FileMimeType = item.MimeType,
+                ThumbnailURL = item.thumbnailLink,
+                SmallThumbnailURL = item.thumbnailLinkSmall,
+                PhotoLink = item.link,
+                CloudIdentifyId = CloudParentNode?.CloudIdentifyId,
+                CloudType = CloudParentNode?.CloudType ?? CloudEnum.UnKnown,
+                BelongViewType = viewType
+            };
+            SetTimes(model, item.CreatedDateTime, item.LastModifiedDateTime);
+            SetFileType(model, item.MimeType);
+            return model;
+        }
+
+        /// <summary>
+        /// An item of iCloud Drive
+        /// </summary>
+        protected CloudDetailEntityModel CreateCloudUIModelFromWeb(IMBiCloudDriveFileEntity item)
+        {
+            CloudDetailEntityModel model = new CloudDetailEntityModel
+            {
+                FileId = item.Drivewsid,
+                ParentID = item.ParentId,
+                Drivewsid = item.Drivewsid,
+                Docwsid = item.Docwsid,
+                Zone = item.Zone,
+                Etag = item.Etag,
+                FileName = string.IsNullOrEmpty(item.Extension) ? item.Name : item.Name + "." + item.Extension,
+                FileSize = item.Size,
+                IsFolder = item.Type != "file",
+                CloudIdentifyId = CloudParentNode?.CloudIdentifyId,
+                CloudType = CloudEnum.iCloud,
+                BelongViewType = viewType
+            };
+            SetTimes(model, null, item.DateModified);
+            SetFileType(model, null);
+            return model;
+        }
+
+        /// <summary>
+        /// A starred item (FileId: the item's id in its drive; DocumentId: the star's id)
+        /// </summary>
+        protected CloudDetailEntityModel CreateCloudUIModelForFavorite(FileInformation item)
+        {
+            CloudDetailEntityModel model = new CloudDetailEntityModel
+            {
+                FileId = item.data_path_id,
+                DocumentId = item.FileId,
+                ParentID = item.data_album_id,
+                FileName = item.FileName,
+                FileSize = item.FileSize,
+                IsFolder = item.IsFolder,
+                CloudIdentifyId = item.data_drive_id,
+                ThumbnailURL = item.data_thumb?.middle,
+                SmallThumbnailURL = item.data_thumb?.small,
+                SourceData = item,
+                IsCollected = true
+            };
+            GetCloudTypeAndDisplayName(model, item.data_drive_service);
+            SetTimes(model, item.CreatedDateTime, item.LastModifiedDateTime);
+            SetFileType(model, null);
+            return model;
+        }
+
+        /// <summary>
+        /// A shared item (DocumentId: the share's id, or the starred share's id)
+        /// </summary>
+        protected CloudDetailEntityModel CreateCloudUIModelForShare(FileInformation item, ShareDataType shareType)
+        {
+            CloudDetailEntityModel model = new CloudDetailEntityModel
+            {
+                FileId = item.FileId,
+                DocumentId = shareType == ShareDataType.FavoriteShareData ? item.share_favorite_id : item.share_id,
+                ParentID = item.data_album_id,
+                FileName = item.FileName,
+                FileSize = item.FileSize,
+                IsFolder = item.IsFolder,
+                CloudIdentifyId = item.data_drive_id,
+                ShareLink = item.data_link,
+                SharePassword = item.data_password,
+                ThumbnailURL = item.data_thumb?.middle,
+                SmallThumbnailURL = item.data_thumb?.small,
+                SourceData = item
+            };
+            int number;
+            if (int.TryParse(item.data_visit, out number))
+            {
+                model.VisitCount = number;
+            }
+            if (int.TryParse(item.data_download_number, out number))
+            {
+                model.DownloadNumber = number;
+            }
+            if (int.TryParse(item.data_max_download, out number))
+            {
+                model.ShareMaxDownload = number;
+            }
+            DateTime expire;
+            if (DateTime.TryParse(item.data_expire_at, out expire))
+            {
+                model.ShareExpireTime = expire;
+            }
+            GetCloudTypeAndDisplayName(model, item.data_drive_service);
+            SetTimes(model, item.CreatedDateTime, item.LastModifiedDateTime);
+            SetFileType(model, item.MimeType);
+            return model;
+        }
+
+        private static void SetTimes(CloudDetailEntityModel model, string created, string modified)
+        {
+            DateTime time;
+            if (DateTime.TryParse(created, out time))
+            {
+                model.CreateTime = time;
+            }
+            if (DateTime.TryParse(modified, out time))
+            {
+                model.LastTime = time;
+            }
+        }
+
+        private static void SetFileType(CloudDetailEntityModel model, string mimeType)
+        {
+            if (model.IsFolder)
+            {
+                model.FileType = FileTypeEnum.Folder;
+            }
+            else
+            {
+                string extension = FileNameTool.GetFileExtension(model.FileName);
+                FileTypeEnum fileType = string.IsNullOrEmpty(mimeType) ? FileTypeEnum.UnKnow : FileMimeTypeHelper.GetInstence().GetFileTypeEnum(mimeType);
+                model.FileType = fileType == FileTypeEnum.UnKnow ? ToolsHelperView.GetFileType(extension) : fileType;
+                if (!string.IsNullOrEmpty(extension))
+                {
+                    model.FileExtension = extension.ToUpper();
+                }
+            }
+            model.GetFileIConCommon();
+        }
+
+        #endregion
+    }
+}

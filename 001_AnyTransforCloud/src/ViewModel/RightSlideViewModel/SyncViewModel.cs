@@ -1,0 +1,6 @@
+namespace AnyTrans_for_Cloud.ViewModel.RightSlideViewModel
+{
+    public class SyncViewModel : ViewModelBase
+    {
+    }
+}

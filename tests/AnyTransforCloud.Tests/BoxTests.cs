@@ -1,0 +1,335 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Clouder;
+using CloudManagerment;
+using CloudObject;
+using CloudObject.EventHandler;
+using CloudObject.Model;
+using StandIns;
+using Xunit;
+using static AnyTransforCloud.Tests.AccountServerTests;
+
+namespace AnyTransforCloud.Tests
+{
+    /// <summary>
+    /// The Box jobs through CloudManager as the program's screens and transfer managers call it, against the Box stand-in
+    /// </summary>
+    [Collection(AccountFixture.Name)]
+    public class BoxTests : IClassFixture<BoxTests.BoxFixture>
+    {
+        public sealed class BoxFixture : IDisposable
+        {
+            public readonly BoxStandIn Box = new BoxStandIn();
+
+            public BoxFixture() => Box.Start();
+
+            public void Dispose() => Box.Dispose();
+        }
+
+        private readonly AccountFixture program;
+        private readonly BoxStandIn box;
+        private readonly Drive drive;
+        private readonly BoxItem root;
+
+        public BoxTests(AccountFixture program, BoxFixture fixture)
+        {
+            this.program = program;
+            box = fixture.Box;
+            drive = program.Server[program.SignUp("box")].Drives[0];
+            root = box.Root(drive);
+            program.Redirect("api.box.com", box.Url);
+            program.Redirect("upload.box.com", box.Url);
+        }
+
+        private int Seen => box.Requests.Count;
+
+        private IEnumerable<StandInRequest> Since(int seen) => box.Requests.Skip(seen);
+
+        private static byte[] Bytes(int count)
+        {
+            var bytes = new byte[count];
+            new Random(count).NextBytes(bytes);
+            return bytes;
+        }
+
+        private static string LocalFolder() => Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "box-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        private static string Tree(BoxItem folder, string path = "") =>
+            string.Join(",", folder.Items.Select(i => path + i.Name + (i.IsFolder ? "/" + (i.Items.Count > 0 ? "," + Tree(i, path + i.Name + "/") : "") : "")));
+
+        /// <summary>
+        /// A transfer in the program's domain, with what its events told: result | highest progress | each finish (file:status)
+        /// </summary>
+        private static string Transfer(string task, Func<bool> job, Action<string> onFirstProgress = null)
+        {
+            double progress = -1;
+            var finished = new List<string>();
+            Action<ProgressEventhandler> onProgress = e =>
+            {
+                if (e.TaskId != task) return;
+                if (progress < 0) onFirstProgress?.Invoke(task);
+                progress = Math.Max(progress, e.Progress);
+            };
+            Action<FinishEventhandler> onFinish = e =>
+            {
+                var files = e.FileItemlist ?? (e.FileItem == null ? new List<FileInformation>() : new List<FileInformation> { e.FileItem });
+                if (e.TaskId == task) finished.Add(string.Join(",", files.Select(f => f.FileName + ":" + f.LoadStatus).OrderBy(f => f)));
+            };
+            CloudManager.CloudProgress += onProgress;
+            CloudManager.CloudFinish += onFinish;
+            bool result = job();
+            CloudManager.CloudProgress -= onProgress;
+            CloudManager.CloudFinish -= onFinish;
+            return Line(result, Math.Round(progress), string.Join(";", finished));
+        }
+
+        [Fact]
+        public void Browse_PagesThroughAFolder_AndReadsAFoldersInfo()
+        {
+            BoxItem docs = box.Add(root, "Docs");
+            foreach (string name in new[] { "b.txt", "a.txt", "c.txt" })
+            {
+                box.Add(docs, name, Bytes(3));
+            }
+            BoxItem old = box.Add(docs, "Old");
+            int seen = Seen;
+            Assert.Equal("Old|True|0;a.txt|False|3/b.txt|False|3;c.txt|False|3", program.Run(new[] { drive.Id, docs.Id }, a =>
+            {
+                var search = new SearchCloudDrive { CloudId = a[0], SearchText = a[1], Limit = 2 };
+                var pages = new List<string>();
+                Action<SearchEventHandler> callback = e =>
+                {
+                    pages.Add(string.Join(";", e.FileList.Select(f => Line(f.FileName, f.IsFolder, f.FileSize))));
+                    if (e.IsNextPage && !e.IsError) CloudManager.Search(search);
+                };
+                CloudManager.SearchCallback += callback;
+                CloudManager.Search(search);
+                CloudManager.SearchCallback -= callback;
+                return string.Join("/", pages);
+            }));
+            Assert.Equal(new[] { "0", "2" }, Since(seen).Select(r => r.Query["offset"]));
+
+            Assert.Equal(Line("Old", old.Id, docs.Id), program.Run(new[] { drive.Id, old.Id }, a =>
+            {
+                FileInformation folder = CloudManager.SearchInfo(a[0], a[1]);
+                return Line(folder.FileName, folder.FileId, folder.ParentId);
+            }));
+        }
+
+        [Fact]
+        public void KeywordSearch_FindsTheNamesInEveryFolder()
+        {
+            BoxItem docs = box.Add(root, "Docs");
+            box.Add(docs, "Plans");
+            box.Add(docs, "notes.txt", Bytes(1));
+            box.Add(root, "plan.txt", Bytes(1));
+            Assert.Equal("True|False|Plans|True|" + docs.Id + ";plan.txt|False|0", program.Run(drive.Id, d =>
+            {
+                string found = null;
+                var done = new ManualResetEventSlim();
+                Action<SearchEventHandler> callback = e =>
+                {
+                    found = Line(e.FromSearchText, e.IsNextPage, string.Join(";", e.FileList.Select(f => Line(f.FileName, f.IsFolder, f.ParentId))));
+                    done.Set();
+                };
+                CloudManager.SearchCallback += callback;
+                CloudManager.SearchCloudText(new SearchCloudDrive { CloudId = d, SearchText = "plan", Limit = 10 });
+                done.Wait(10000);
+                CloudManager.SearchCallback -= callback;
+                return found;
+            }));
+        }
+
+        [Fact]
+        public void Upload_ASmallFileInOneRequest_ALargeOneInAnUploadSession()
+        {
+            BoxItem docs = box.Add(root, "Docs");
+            string local = LocalFolder();
+            byte[] small = Bytes(1000), large = Bytes(20 * 1024 * 1024 + 5);
+            File.WriteAllBytes(Path.Combine(local, "small.txt"), small);
+            File.WriteAllBytes(Path.Combine(local, "large.bin"), large);
+            int seen = Seen;
+            Assert.Equal(new[] { "True|100|small.txt:True", "True|100|large.bin:True" }, program.Run(new[] { drive.Id, local, docs.Id }, a => new[]
+            {
+                Upload(a[0], Path.Combine(a[1], "small.txt"), "root"),
+                Upload(a[0], Path.Combine(a[1], "large.bin"), a[2]),
+            }));
+            Assert.Equal(small, root["small.txt"].Content);
+            Assert.True(large.SequenceEqual(docs["large.bin"].Content));
+            Assert.Equal(new[] { "POST /api/2.0/files/content", "POST /api/2.0/files/upload_sessions", "PUT bytes 0-8388607/20971525",
+                "PUT bytes 8388608-16777215/20971525", "PUT bytes 16777216-20971524/20971525", "POST commit" },
+                Since(seen).Select(r => r.Method + " " + (r.Headers["Content-Range"] ?? (r.Path.EndsWith("/commit") ? "commit" : r.Path))));
+        }
+
+        /// <summary>
+        /// A file upload as UploadCloudDataManager starts it
+        /// </summary>
+        private static string Upload(string drive, string path, string folder, Action<string> onFirstProgress = null)
+        {
+            var file = new FileInformation { FileName = Path.GetFileName(path), FileSize = new FileInfo(path).Length, FilePath = path };
+            string task = Guid.NewGuid().ToString();
+            return Transfer(task, () => CloudManager.Start(drive, file, folder, OperaType.Upload, task), onFirstProgress);
+        }
+
+        [Fact]
+        public void UploadFolder_CreatesTheFoldersAndUploadsEachFile()
+        {
+            string local = LocalFolder();
+            Directory.CreateDirectory(Path.Combine(local, "Album", "Sub"));
+            File.WriteAllBytes(Path.Combine(local, "Album", "a.txt"), Bytes(5));
+            File.WriteAllBytes(Path.Combine(local, "Album", "Sub", "b.txt"), Bytes(6));
+            Assert.Equal("False|100|a.txt:True,b.txt:True", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, a =>
+            {
+                string task = Guid.NewGuid().ToString();
+                return Transfer(task, () => { CloudManager.UploadFolder(a[0], a[1], "root", task); return false; });
+            }));
+            Assert.Equal("Album/,Album/Sub/,Album/Sub/b.txt,Album/a.txt", string.Join(",", Tree(root).Split(',').OrderBy(p => p, StringComparer.Ordinal)));
+            Assert.Equal(Bytes(6), root["Album"]["Sub"]["b.txt"].Content);
+        }
+
+        [Fact]
+        public void Download_AFileInRanges_AsTheExportStartsIt()
+        {
+            byte[] video = Bytes(2 * 1024 * 1024 + 100);
+            BoxItem file = box.Add(box.Add(root, "Docs"), "video.bin", video);
+            string local = LocalFolder();
+            int seen = Seen;
+            Assert.Equal("True|100|video.bin:True", program.Run(new[] { drive.Id, file.Id, local }, a => Download(a[0], a[1], "video.bin", 2 * 1024 * 1024 + 100, a[2])));
+            Assert.True(video.SequenceEqual(File.ReadAllBytes(Path.Combine(local, "video.bin"))));
+            Assert.Equal(new[] { "bytes=0-1048575", "bytes=1048576-2097151", "bytes=2097152-2097251" }, Since(seen).Select(r => r.Headers["Range"]));
+        }
+
+        /// <summary>
+        /// A file download as ExportCloudDataManager starts it
+        /// </summary>
+        private static string Download(string drive, string id, string name, long size, string target, Action<string> onFirstProgress = null)
+        {
+            var file = new FileInformation { FileId = id, FileName = name, FileSize = size };
+            string task = Guid.NewGuid().ToString();
+            return Transfer(task, () => CloudManager.Start(drive, file, target, OperaType.download, task), onFirstProgress);
+        }
+
+        [Fact]
+        public void DownloadFolder_FetchesTheTreeAndFinishesWithItsFiles()
+        {
+            BoxItem trip = box.Add(root, "Trip");
+            box.Add(trip, "a.jpg", Bytes(7));
+            box.Add(box.Add(trip, "Day2"), "b.txt", Bytes(8));
+            string local = LocalFolder();
+            Assert.Equal("False|100|a.jpg:True,b.txt:True", program.Run(new[] { drive.Id, trip.Id, local }, a =>
+            {
+                var folder = new FileInformation { FileId = a[1], FileName = "Trip", IsFolder = true };
+                string task = Guid.NewGuid().ToString();
+                return Transfer(task, () => { CloudManager.DownloadFolder(a[0], folder, a[2], task); return false; });
+            }));
+            Assert.Equal(Bytes(7), File.ReadAllBytes(Path.Combine(local, "Trip", "a.jpg")));
+            Assert.Equal(Bytes(8), File.ReadAllBytes(Path.Combine(local, "Trip", "Day2", "b.txt")));
+        }
+
+        [Fact]
+        public void PauseAndCancel_StopTheTransferAfterTheChunkInHand()
+        {
+            BoxItem file = box.Add(root, "video.bin", Bytes(3 * 1024 * 1024));
+            string local = LocalFolder();
+            File.WriteAllBytes(Path.Combine(local, "large.bin"), Bytes(20 * 1024 * 1024 + 5));
+            int seen = Seen;
+            Assert.Equal(new[] { "False|33|;video.bin:False;", "False|40|;large.bin:False;" }, program.Run(new[] { drive.Id, file.Id, local }, a => new[]
+            {
+                Download(a[0], a[1], "video.bin", 3 * 1024 * 1024, a[2], task => CloudManager.Pause(a[0], task, OperaType.download)),
+                Upload(a[0], Path.Combine(a[2], "large.bin"), "root", task => CloudManager.Cancel(a[0], task, OperaType.Upload)),
+            }));
+            Assert.Equal(1024 * 1024, new FileInfo(Path.Combine(local, "video.bin")).Length);
+            Assert.Equal(new[] { "GET", "POST", "PUT" }, Since(seen).Select(r => r.Method));
+            Assert.Null(root["large.bin"]);
+        }
+
+        [Fact]
+        public void Thumbnail_IsAskedInTheSizeTheViewShows()
+        {
+            BoxItem photo = box.Add(root, "photo.png", Bytes(300));
+            int seen = Seen;
+            Assert.Equal(Bytes(300), program.Run(new[] { drive.Id, photo.Id }, a => CloudManager.GetThumbnails(a[0], a[1], "png", ThumbnailSize.small)));
+            StandInRequest asked = Since(seen).Single();
+            Assert.Equal(Line("/2.0/files/" + photo.Id + "/thumbnail.png", "64", "64"), Line(asked.Path, asked.Query["min_height"], asked.Query["min_width"]));
+        }
+
+        [Fact]
+        public void FolderJobs_CreateRenameMoveCopyAndDelete()
+        {
+            BoxItem plan = box.Add(root, "plan.txt", Bytes(4));
+            BoxItem archive = box.Add(root, "Archive");
+            string[] ids = program.Run(new[] { drive.Id, plan.Id, archive.Id }, a =>
+            {
+                string created = CloudManager.CreateFolder(a[0], "root", "Reports");
+                return new[]
+                {
+                    created,
+                    CloudManager.ReNameFile(a[0], created, "Reports 2024", true),
+                    CloudManager.MoveFile(a[0], new FileInformation { FileId = a[1] }, created),
+                    CloudManager.CopyFile(a[0], new FileInformation { FileId = created, FileName = "Reports 2024", IsFolder = true }, a[2]),
+                };
+            });
+            BoxItem reports = root["Reports 2024"];
+            Assert.Equal(new[] { reports.Id, reports.Id, plan.Id, archive["Reports 2024"].Id }, ids);
+            Assert.Equal("plan.txt", reports.Items.Single().Name);
+            Assert.Equal("Archive/,Archive/Reports 2024/,Archive/Reports 2024/plan.txt,Reports 2024/,Reports 2024/plan.txt", Tree(root));
+
+            Assert.True(program.Run(new[] { drive.Id, reports.Id }, a => CloudManager.Delete(a[0], a[1], true)));
+            Assert.Equal("Archive/,Archive/Reports 2024/,Archive/Reports 2024/plan.txt", Tree(root));
+        }
+
+        [Fact]
+        public void Deletelist_DeletesEachAndReportsEach()
+        {
+            var list = new[] { box.Add(root, "a.txt", Bytes(1)), box.Add(root, "b.txt", Bytes(1)), box.Add(root, "Old") };
+            box.Add(list[2], "c.txt", Bytes(1));
+            Assert.Equal("Old:True,a.txt:True,b.txt:True", program.Run(list.Select(i => Line(i.Id, i.Name, i.IsFolder)).Prepend(drive.Id).ToArray(), a =>
+            {
+                var files = a.Skip(1).Select(f => f.Split('|')).Select(f => new FileInformation { FileId = f[0], FileName = f[1], IsFolder = f[2] == "True" }).ToList();
+                var reported = new List<string>();
+                var done = new CountdownEvent(files.Count);
+                Action<FileInformation> callback = f =>
+                {
+                    lock (reported) reported.Add(f.FileName + ":" + f.delStatus);
+                    done.Signal();
+                };
+                CloudManager.DeleteListEvent += callback;
+                CloudManager.Deletelist(a[0], files);
+                done.Wait(10000);
+                CloudManager.DeleteListEvent -= callback;
+                return string.Join(",", reported.OrderBy(r => r, StringComparer.Ordinal));
+            }));
+            Assert.Empty(root.Items);
+        }
+
+        [Fact]
+        public void Quota_IsTheUsersSpaceAndWhatItsFilesTake()
+        {
+            box.Add(box.Add(root, "Docs"), "a.bin", Bytes(1500));
+            Assert.Equal(Line(drive.Email.Split('@')[0], BoxStandIn.SpaceAmount, 1500), program.Run(drive.Id, d =>
+            {
+                CloudManager.GetUserInfo(d);
+                DriverInformation info = CloudManager.GetCloud(d).DriverInfo;
+                return Line(info.userDisplayName, info.quotaTotal, info.quotaUsed);
+            }));
+        }
+
+        [Fact]
+        public void ExpiredToken_TheCloudsUnauthorizedReachesTheExceptionEvent()
+        {
+            drive.ExpiresTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
+            Assert.Equal(Line(drive.Id, "Unauthorized", null), program.Run(drive.Id, d =>
+            {
+                string raised = null;
+                Action<ExceptionEventHandler> handler = e => raised = Line(e.CloudId, e.ResponseCode);
+                CloudManager.CloudException += handler;
+                CloudManager.GetUserInfo(d);
+                CloudManager.CloudException -= handler;
+                return Line(raised, CloudManager.GetCloud(d).DriverInfo);
+            }));
+        }
+    }
+}

@@ -1,0 +1,262 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Clouder;
+using CloudManagerment;
+using CloudObject;
+using CloudObject.EventHandler;
+using CloudObject.Model;
+using StandIns;
+using Xunit;
+using static AnyTransforCloud.Tests.AccountServerTests;
+
+namespace AnyTransforCloud.Tests
+{
+    /// <summary>
+    /// The OneDrive jobs through CloudManager as the program's screens and transfer managers call it, against one OneDrive
+    /// stand-in for the run; each test signs up an account with a onedrive drive of its own
+    /// </summary>
+    [Collection(AccountFixture.Name)]
+    public class OneDriveTests
+    {
+        private const int Chunk = 3276800;
+        private static readonly Lazy<OneDriveStandIn> onedrive = new Lazy<OneDriveStandIn>(() =>
+        {
+            var server = new OneDriveStandIn();
+            server.Start();
+            return server;
+        });
+        private readonly AccountFixture program;
+        private readonly string cloud, local;
+        private readonly OneDriveStandIn.User user;
+
+        public OneDriveTests(AccountFixture program)
+        {
+            this.program = program;
+            program.Redirect("graph.microsoft.com", onedrive.Value.Url);
+            program.Redirect("api.onedrive.com", onedrive.Value.Url);
+            Drive drive = program.Server[program.SignUp("onedrive")].Drives[0];
+            cloud = drive.Id;
+            user = onedrive.Value.AddUser(drive.Token, drive.Email.Split('@')[0], 5L << 30);
+            local = Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "onedrive", Guid.NewGuid().ToString("N"))).FullName;
+        }
+
+        private static byte[] Data(int size) => Enumerable.Range(0, size).Select(i => (byte)(i * 7 % 251)).ToArray();
+
+        private IEnumerable<StandInRequest> Since(int seen) => onedrive.Value.Requests.Skip(seen);
+
+        [Fact]
+        public void BrowseAndKeywordSearch_PageThroughNextLinks_SearchInfoReadsAFile()
+        {
+            var docs = user.Add("Docs");
+            var a = user.Add("Docs/a.txt", Data(3));
+            foreach (string name in new[] { "Docs/Photos", "Docs/unreported.txt", "Docs/annual-report.txt", "Report 2020.txt", "reporter.txt" })
+            {
+                user.Add(name, name.Contains(".") ? Data(1) : null);
+            }
+            Assert.Equal("a.txt,Photos/|unreported.txt,annual-report.txt", program.Run(new[] { cloud, docs.Id }, Pages));
+            Assert.Equal("unreported.txt,annual-report.txt|Report 2020.txt,reporter.txt", program.Run(new[] { cloud, "REPORT", "keyword" }, Pages));
+            Assert.Equal(Line("a.txt", a.Id, docs.Id), program.Run(new[] { cloud, a.Id }, x =>
+            {
+                var file = CloudManager.SearchInfo(x[0], x[1]);
+                return Line(file.FileName, file.FileId, file.ParentId);
+            }));
+        }
+
+        /// <summary>
+        /// A folder's pages (Search), or with a third value a keyword's (SearchCloudText): each callback asks for the next
+        /// page while there is one
+        /// </summary>
+        private static string Pages(string[] x)
+        {
+            var pages = new List<string>();
+            var done = new ManualResetEventSlim();
+            var search = new SearchCloudDrive { CloudId = x[0], SearchText = x[1], Limit = 2 };
+            Action next = () => { if (x.Length > 2) CloudManager.SearchCloudText(search); else CloudManager.Search(search); };
+            Action<SearchEventHandler> callback = e =>
+            {
+                pages.Add(string.Join(",", e.FileList.Select(f => f.FileName + (f.IsFolder ? "/" : ""))));
+                if (e.IsNextPage && !e.IsError) next(); else done.Set();
+            };
+            CloudManager.SearchCallback += callback;
+            next();
+            done.Wait(10000);
+            CloudManager.SearchCallback -= callback;
+            return string.Join("|", pages);
+        }
+
+        /// <summary>
+        /// Runs a transfer job, calling stop at its first progress; returns what the job returned, the last progress and the
+        /// files CloudFinish reported ("name:status")
+        /// </summary>
+        private static string Transfer(Func<bool> job, Action stop = null)
+        {
+            double progress = 0;
+            var finished = new List<string>();
+            Action<ProgressEventhandler> onProgress = p => { progress = p.Progress; stop?.Invoke(); stop = null; };
+            Action<FinishEventhandler> onFinish = f => finished.AddRange((f.FileItemlist ?? new List<FileInformation> { f.FileItem }).Where(i => i != null).Select(i => i.FileName + ":" + i.LoadStatus));
+            CloudManager.CloudProgress += onProgress;
+            CloudManager.CloudFinish += onFinish;
+            bool result = job();
+            CloudManager.CloudProgress -= onProgress;
+            CloudManager.CloudFinish -= onFinish;
+            return Line(result, Math.Round(progress), string.Join(",", finished.OrderBy(f => f, StringComparer.Ordinal)));
+        }
+
+        [Fact]
+        public void Upload_AFileInChunksThroughAnUploadSession_AndAFolder()
+        {
+            var docs = user.Add("Docs");
+            string path = Path.Combine(local, "big.bin");
+            File.WriteAllBytes(path, Data(Chunk + 10));
+            int seen = onedrive.Value.Requests.Count;
+            Assert.Equal(Line(true, 100, "big.bin:True"), program.Run(new[] { cloud, path, docs.Id }, x => Transfer(() =>
+                CloudManager.Start(x[0], new FileInformation { FileName = "big.bin", FilePath = x[1], FileSize = new FileInfo(x[1]).Length }, x[2], OperaType.Upload, "up1"))));
+            Assert.Equal(File.ReadAllBytes(path), user.Find("Docs/big.bin").Bytes);
+            Assert.Equal(new[] { "POST 200 ", "PUT 202 bytes 0-3276799/3276810", "PUT 201 bytes 3276800-3276809/3276810" },
+                Since(seen).Select(r => r.Method + " " + r.Status + " " + r.Headers["Content-Range"]));
+
+            Directory.CreateDirectory(Path.Combine(local, "Album", "Sub"));
+            File.WriteAllText(Path.Combine(local, "Album", "a.txt"), "a");
+            File.WriteAllText(Path.Combine(local, "Album", "Sub", "b.txt"), "bb");
+            Assert.Equal(Line(true, 100, "a.txt:True,b.txt:True"), program.Run(new[] { cloud, Path.Combine(local, "Album"), docs.Id }, x => Transfer(() =>
+            {
+                CloudManager.UploadFolder(x[0], x[1], x[2], "up2");
+                return true;
+            })));
+            Assert.Equal("Docs/|Docs/Album/|Docs/Album/Sub/|Docs/Album/Sub/b.txt:2|Docs/Album/a.txt:1|Docs/big.bin:3276810", user.Tree());
+        }
+
+        [Fact]
+        public void Download_AFileInRanges_AndAFolder()
+        {
+            var big = user.Add("Docs/big.bin", Data(Chunk + 5));
+            user.Add("Docs/Sub/b.txt", Data(2));
+            int seen = onedrive.Value.Requests.Count;
+            Assert.Equal(Line(true, 100, "big.bin:True"), program.Run(new[] { cloud, big.Id, local }, x => Transfer(() =>
+                CloudManager.Start(x[0], new FileInformation { FileId = x[1], FileName = "big.bin", FileSize = Chunk + 5 }, x[2], OperaType.download, "down1"))));
+            Assert.Equal(big.Bytes, File.ReadAllBytes(Path.Combine(local, "big.bin")));
+            Assert.Equal(new[] { "bytes=0-3276799", "bytes=3276800-3276804" }, Since(seen).Select(r => r.Headers["Range"]));
+
+            Assert.Equal(Line(true, 100, "b.txt:True,big.bin:True"), program.Run(new[] { cloud, big.Parent.Id, Path.Combine(local, "out") }, x => Transfer(() =>
+            {
+                CloudManager.DownloadFolder(x[0], new FileInformation { FileId = x[1], FileName = "Docs", IsFolder = true }, x[2], "down2");
+                return true;
+            })));
+            Assert.Equal(big.Bytes, File.ReadAllBytes(Path.Combine(local, "out", "Docs", "big.bin")));
+            Assert.Equal(Data(2), File.ReadAllBytes(Path.Combine(local, "out", "Docs", "Sub", "b.txt")));
+        }
+
+        [Fact]
+        public void PauseAnUploadAndCancelADownload_StopAfterTheChunkInFlight()
+        {
+            var big = user.Add("big.bin", Data(2 * Chunk));
+            string path = Path.Combine(local, "up.bin");
+            File.WriteAllBytes(path, Data(2 * Chunk));
+            int seen = onedrive.Value.Requests.Count;
+            Assert.Equal(Line(false, 50, "up.bin:False"), program.Run(new[] { cloud, path }, x => Transfer(() =>
+                CloudManager.Start(x[0], new FileInformation { FileName = "up.bin", FilePath = x[1], FileSize = 2 * Chunk }, "root", OperaType.Upload, "up3"),
+                () => CloudManager.Pause(x[0], "up3", OperaType.Upload))));
+            Assert.Equal(new[] { 200, 202 }, Since(seen).Select(r => r.Status));
+            Assert.Null(user.Find("up.bin"));
+
+            seen = onedrive.Value.Requests.Count;
+            Assert.Equal(Line(false, 50, "big.bin:False"), program.Run(new[] { cloud, big.Id, local }, x => Transfer(() =>
+                CloudManager.Start(x[0], new FileInformation { FileId = x[1], FileName = "big.bin", FileSize = 2 * Chunk }, x[2], OperaType.download, "down3"),
+                () => CloudManager.Cancel(x[0], "down3", OperaType.Download))));
+            Assert.Single(Since(seen));
+        }
+
+        [Fact]
+        public void Thumbnails_AreFetchedFromTheSizesLink_NoneForOtherFiles()
+        {
+            var cat = user.Add("cat.jpg", Data(300));
+            var notes = user.Add("notes.txt", Data(1));
+            int seen = onedrive.Value.Requests.Count;
+            Assert.Equal(new[] { cat.Bytes, null }, program.Run(new[] { cloud, cat.Id, notes.Id }, x =>
+                new[] { CloudManager.GetThumbnails(x[0], x[1], ".jpg", ThumbnailSize.Medium), CloudManager.GetThumbnails(x[0], x[2], ".txt", ThumbnailSize.Medium) }));
+            Assert.Equal(new[] { "c128x128_Crop", "/thumbnails/" + cat.Id + "/c128x128_Crop", "c128x128_Crop" }, Since(seen).Select(r => r.Query["select"] ?? r.Path));
+        }
+
+        [Fact]
+        public void FolderJobs_CreateRenameMove_AndCopyAFolderThroughItsMonitor()
+        {
+            var docs = user.Add("Docs");
+            user.Add("Docs/a.txt", Data(1));
+            int seen = onedrive.Value.Requests.Count;
+            string[] ids = program.Run(new[] { cloud, docs.Id }, x =>
+            {
+                string made = CloudManager.CreateFolder(x[0], "root", "Work");
+                return new[]
+                {
+                    made, CloudManager.ReNameFile(x[0], made, "Projects", true),
+                    CloudManager.MoveFile(x[0], new FileInformation { FileId = x[1], FileName = "Docs", IsFolder = true }, made, true),
+                    CloudManager.CopyFile(x[0], new FileInformation { FileId = x[1], FileName = "Docs", IsFolder = true }, "root"),
+                };
+            });
+            Assert.Equal("Docs/|Docs/a.txt:1|Projects/|Projects/Docs/|Projects/Docs/a.txt:1", user.Tree());
+            Assert.Equal(new[] { user.Find("Projects").Id, user.Find("Projects").Id, docs.Id, user.Find("Docs").Id }, ids);
+            Assert.Equal(new[] { "POST 202", "GET 200" }, Since(seen).Where(r => r.Path.EndsWith("/copy") || r.Path.StartsWith("/v1.0/monitor/")).Select(r => r.Method + " " + r.Status));
+        }
+
+        [Fact]
+        public void Delete_OneFile_ThenAListReportingEachItem()
+        {
+            var a = user.Add("Docs/a.txt", Data(1));
+            var b = user.Add("Docs/b.txt", Data(1));
+            user.Add("Docs/c.txt", Data(1));
+            var sub = user.Add("Docs/Sub/d.txt", Data(1)).Parent;
+            Assert.Equal("True|Sub:True,b.txt:True", program.Run(new[] { cloud, a.Id, b.Id, sub.Id }, x =>
+            {
+                bool one = CloudManager.Delete(x[0], x[1]);
+                var deleted = new List<string>();
+                var done = new CountdownEvent(2);
+                Action<FileInformation> callback = f =>
+                {
+                    lock (deleted) deleted.Add(f.FileName + ":" + f.delStatus);
+                    done.Signal();
+                };
+                CloudManager.DeleteListEvent += callback;
+                CloudManager.Deletelist(x[0], new List<FileInformation> { new FileInformation { FileId = x[2], FileName = "b.txt" }, new FileInformation { FileId = x[3], FileName = "Sub", IsFolder = true } });
+                done.Wait(10000);
+                CloudManager.DeleteListEvent -= callback;
+                return Line(one, string.Join(",", deleted.OrderBy(d => d, StringComparer.Ordinal)));
+            }));
+            Assert.Equal("Docs/|Docs/c.txt:1", user.Tree());
+        }
+
+        [Fact]
+        public void Quota_GivesTheOwnersNameTheTotalAndTheBytesUsed()
+        {
+            user.Add("Docs/a.bin", Data(1000));
+            user.Add("b.txt", Data(1));
+            Assert.Equal(Line(user.Name, 5L << 30, 1001), program.Run(cloud, id =>
+            {
+                CloudManager.GetUserInfo(id);
+                var info = CloudManager.GetCloud(id).DriverInfo;
+                return Line(info.userDisplayName, info.quotaTotal, info.quotaUsed);
+            }));
+        }
+
+        [Fact]
+        public void ExpiredToken_IsAnswered401_ReportedThroughCloudExceptionAndTheSearchError()
+        {
+            user.Expired = true;
+            Assert.Equal(Line(true, cloud, "Unauthorized", true), program.Run(cloud, id =>
+            {
+                string raised = null;
+                bool failed = false;
+                Action<ExceptionEventHandler> onException = e => raised = Line(e.CloudId, e.ResponseCode, e.ResponseBody.Contains("\"InvalidAuthenticationToken\""));
+                Action<SearchEventHandler> onSearch = e => failed = e.IsError;
+                CloudManager.CloudException += onException;
+                CloudManager.SearchCallback += onSearch;
+                CloudManager.Search(new SearchCloudDrive { CloudId = id, SearchText = "root", Limit = 10 });
+                CloudManager.SearchCallback -= onSearch;
+                CloudManager.CloudException -= onException;
+                return Line(failed, raised);
+            }));
+        }
+    }
+}
