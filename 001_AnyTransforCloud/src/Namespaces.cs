@@ -39,4 +39,5 @@ namespace AnyTrans_for_Cloud.YouTube { }
 // Namespaces of the product's other assemblies that no part holds; imported here only.
 namespace AnyTransCloudAPI { }
 namespace CloudBase.PublicFunction { }
+namespace Google.ProtocolBuffers.DescriptorProtos { }
 namespace ProductCommon.Controller { }

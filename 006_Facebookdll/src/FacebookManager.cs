@@ -135,6 +135,29 @@ namespace Facebookdll
         }
 
         /// <summary>
+        /// 关键字搜索：名字含关键字的相簿，及说明含关键字的照片
+        /// </summary>
+        /// <param name="searchModel"></param>
+        public override void SearchText(SearchCloudDrive searchModel)
+        {
+            List<FileInformation> list = new List<FileInformation>();
+            foreach (FileInformation album in SearchforTraverse("root") ?? new List<FileInformation>())
+            {
+                if (album.FileName?.IndexOf(searchModel.SearchText, StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    list.Add(album);
+                }
+                HttpResponse response = new FacebookSearchFiles().SearchFileTraverse<string>(Cloud.CloudToken, album.FileId);
+                if (response?.ResponseCode == "OK")
+                {
+                    list.AddRange(SerializerHelper.DeserializeObject<SearchRoot>(response.ResponseBody).data?.Where(p => p.name?.IndexOf(searchModel.SearchText, StringComparison.OrdinalIgnoreCase) >= 0).Select(p => ToFile(p, album.FileId)) ?? new List<FileInformation>());
+                }
+            }
+            searchModel.IsNextPage = false;
+            OnSearchCallBack(new SearchEventHandler(CloudId, false, list, searchModel.SearchFolder, true));
+        }
+
+        /// <summary>
         /// 根据照片 ID 获取文件信息
         /// </summary>
         /// <param name="fileId"></param>
@@ -245,7 +268,7 @@ namespace Facebookdll
             bool result = false;
             try
             {
-                string url = string.IsNullOrEmpty(source.file_url) ? SearchInfo(source.FileId)?.file_url : source.file_url;
+                string url = !string.IsNullOrEmpty(source.file_url) ? source.file_url : source.ParentId == "facebook_videos" ? SearchforTraverse(source.ParentId)?.Find(f => f.FileId == source.FileId)?.file_url : SearchInfo(source.FileId)?.file_url;
                 Directory.CreateDirectory(targetPath);
                 LoadEntity loadEntity = new LoadEntity
                 {

@@ -84,12 +84,23 @@ namespace Instagramdll
         }
 
         /// <summary>
+        /// 列出文件夹（没有可列出的文件）
+        /// </summary>
+        /// <param name="searchCloud"></param>
+        public override void Search(CloudObject.Model.SearchCloudDrive searchCloud)
+        {
+            searchCloud.IsNextPage = false;
+            OnSearchCallBack(new EventHandler.SearchEventHandler(CloudId, false, null, searchCloud.SearchFolder, false));
+        }
+
+        /// <summary>
         /// 搜索所有字符匹配文件
         /// </summary>
         /// <param name="search_text"></param>
         public override void SearchText(CloudObject.Model.SearchCloudDrive search_text)
         {
-          
+            search_text.IsNextPage = false;
+            OnSearchCallBack(new EventHandler.SearchEventHandler(CloudId, false, null, search_text.SearchFolder, true));
         }
 
         /// <summary>

@@ -80,22 +80,36 @@ namespace GooglePhotodll
         /// <param name="searchModel"></param>
         public override void Search(SearchCloudDrive searchModel)
         {
+            Search(searchModel, false);
+        }
+
+        /// <summary>
+        /// キーワード検索（全アルバムの写真）
+        /// </summary>
+        /// <param name="searchModel"></param>
+        public override void SearchText(SearchCloudDrive searchModel)
+        {
+            Search(searchModel, true);
+        }
+
+        private void Search(SearchCloudDrive searchModel, bool text)
+        {
             if (string.IsNullOrEmpty(searchModel.SearchText))
             {
                 searchModel.IsNextPage = false;
-                OnSearchCallBack(new SearchEventHandler(CloudId, false, null, searchModel.SearchFolder, false) { IsError = true });
+                OnSearchCallBack(new SearchEventHandler(CloudId, false, null, searchModel.SearchFolder, text) { IsError = true });
                 return;
             }
             if (!searchModel.IsNextPage)
             {
-                OnSearchCallBack(new SearchEventHandler(CloudId, false, null, searchModel.SearchFolder, false));
+                OnSearchCallBack(new SearchEventHandler(CloudId, false, null, searchModel.SearchFolder, text));
                 return;
             }
             string start = string.IsNullOrEmpty(searchModel.NextLink) ? "1" : searchModel.NextLink;
-            Feed feed = SearchFeed(string.Format("{0}&start-index={1}&max-results={2}", ListUrl(searchModel.SearchText), start, searchModel.Limit));
+            Feed feed = SearchFeed(string.Format("{0}&start-index={1}&max-results={2}", text ? FEEDURL + "?alt=json&kind=photo&imgmax=d&q=" + Uri.EscapeDataString(searchModel.SearchText) : ListUrl(searchModel.SearchText), start, searchModel.Limit));
             if (feed == null)
             {
-                OnSearchCallBack(new SearchEventHandler(CloudId, searchModel.IsNextPage, null, searchModel.SearchFolder, false) { IsError = true });
+                OnSearchCallBack(new SearchEventHandler(CloudId, searchModel.IsNextPage, null, searchModel.SearchFolder, text) { IsError = true });
                 return;
             }
             int startIndex, itemsPerPage, totalResults;
@@ -104,7 +118,7 @@ namespace GooglePhotodll
             int.TryParse(feed.openSearch_totalResults?.totalResults, out totalResults);
             searchModel.NextLink = (startIndex + itemsPerPage).ToString();
             searchModel.IsNextPage = itemsPerPage > 0 && startIndex + itemsPerPage <= totalResults;
-            OnSearchCallBack(new SearchEventHandler(CloudId, searchModel.IsNextPage, ToFileList(feed, searchModel.SearchText), searchModel.SearchFolder, false));
+            OnSearchCallBack(new SearchEventHandler(CloudId, searchModel.IsNextPage, ToFileList(feed, text ? null : searchModel.SearchText), searchModel.SearchFolder, text));
         }
 
         /// <summary>
@@ -216,8 +230,8 @@ namespace GooglePhotodll
                     FileId = entry.gphoto_id?.id,
                     FileName = entry.title?.name,
                     IsFolder = isAlbum,
-                    ParentId = isAlbum ? "root" : folderId,
-                    data_album_id = isAlbum ? null : folderId,
+                    ParentId = isAlbum ? "root" : entry.gphoto_albumid?.parentid ?? folderId,
+                    data_album_id = isAlbum ? null : entry.gphoto_albumid?.parentid ?? folderId,
                     CreatedDateTime = entry.published?.createTime,
                     LastModifiedDateTime = entry.updated?.updateTime
                 };

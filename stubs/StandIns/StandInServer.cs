@@ -62,10 +62,15 @@ namespace StandIns
             probe.Start();
             Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
             probe.Stop();
-            listener.Prefixes.Add(Url);
+            listener.Prefixes.Add(Prefix);
             listener.Start();
             new Thread(Serve) { IsBackground = true, Name = GetType().Name }.Start();
         }
+
+        /// <summary>
+        /// The listener's prefix; a stand-in reached through a proxy that keeps the hosts' names listens for any host
+        /// </summary>
+        protected virtual string Prefix => Url;
 
         public void Dispose()
         {

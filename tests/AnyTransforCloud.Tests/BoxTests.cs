@@ -57,8 +57,10 @@ namespace AnyTransforCloud.Tests
 
         private static string LocalFolder() => Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "box-" + Guid.NewGuid().ToString("N"))).FullName;
 
-        private static string Tree(BoxItem folder, string path = "") =>
-            string.Join(",", folder.Items.Select(i => path + i.Name + (i.IsFolder ? "/" + (i.Items.Count > 0 ? "," + Tree(i, path + i.Name + "/") : "") : "")));
+        private static IEnumerable<string> Paths(BoxItem folder, string path) =>
+            folder.Items.SelectMany(i => i.IsFolder ? Paths(i, path + i.Name + "/").Prepend(path + i.Name + "/") : new[] { path + i.Name });
+
+        private string Tree() => string.Join(",", Paths(root, "").OrderBy(p => p, StringComparer.Ordinal));
 
         /// <summary>
         /// A transfer in the program's domain, with what its events told: result | highest progress | each finish (file:status)
@@ -186,7 +188,7 @@ namespace AnyTransforCloud.Tests
                 string task = Guid.NewGuid().ToString();
                 return Transfer(task, () => { CloudManager.UploadFolder(a[0], a[1], "root", task); return false; });
             }));
-            Assert.Equal("Album/,Album/Sub/,Album/Sub/b.txt,Album/a.txt", string.Join(",", Tree(root).Split(',').OrderBy(p => p, StringComparer.Ordinal)));
+            Assert.Equal("Album/,Album/Sub/,Album/Sub/b.txt,Album/a.txt", Tree());
             Assert.Equal(Bytes(6), root["Album"]["Sub"]["b.txt"].Content);
         }
 
@@ -274,11 +276,10 @@ namespace AnyTransforCloud.Tests
             });
             BoxItem reports = root["Reports 2024"];
             Assert.Equal(new[] { reports.Id, reports.Id, plan.Id, archive["Reports 2024"].Id }, ids);
-            Assert.Equal("plan.txt", reports.Items.Single().Name);
-            Assert.Equal("Archive/,Archive/Reports 2024/,Archive/Reports 2024/plan.txt,Reports 2024/,Reports 2024/plan.txt", Tree(root));
+            Assert.Equal("Archive/,Archive/Reports 2024/,Archive/Reports 2024/plan.txt,Reports 2024/,Reports 2024/plan.txt", Tree());
 
             Assert.True(program.Run(new[] { drive.Id, reports.Id }, a => CloudManager.Delete(a[0], a[1], true)));
-            Assert.Equal("Archive/,Archive/Reports 2024/,Archive/Reports 2024/plan.txt", Tree(root));
+            Assert.Equal("Archive/,Archive/Reports 2024/,Archive/Reports 2024/plan.txt", Tree());
         }
 
         [Fact]

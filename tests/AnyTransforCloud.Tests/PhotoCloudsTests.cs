@@ -64,9 +64,9 @@ namespace AnyTransforCloud.Tests
             };
             CloudManager.SearchCallback += callback;
             next();
-            done.Wait(10000);
+            bool answered = done.Wait(10000);
             CloudManager.SearchCallback -= callback;
-            return string.Join("|", pages);
+            return answered ? string.Join("|", pages) : "no answer";
         }
 
         /// <summary>
@@ -202,11 +202,11 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void Instagram_UserInfo_KeywordSearchFindsNothing()
+        public void Instagram_UserInfo_BrowsingAndKeywordSearchAnswerNoFiles()
         {
             Drive drive = Sign("instagram");
             instagram.Value.AddUser(drive.Token, "ann.lee");
-            Assert.Equal(Line("ann.lee", "", ""), program.Run(drive.Id, Info));
+            Assert.Equal(Line("ann.lee", "", "error False"), program.Run(drive.Id, Info));
             Assert.Equal("", program.Run(new[] { drive.Id, "beach", "keyword" }, Pages));
         }
 

@@ -74,7 +74,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                                 {
                                     _transferData.CloudIcon = CloudDataHelp.CreatCloudIcon(_transferData.CloudType, CloudIConSize.size_40);
                                     _transferData.TransferID = Guid.NewGuid().ToString();
-                                    _transferData.TransferEnumType = ListViewSourceTypeEnum.downloadComplete;
+                                    _transferData.TransferEnumType = ListViewSourceTypeEnum.TransferIng;
                                     _transferData.TransferType = TransferTypeEnum.Download;
                                     _transferData.TransferTotalSize = _transferData.FileSize;
                                     _transferData.TargetToPCPath = ExportFolder;
@@ -96,6 +96,10 @@ namespace AnyTrans_for_Cloud.TransferManager
                                 }));
                     }
                     ProgramCaches.getInstence().MainCloudView?.MainTopControl?.OpenTransferTips(ListViewSourceTypeEnum.downloadComplete, cloudTransferM.DownLoadDataList.Count);
+                    CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
+                    CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
+                    CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
+                    CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
                     CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
                     CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
                     foreach (var item in exportItems)
@@ -204,6 +208,10 @@ namespace AnyTrans_for_Cloud.TransferManager
                             });
                             cloudTransferM.DownLoadDataList.Add(_transferData);
                         }));
+                CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
+                CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
+                CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
+                CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
                 CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
                 CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
                 CancellationTokenSource cts = new CancellationTokenSource();
@@ -247,7 +255,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             {
                 transferItem_.IsCompelete = false;
                 transferItem_.TransferingTextTips = LanguageResManager.GetResourceValue("TransferControl_TransferingFailedTxt");
-                transferItem_.TransferEnumType = ListViewSourceTypeEnum.downloading;
+                transferItem_.TransferEnumType = ListViewSourceTypeEnum.TransferFailed;
             }
         }
 
@@ -550,7 +558,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             uploadFile.TransferTotalSize = historyItem.TransferTotalSize;
             uploadFile.CloudIdentifyId = historyItem.CloudIdentifyId;
             uploadFile.TransferID = Guid.NewGuid().ToString();
-            uploadFile.TransferEnumType = ListViewSourceTypeEnum.downloadComplete;
+            uploadFile.TransferEnumType = ListViewSourceTypeEnum.TransferIng;
             uploadFile.TransferType = TransferTypeEnum.Download;
             uploadFile.IsTransfering = true;
             uploadFile.FileName = historyItem.HistoryName;
@@ -558,7 +566,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             uploadFile.ParentID = historyItem.TargetFileId;
             if (uploadFile.IsFolder)
             {
-                uploadFile.FileType = FileTypeEnum.FOLDER;
+                uploadFile.FileType = FileTypeEnum.Folder;
             }
             else
             {
@@ -586,7 +594,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             failModel.CloudIdentifyId = folderEntity.CloudIdentifyId;
             failModel.TransferID = Guid.NewGuid().ToString();
             failModel.TransferType = TransferTypeEnum.Download;
-            failModel.TransferEnumType = ListViewSourceTypeEnum.downloading;
+            failModel.TransferEnumType = ListViewSourceTypeEnum.TransferFailed;
             failModel.TransferTotalSize = failModel.FileSize;
             failModel.TargetToPCPath = failedInfo.FilePath;
             failModel.IsTransfering = true;

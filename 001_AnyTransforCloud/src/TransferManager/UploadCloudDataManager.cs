@@ -62,7 +62,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                     CloudDetailEntityModel _transferData = CreateUIModelFromAddFile(item, currentFolder, cloudId);
                     if (_transferData != null)
                     {
-                        if (cloudType == CloudEnum.Apple)
+                        if (cloudType == CloudEnum.iCloud)
                         {
                             _transferData.BelongViewType = CloudUtilityViewModel.ViewEnum.iCloudDetailView;
                         }
@@ -109,7 +109,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                 });
                 //ICloud独立上传方式
                 iCloudClient icloudClient = null;
-                if (cloudType == CloudEnum.Apple)
+                if (cloudType == CloudEnum.iCloud)
                 {
                     icloudClient = ProgramCaches.getInstence().GetAppleiCloudClient(currentFolder.CloudIdentifyId);
                 }
@@ -147,7 +147,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                         });
 
                         item.StartTrasferTime = DateTime.Now;
-                        if (item.CloudType == CloudEnum.Apple)
+                        if (item.CloudType == CloudEnum.iCloud)
                         {
                             if (!item.IsFolder)
                             {
@@ -328,6 +328,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                                         {
                                             progressM.ParentEntityNode.ChildFileList.Add(fileEntity);
                                         }
+                                        RecordUploadHistory(fileEntity);
                                         CreateMessageSendToGA(fileEntity, EventAction.FolderUpload, obj.FileItemlist.Count, transferFileCount);
                                     });
                                 }
@@ -397,6 +398,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                                     {
                                         progressM.ParentEntityNode.ChildFileList.Add(fileEntity);
                                     }
+                                    RecordUploadHistory(fileEntity);
                                     CreateMessageSendToGA(fileEntity, EventAction.FileUpload, 1, 1);
                                 });
                             }
@@ -591,7 +593,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             }
             fileEntitiModel.CloudIdentifyId = cloudId;
             fileEntitiModel.TransferID = System.Guid.NewGuid().ToString();
-            fileEntitiModel.TransferEnumType = ListViewSourceTypeEnum.ListView_iCloudDetailValue;
+            fileEntitiModel.TransferEnumType = ListViewSourceTypeEnum.TransferIng;
             fileEntitiModel.TransferType = TransferTypeEnum.UploadType;
             fileEntitiModel.IsTransfering = true;
             if (!string.IsNullOrEmpty(fileName))
@@ -671,7 +673,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             failModel.CloudIdentifyId = folderEntity.CloudIdentifyId;
             failModel.CloudIcon = folderEntity.CloudIcon;
             failModel.TransferID = System.Guid.NewGuid().ToString();
-            failModel.TransferEnumType = ListViewSourceTypeEnum.ListView_DetailViewValue;
+            failModel.TransferEnumType = ListViewSourceTypeEnum.TransferFailed;
             failModel.TransferType = TransferTypeEnum.UploadType;
             failModel.TransferTotalSize = failModel.FileSize;
             failModel.TargetToPCPath = failedInfo.FilePath;
@@ -733,7 +735,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             if (transferData.ParentEntityNode != null)
             {
                 transferData.IsTransfering = true;
-                transferData.TransferEnumType = ListViewSourceTypeEnum.ListView_iCloudDetailValue;
+                transferData.TransferEnumType = ListViewSourceTypeEnum.TransferIng;
                 transferData.TransferingTextTips = string.Format(LanguageResManager.GetResourceValue("TransferControl_TransferingProgressTips"), 0);
                 ThreadPool.QueueUserWorkItem(new WaitCallback((d) => {
                     FileInformation transferFile = CreateUploadTransferModel(transferData);

@@ -342,7 +342,7 @@ namespace DropBoxdll.DropBoxOperation
                                 {
                                     speednum = loadsize1 / 1024 / time;
                                 }
-                                var progress = loadsize / (double)totalsize * 100;
+                                var progress = (loadsize + loadsize1) / (double)totalsize * 100;
                                 ProgressEvent(progress, totalsize, speednum, taskId);
                                 EntriesItem mode = SerializerHelper.DeserializeObject<EntriesItem>(uploadresult.ResponseBody);
                                 source.FileName = mode.name;

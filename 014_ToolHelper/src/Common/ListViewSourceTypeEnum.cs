@@ -17,18 +17,18 @@ namespace ToolHelper.Common
         uploading,
         downloading,
         downloadComplete,
-        TransferStart,
         TransferIng,
-        Transfering,
         TransferStop,
-        transferStop,
         TransferComplete,
         TransferFailed,
         TransforWaiting,
-        TransforPause,
         TransforRestart,
-        TransforFail,
         Syncing,
-        SyncComplete
+        SyncComplete,
+        TransferStart = TransferIng,
+        Transfering = TransferIng,
+        transferStop = TransferStop,
+        TransforPause = TransferStop,
+        TransforFail = TransferFailed
     }
 }

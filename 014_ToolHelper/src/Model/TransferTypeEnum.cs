@@ -8,7 +8,7 @@ namespace ToolHelper.Model
         None,
         UploaderType,
         DowloaderType,
-        UploadType,
-        Download
+        UploadType = UploaderType,
+        Download = DowloaderType
     }
 }

@@ -173,7 +173,7 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                     {
                         if (historyItem.IsFolder)
                         {
-                            historyItem.FileType = FileTypeEnum.folder;
+                            historyItem.FileType = FileTypeEnum.Folder;
                         }
                         else
                         {

@@ -1,4 +1,3 @@
-using AnyTrans_for_Cloud.MainWindow;
 using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.Utilities;

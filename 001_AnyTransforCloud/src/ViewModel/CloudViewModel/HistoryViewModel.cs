@@ -581,7 +581,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
             historyModel.FileExtension = FileNameTool.GetFileExtension(item.name);
             if (historyModel.IsFolder)
             {
-                historyModel.FileType = FileTypeEnum.File_Folder;
+                historyModel.FileType = FileTypeEnum.Folder;
             }
             else
             {

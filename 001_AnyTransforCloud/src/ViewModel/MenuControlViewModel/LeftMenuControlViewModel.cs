@@ -13,13 +13,14 @@ using AnyTrans_for_Cloud.Enumeration;
 using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Utilities;
 using AnyTrans_for_Cloud.View.CloudView;
+using AnyTrans_for_Cloud.View.CloudView.CloudUtilityControl;
 using AnyTrans_for_Cloud.View.LoginView;
 using AnyTrans_for_Cloud.View.MenuControl;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel;
+using AnyTrans_for_Cloud.ViewModel.RightSlideViewModel;
 using CloudManagerment;
 using CloudManagerment.Model;
-using Clouder;
 using ToolHelper.Common;
 using ToolHelper.DataBase;
 using ToolHelper.SysLog;
@@ -186,6 +187,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
                 }
                 SortMenuLists();
             });
+            SyncViewModel.GetInstance().LoadSyncTasks();
         }
 
         /// <summary>
@@ -334,8 +336,11 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
                     {
                         Application.Current?.Dispatcher.Invoke(() =>
                         {
-                            MyCloudList.Move(MyCloudList.IndexOf(cloud), 0);
-                            SortMenuLists();
+                            if (MyCloudList.IndexOf(cloud) > 0)
+                            {
+                                MyCloudList.Move(MyCloudList.IndexOf(cloud), 0);
+                                SortMenuLists();
+                            }
                         });
                     }
                 });

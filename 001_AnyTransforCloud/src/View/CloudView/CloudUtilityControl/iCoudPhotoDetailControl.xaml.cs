@@ -1,4 +1,5 @@
 using AnyTrans_for_Cloud.AttachBehavior;
+using SelectionHelper = AnyTrans_for_Cloud.AttachBehavior.SelectionHelper;
 using AnyTrans_for_Cloud.Controls;
 using AnyTrans_for_Cloud.Enumeration;
 using AnyTrans_for_Cloud.Interface;
@@ -7,7 +8,6 @@ using AnyTrans_for_Cloud.Logs;
 using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.Utilities;
-using AnyTrans_for_Cloud.View.CloudView.CloudDetailControl;
 using AnyTrans_for_Cloud.View.CloudView.CloudUtilityControl;
 using AnyTrans_for_Cloud.View.CloudView.OfflineFilesControl;
 using AnyTrans_for_Cloud.VirutalPanel;

@@ -44,6 +44,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         private static readonly ToolButtonEnum[] SingleButtons = { ToolButtonEnum.Preview, ToolButtonEnum.Rename, ToolButtonEnum.Share, ToolButtonEnum.ShowInfo };
 
         private ViewEnum viewType;
+        private bool isFavoriteShareMenu;
         private ObservableCollection<CloudDetailEntityModel> _cloudCurrentDetailList = new ObservableCollection<CloudDetailEntityModel>();
         private CloudDetailEntityModel _cloudParentNode;
         private CloudDetailEntityModel _selectedFileNode;
@@ -394,6 +395,14 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         }
 
         /// <summary>
+        /// Whether the drive can take part in a sync: any drive as source, any but pCloud as target
+        /// </summary>
+        public bool CheckIsSupportThisOperation(bool isSource)
+        {
+            return CloudParentNode != null && (isSource || CloudParentNode.CloudType != CloudEnum.pCloud);
+        }
+
+        /// <summary>
         /// Shows the list as list or tiles
         /// </summary>
         public void ChangeViewType(string showModel)
@@ -444,8 +453,13 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// </summary>
         protected void CreateToolBtnVarDifFile(ToolBtnShowEnum showType, bool isShowUpload = true)
         {
-            if (viewType == ViewEnum.ShareView || Application.Current == null)
+            if (Application.Current == null)
             {
+                return;
+            }
+            if (viewType == ViewEnum.ShareView)
+            {
+                CreateShareMenu(isFavoriteShareMenu, showType != ToolBtnShowEnum.Default);
                 return;
             }
             bool isSingle = showType == ToolBtnShowEnum.File || showType == ToolBtnShowEnum.Folder;
@@ -485,6 +499,15 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// </summary>
         protected void CreateShareMenu(bool isFavoriteShare)
         {
+            CreateShareMenu(isFavoriteShare, true);
+        }
+
+        /// <summary>
+        /// The share buttons; without a selection no cancel or unstar
+        /// </summary>
+        private void CreateShareMenu(bool isFavoriteShare, bool hasSelection)
+        {
+            isFavoriteShareMenu = isFavoriteShare;
             if (Application.Current == null)
             {
                 return;
@@ -492,7 +515,8 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             ToolButtonEnum[] types = isFavoriteShare
                 ? new[] { ToolButtonEnum.Refresh, ToolButtonEnum.CopyLink, ToolButtonEnum.UnCollectFavoriteShare }
                 : new[] { ToolButtonEnum.Refresh, ToolButtonEnum.Download, ToolButtonEnum.CopyLink, ToolButtonEnum.ModifyShare, ToolButtonEnum.Cancel };
-            List<ToolButtonModel> buttons = cachesToolBtnList.Where(b => types.Contains(b.ButtonType)).ToList();
+            List<ToolButtonModel> buttons = cachesToolBtnList.Where(b => types.Contains(b.ButtonType)
+                && (hasSelection || (b.ButtonType != ToolButtonEnum.Cancel && b.ButtonType != ToolButtonEnum.UnCollectFavoriteShare))).ToList();
             Application.Current.Dispatcher.Invoke(() =>
             {
                 ToolButtonList = new ObservableCollection<ToolButtonModel>(buttons);
