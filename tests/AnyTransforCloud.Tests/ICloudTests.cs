@@ -5,6 +5,8 @@ using System.Net;
 using AnyTrans_for_Cloud.iCloud;
 using AnyTrans_for_Cloud.iCloud.Model;
 using AnyTrans_for_Cloud.iCloud.Operation;
+using AnyTrans_for_Cloud.iCloud.Tools;
+using CloudObject;
 using StandIns;
 using ToolHelper.Serializa;
 using Xunit;
@@ -14,8 +16,8 @@ namespace AnyTransforCloud.Tests
 {
     /// <summary>
     /// The iCloud jobs through the program's iCloud client as its sign-in screen and iCloud Drive view call it, against the
-    /// iCloud stand-in. The program's classes that take CloudDetailEntityModel (delete, move, copy, the upload and download of
-    /// an entity) load WPF and cannot run under Mono.
+    /// iCloud stand-in. What takes a CloudDetailEntityModel (delete, move, copy, iCloudUploadFile's and iCloudDownloadFile's
+    /// entity jobs) or CloudTransferManager (the sync upload) loads WPF and cannot run under Mono.
     /// </summary>
     public class ICloudTests
     {
@@ -83,7 +85,7 @@ namespace AnyTransforCloud.Tests
             var client = new iCloudClient(twoFactor.AppleId, "pass");
             Assert.Equal(409, client.SecurityCheckLogin());
             Assert.Equal(-3, client.iCloudSecurityLogin(""));
-            Assert.Equal(-4, client.iCloudSecurityLogin("000000" == twoFactor.Code ? "111111" : "000000"));
+            Assert.Equal(-4, client.iCloudSecurityLogin("wrong"));
             Assert.Equal(0, client.iCloudSecurityLogin(twoFactor.Code));
             Assert.Equal(twoFactor.AppleId, client.LoginTwoResponse.dsInfoModel.appleId);
 
@@ -112,7 +114,8 @@ namespace AnyTransforCloud.Tests
             ICloudStandIn.Item docs = Apple.Add(account.Root, "Docs");
             Apple.Add(docs, "Old");
             Apple.Add(docs, "report.txt", new byte[] { 1, 2, 3 });
-            iCloudClient client = SignIn();
+            var client = new iCloudClient();
+            Assert.Equal(0, client.CookieCloudLogin(SignIn().cookie)); // the drive view's client, signed in from the saved cookie
             int errorCode = 0;
 
             iCloudDriveContent root = SerializerHelper.DeserializeObject<iCloudDriveContent>(client.GetiCloudDriveContent("/retrieveItemDetails", "", true, ref errorCode));
@@ -134,22 +137,54 @@ namespace AnyTransforCloud.Tests
             Assert.Equal(Apple.Find(account.Root, "Docs/New").Drivewsid, result.folders.Single().drivewsid);
         }
 
+        private static string LocalFolder() => Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "icloud", Guid.NewGuid().ToString("N"))).FullName;
+
         [Fact]
-        public void UploadAFile_AndGetItsDownloadLink()
+        public void UploadAFile()
         {
             ICloudStandIn.Item docs = Apple.Add(account.Root, "Docs");
-            string local = Path.Combine(Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "icloud", Guid.NewGuid().ToString("N"))).FullName, "up.txt");
+            string local = Path.Combine(LocalFolder(), "up.txt");
             byte[] bytes = Enumerable.Range(0, 100000).Select(i => (byte)i).ToArray();
             File.WriteAllBytes(local, bytes);
             iCloudClient client = SignIn();
 
+            // iCloudUploadFile's steps; its upload step goes through the entity (WPF), here UploadFilesToDrive as its sync upload calls it
             var prepare = client.iCloudDriverOperationManager(new iCloudOperationInfo { operateType = iCloudOperatType.UploadPrepare, operatename = "up.txt", operatefilesize = bytes.Length }) as DriveUploadPrepareModel;
             DriveUploadCompleteModel upload = iCloudUploadManager.UploadFilesToDrive(prepare.Url, local, client.CookieContainerData, "", "");
             var update = client.iCloudDriverOperationManager(new iCloudOperationInfo { operateType = iCloudOperatType.UploadUpdate, uploadresult = upload, documentid = prepare.Docid, parentid = docs.Docwsid, operatename = "up.txt" }) as DriveUploadFileResults;
 
             Assert.Equal(bytes, Apple.Find(account.Root, "Docs/up.txt").Bytes);
             Assert.Equal(bytes.Length, update.ResultsInfo[0].document.Size);
-            Assert.Equal(bytes, new WebClient().DownloadData(client.DownloadiCloudDrive(prepare.Docid, "com.apple.CloudDocs")));
+        }
+
+        [Fact]
+        public void UploadAFolder_MakesItsSubFoldersForItsFiles()
+        {
+            ICloudStandIn.Item docs = Apple.Add(account.Root, "Docs");
+            string local = Directory.CreateDirectory(Path.Combine(LocalFolder(), "Up", "Sub", "Deep")).FullName;
+            File.WriteAllBytes(Path.Combine(local, "x.txt"), new byte[7]);
+            iCloudClient client = SignIn();
+
+            // UploadFolderToiCloudDrive: the folder, then the walk that makes its sub-folders
+            var folder = client.iCloudDriverOperationManager(new iCloudOperationInfo { operateType = iCloudOperatType.CreateFolder, operatename = "Up", drivewsid = docs.Drivewsid }) as iCloudCreatFolderGetData;
+            DirectoryTempModel up = DirectoryUploadModel.GetDirectory(client, Path.GetDirectoryName(Path.GetDirectoryName(local)), folder.folders[0].drivewsid, folder.folders[0].docwsid);
+
+            Assert.Equal(Apple.Find(account.Root, "Docs/Up/Sub/Deep").Docwsid, up.childFile[0].childFile[0].childFile[0].parentDocwsId);
+            Assert.Equal(7, DirectoryUploadModel.currentDirecSize);
+        }
+
+        [Fact]
+        public void DownloadAFile()
+        {
+            byte[] bytes = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
+            ICloudStandIn.Item file = Apple.Add(Apple.Add(account.Root, "Docs"), "report.txt", bytes);
+            iCloudClient client = SignIn();
+
+            // as the sync walk names the file and its link, and CloudLocalSyncManager downloads it
+            var info = new FileInformation { FileName = "report", data_file_extension = "txt", FilePath = LocalFolder(), path = client.DownloadiCloudDrive(file.Docwsid, "com.apple.CloudDocs") };
+            Assert.True(new iCloudDownloadFile().DownloadSyncFileToPC(info, client.CookieContainerData));
+
+            Assert.Equal(bytes, File.ReadAllBytes(info.FilePath));
         }
     }
 }

@@ -6,8 +6,6 @@ using Xunit;
 
 namespace AnyTransforCloud.Tests
 {
-    // The program's Cloud.Protocol message files are compiled into this project (see its csproj): the program
-    // assembly itself loads WPF.
     public class ProtocolBuffersTests
     {
         // a sub-message whose field 1 ("Content-Type") NameValuePair keeps as an unknown field

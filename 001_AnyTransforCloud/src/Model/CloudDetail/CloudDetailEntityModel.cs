@@ -336,6 +336,11 @@ namespace AnyTrans_for_Cloud.Model.CloudDetail
             }
         }
 
+        /// <summary>
+        /// 显示名
+        /// </summary>
+        public string DisplayName => FileName;
+
         public string FileNameKey
         {
             get { return fileNameKey; }

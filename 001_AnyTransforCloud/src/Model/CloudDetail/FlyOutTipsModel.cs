@@ -155,7 +155,7 @@ namespace AnyTrans_for_Cloud.Model.CloudDetail
         /// Top弹出信息视图
         /// </summary>
         /// <param name="isOpen"></param>
-        public void TopTipsBorderVisual(bool isOpen, bool isDefaultClose = false)
+        public void TopTipsBorderVisual(bool isOpen = false, bool isDefaultClose = false)
         {
             if (isOpen)
             {

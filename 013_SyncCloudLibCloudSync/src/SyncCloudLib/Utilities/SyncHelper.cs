@@ -57,7 +57,7 @@ namespace SyncCloudLib.Utilities
                 }
                 else
                 {
-                    if (syncRepsoneData.code.ToString() == "422")
+                    if ((int)syncRepsoneData.code == 422)
                     {
                         syncRunningList= SerializerHelper.DeserializeObject<SubmitTaskErrorMode>(syncRepsoneData.body);
                     }

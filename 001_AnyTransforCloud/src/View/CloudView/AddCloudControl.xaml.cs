@@ -1,0 +1,36 @@
+using System.Windows;
+using System.Windows.Controls;
+using AnyTrans_for_Cloud.Model;
+using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
+
+namespace AnyTrans_for_Cloud.View.CloudView
+{
+    /// <summary>
+    /// The add-drive page: the account's drives and the services to add, by category; bound to AddControlViewModel
+    /// </summary>
+    public partial class AddCloudControl : UserControl
+    {
+        public AddCloudControl()
+        {
+            InitializeComponent();
+        }
+
+        private void Classify_Click(object sender, RoutedEventArgs e)
+        {
+            CloudClassifyMode classify = (sender as FrameworkElement)?.DataContext as CloudClassifyMode;
+            AddControlViewModel viewModel = DataContext as AddControlViewModel;
+            if (classify == null || viewModel == null)
+            {
+                return;
+            }
+            foreach (CloudClassifyMode item in viewModel.CloudClassifyList)
+            {
+                item.IsSelected = item == classify;
+            }
+            viewModel.SwitchClassifyCloud(classify);
+            bool isMyCloud = classify.CategoryEnum == CloudCategoryEnum.mycloud;
+            myCloudPanel.Visibility = isMyCloud ? Visibility.Visible : Visibility.Collapsed;
+            cloudPanel.Visibility = isMyCloud ? Visibility.Collapsed : Visibility.Visible;
+        }
+    }
+}
