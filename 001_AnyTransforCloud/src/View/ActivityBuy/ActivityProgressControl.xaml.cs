@@ -17,6 +17,11 @@ namespace AnyTrans_for_Cloud.View.ActivityBuy
             InitializeComponent();
         }
 
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            (DataContext as ActivityProgressViewModel)?.ReloadUserDetail();
+        }
+
         /// <summary>
         /// Opens the activity tasks window with the tasks of this panel
         /// </summary>

@@ -1,6 +1,8 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using AnyTrans_for_Cloud.Enumeration;
 using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.Utilities;
@@ -160,6 +162,11 @@ namespace AnyTrans_for_Cloud.View.CloudView
         private void CutCommand(object sender, ExecutedRoutedEventArgs e)
         {
             KeepCopyItems(HotKeyEnum.Cut);
+        }
+
+        private void PasteCommand(object sender, ExecutedRoutedEventArgs e)
+        {
+            ViewModel?.ToolButtonList.FirstOrDefault(b => b.ButtonType == ToolButtonEnum.Past)?.ClickCommand?.Execute(null);
         }
 
         private void KeepCopyItems(HotKeyEnum operate)

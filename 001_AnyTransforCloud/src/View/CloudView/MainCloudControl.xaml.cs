@@ -33,6 +33,10 @@ namespace AnyTrans_for_Cloud.View.CloudView
             {
                 isInitialized = true;
                 viewModel.InitControl();
+                if (CloudManager.UserRealInfo?.active == "true")
+                {
+                    viewModel.VisibilityActivateEmail = Visibility.Collapsed;
+                }
                 ProgramCaches.getInstence().MenuControlVM?.LoadUserHeadImage();
             }
         }
@@ -77,6 +81,7 @@ namespace AnyTrans_for_Cloud.View.CloudView
         public bool StartActivateAccount()
         {
             bool isSent = CloudManager.VerifyAccount();
+            RadioNotification.GetInstence().OnSendActivityAccountMail(isSent);
             string message = LanguageResManager.GetResourceValue(isSent ? "HomeView_CheckedMailBox" : "MainTopTips_operateFailedTips");
             Application.Current?.Dispatcher.Invoke(new Action(() =>
             {
@@ -107,6 +112,7 @@ namespace AnyTrans_for_Cloud.View.CloudView
                         {
                             viewModel.VisibilityActivateEmail = Visibility.Collapsed;
                         }
+                        RadioNotification.GetInstence().OnAccountActivitied();
                     }));
                 }
                 else

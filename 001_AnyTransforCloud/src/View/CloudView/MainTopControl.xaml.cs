@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using AnyTrans_for_Cloud.Utilities;
+using AnyTrans_for_Cloud.Utilities.Caches;
 using AnyTrans_for_Cloud.View.ChildWindow;
 using AnyTrans_for_Cloud.View.ChildWindow.AboutUpdateView;
 using AnyTrans_for_Cloud.View.ChildWindow.FeedBackView;
@@ -24,6 +25,8 @@ namespace AnyTrans_for_Cloud.View.CloudView
         {
             InitializeComponent();
             transferPanel.DataContext = SyncViewModel.GetInstance();
+            uploadList.ItemsSource = CloudTransferManager.getInstence().TransferDataList;
+            downloadList.ItemsSource = CloudTransferManager.getInstence().DownLoadDataList;
         }
 
         /// <summary>

@@ -180,7 +180,10 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             }
             Application.Current.Dispatcher.Invoke(() =>
             {
-                MyCloudList.Clear();
+                while (MyCloudList.Count > 0)
+                {
+                    MyCloudList.RemoveAt(MyCloudList.Count - 1);
+                }
                 foreach (MenuCloudDataMode cloud in clouds)
                 {
                     AddMenuCloud(cloud);
@@ -328,6 +331,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
                 mainViewModel.RightControl = new CloudDetailControl { DataContext = detailViewModel };
             }
             detailViewModel.LoadCloudData(detailViewModel.currentExpandedFolder);
+            detailViewModel.UpdateSelectAllState();
             if (cloud.CloudType != CloudEnum.iCloud)
             {
                 ThreadPool.QueueUserWorkItem(p =>
@@ -513,6 +517,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             caches.ShareDetailVM = null;
             caches.HistoryVM = null;
             caches.FavoriteVM = null;
+            caches.InviteFriendsVM = null;
             caches.MenuControlVM = null;
             CloudManager.Clouds.Clear();
             if (Application.Current == null)
