@@ -87,6 +87,73 @@ namespace AnyTrans_for_Cloud.View.ChildWindow.PreviewControl
             TextBlock block = new TextBlock();
             block.Text = LanguageResManager.GetResourceValue("NOData_Failed");
             TipsCotent.Content = block;
+            LoadPreviewItem((DataContext as AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel.PreviewViewModel.PreviewMainViewModel)?.PreviewItem);
+        }
+
+        /// <summary>
+        /// Shows the item: a picture through CloudImageHelp, Word/Excel downloaded to a temp folder into WordPreviewControl
+        /// </summary>
+        private void LoadPreviewItem(AnyTrans_for_Cloud.Model.CloudDetail.CloudDetailEntityModel item)
+        {
+            failedPanel.Visibility = Visibility.Collapsed;
+            var iClient = item?.CloudType == ToolHelper.Common.CloudEnum.iCloud ? ProgramCaches.getInstence().GetAppleiCloudClient(item.CloudIdentifyId) : null;
+            Action<bool> finish = ok => Dispatcher.BeginInvoke(new Action(() => { waitProgressRing.Visibility = Visibility.Collapsed; failedPanel.Visibility = ok ? Visibility.Collapsed : Visibility.Visible; LoadingControl.Visibility = ok ? Visibility.Collapsed : Visibility.Visible; }));
+            if (item?.FileType == ToolHelper.Common.FileTypeEnum.Image)
+            {
+                new System.Threading.Thread(() =>
+                {
+                    try
+                    {
+                        if (iClient != null) AnyTrans_for_Cloud.Utilities.Caches.CloudImageHelp.getInstence().GetAppleDriveDetailInfo(item, iClient, Clouder.ThumbnailSize.Large);
+                        else AnyTrans_for_Cloud.Utilities.Caches.CloudImageHelp.getInstence().GetFileDetailInfo(item, Clouder.ThumbnailSize.Large);
+                    }
+                    catch (Exception) { }
+                    Dispatcher.Invoke(new Action(() => previewControl.Content = new System.Windows.Controls.Image { Source = item.DetailIconImage ?? item.IconImage, Stretch = Stretch.Uniform }));
+                    finish((item.DetailIconImage ?? item.IconImage) != null);
+                }) { IsBackground = true }.Start();
+                return;
+            }
+            if (item == null || (item.FileType != ToolHelper.Common.FileTypeEnum.WORD && item.FileType != ToolHelper.Common.FileTypeEnum.DOCX && item.FileType != ToolHelper.Common.FileTypeEnum.XLS))
+            {
+                finish(false);
+                return;
+            }
+            var word = new WordPreviewControl();
+            word.LoadWordFinishEvent += finish.Invoke;
+            previewControl.Content = word;
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "AnyTransPreview", Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(folder);
+            Action<string> show = path => Dispatcher.BeginInvoke(new Action(() => word.LoadWordFile(path, item.FileType)));
+            if (iClient != null)
+            {
+                new System.Threading.Thread(() =>
+                {
+                    string path = System.IO.Path.Combine(folder, ToolHelper.FileNameTools.FileNameTool.GetValidFileName(item.FileName));
+                    try
+                    {
+                        string url = iClient.DownloadiCloudDrive(item.Docwsid, item.Zone);
+                        if (!string.IsNullOrEmpty(url) && new AnyTrans_for_Cloud.iCloud.Tools.iCloudDownloadFile().DownloadPreviewFileToPC("", url, item.FileSize, path, iClient)) { show(path); return; }
+                    }
+                    catch (Exception) { }
+                    finish(false);
+                }) { IsBackground = true }.Start();
+                return;
+            }
+            string taskId = Guid.NewGuid().ToString();
+            Action<CloudObject.EventHandler.FinishEventhandler> done = null;
+            done = obj =>
+            {
+                if (obj?.TaskId != taskId) return;
+                CloudManagerment.CloudManager.CloudFinish -= done;
+                if (obj.FileItem?.LoadStatus == true) show(obj.FileItem.FilePath); else finish(false);
+            };
+            CloudManagerment.CloudManager.CloudFinish += done;
+            var info = new CloudObject.FileInformation { FileName = ToolHelper.FileNameTools.FileNameTool.GetValidFileName(item.FileName), FileSize = item.FileSize, FilePath = item.TransferSourcePath, ParentId = item.ParentID, FileId = item.FileId, MimeType = item.FileMimeType };
+            if (!CloudManagerment.CloudManager.Start(item.CloudIdentifyId, info, folder, Clouder.OperaType.download, taskId))
+            {
+                CloudManagerment.CloudManager.CloudFinish -= done;
+                finish(false);
+            }
         }
 
         private void FullScreen_Checked(object sender,RoutedEventArgs e)
