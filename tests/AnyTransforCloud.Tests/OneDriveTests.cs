@@ -11,6 +11,7 @@ using CloudObject.Model;
 using StandIns;
 using Xunit;
 using static AnyTransforCloud.Tests.AccountServerTests;
+using static AnyTransforCloud.Tests.CloudJobs;
 
 namespace AnyTransforCloud.Tests
 {
@@ -43,8 +44,6 @@ namespace AnyTransforCloud.Tests
             local = Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "onedrive", Guid.NewGuid().ToString("N"))).FullName;
         }
 
-        private static byte[] Data(int size) => Enumerable.Range(0, size).Select(i => (byte)(i * 7 % 251)).ToArray();
-
         private IEnumerable<StandInRequest> Since(int seen) => onedrive.Value.Requests.Skip(seen);
 
         [Fact]
@@ -63,46 +62,6 @@ namespace AnyTransforCloud.Tests
                 var file = CloudManager.SearchInfo(x[0], x[1]);
                 return Line(file.FileName, file.FileId, file.ParentId);
             }));
-        }
-
-        /// <summary>
-        /// A folder's pages (Search), or with a third value a keyword's (SearchCloudText): each callback asks for the next
-        /// page while there is one
-        /// </summary>
-        private static string Pages(string[] x)
-        {
-            var pages = new List<string>();
-            var done = new ManualResetEventSlim();
-            var search = new SearchCloudDrive { CloudId = x[0], SearchText = x[1], Limit = 2 };
-            Action next = () => { if (x.Length > 2) CloudManager.SearchCloudText(search); else CloudManager.Search(search); };
-            Action<SearchEventHandler> callback = e =>
-            {
-                pages.Add(string.Join(",", e.FileList.Select(f => f.FileName + (f.IsFolder ? "/" : ""))));
-                if (e.IsNextPage && !e.IsError) next(); else done.Set();
-            };
-            CloudManager.SearchCallback += callback;
-            next();
-            done.Wait(10000);
-            CloudManager.SearchCallback -= callback;
-            return string.Join("|", pages);
-        }
-
-        /// <summary>
-        /// Runs a transfer job, calling stop at its first progress; returns what the job returned, the last progress and the
-        /// files CloudFinish reported ("name:status")
-        /// </summary>
-        private static string Transfer(Func<bool> job, Action stop = null)
-        {
-            double progress = 0;
-            var finished = new List<string>();
-            Action<ProgressEventhandler> onProgress = p => { progress = p.Progress; stop?.Invoke(); stop = null; };
-            Action<FinishEventhandler> onFinish = f => finished.AddRange((f.FileItemlist ?? new List<FileInformation> { f.FileItem }).Where(i => i != null).Select(i => i.FileName + ":" + i.LoadStatus));
-            CloudManager.CloudProgress += onProgress;
-            CloudManager.CloudFinish += onFinish;
-            bool result = job();
-            CloudManager.CloudProgress -= onProgress;
-            CloudManager.CloudFinish -= onFinish;
-            return Line(result, Math.Round(progress), string.Join(",", finished.OrderBy(f => f, StringComparer.Ordinal)));
         }
 
         [Fact]

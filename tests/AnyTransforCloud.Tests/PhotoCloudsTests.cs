@@ -11,6 +11,7 @@ using CloudObject.Model;
 using StandIns;
 using Xunit;
 using static AnyTransforCloud.Tests.AccountServerTests;
+using static AnyTransforCloud.Tests.CloudJobs;
 
 namespace AnyTransforCloud.Tests
 {
@@ -44,8 +45,6 @@ namespace AnyTransforCloud.Tests
         });
 
         private Drive Sign(string service) => program.Server[program.SignUp(service)].Drives[0];
-
-        private static byte[] Data(int size) => Enumerable.Range(0, size).Select(i => (byte)(i * 7 % 251)).ToArray();
 
         /// <summary>
         /// A folder's pages (Search, as CloudLocalSyncManager loads them), or with a third value a keyword's (SearchCloudText on
