@@ -3,19 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using AnyTrans_for_Cloud.Enumeration;
-using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.Utilities;
 using AnyTrans_for_Cloud.View.ChildWindow;
-using AnyTrans_for_Cloud.View.CustomControl;
 using AnyTrans_for_Cloud.ViewModel.MenuControlViewModel;
 using CloudManagerment;
 using CloudObject;
 using CloudObject.EventHandler;
 using CloudObject.Model;
 using ToolHelper.Common;
-using ToolHelper.SysLog;
 
 namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
 {
@@ -37,30 +33,10 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         }
 
         private readonly Dictionary<CloudDetailEntityModel, PendingSearch> searching = new Dictionary<CloudDetailEntityModel, PendingSearch>();
-        private readonly MenuCloudDataMode menuCloudData;
-        private bool isDeleting;
 
         public CloudDetailControlViewModel(MenuCloudDataMode cloudbase)
+            : base(cloudbase, null)
         {
-            menuCloudData = cloudbase;
-            CloudDetailEntityModel root = new CloudDetailEntityModel
-            {
-                IsRootNode = true,
-                IsFolder = true,
-                MenuIcon = cloudbase.CloudIcon?.ToString(),
-                CloudType = cloudbase.CloudType,
-                FileName = cloudbase.CloudDisplayName,
-                CloudIdentifyId = cloudbase.CloudGuid
-            };
-            if (Application.Current != null)
-            {
-                Application.Current.Dispatcher.Invoke(() => root.IconImage32 = CloudDataHelp.CreatCloudIcon(root.CloudType, CloudIConSize.size_40));
-            }
-            root.CommandOpenMenu = new RelayCommand(p => GetNodeChildrenData(root));
-            CloudParentNode = root;
-            currentExpandedFolder = root;
-            InitNoDataControl();
-            BindingToolMenuButton();
             CloudManager.SearchCallback += CloudManager_SearchCallback;
         }
 
@@ -72,105 +48,19 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
 
         public override void InitNoDataControl()
         {
-            if (Application.Current == null)
-            {
-                return;
-            }
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                NoDataView = new NoDataControl(ListViewSourceTypeEnum.ListView_DetailViewValue, CloudParentNode?.CloudType ?? CloudEnum.UnKnown);
-                NoDataView.uploadFileBtn.Click += (s, e) => UploadFile(true);
-                NoDataView.uploadFolderBtn.Click += (s, e) => UploadFile(false);
-            });
+            InitUploadNoDataControl(ListViewSourceTypeEnum.ListView_DetailViewValue, CloudParentNode?.CloudType ?? CloudEnum.UnKnown);
         }
 
         public override void BindingToolMenuButton()
         {
-            CreateButtonItems(ViewEnum.DetailView);
-            foreach (ToolButtonModel item in cachesToolBtnList)
-            {
-                item.ClickCommand = new RelayCommand(p => OnClickCommand(item), p => !isRefresh && !isLoadingData);
-                item.SingleClickCommand = new RelayCommand(p => OnClickCommand(item, true), p => !isRefresh && !isLoadingData);
-            }
-            CreateToolBtnVarDifFile(ToolBtnShowEnum.Default);
-            RefreshCommand = new RelayCommand(p => Refresh());
-            DeleteCommand = new RelayCommand(p => Delete(false));
-        }
-
-        private void OnClickCommand(ToolButtonModel toolButton, bool isSingleCommand = false)
-        {
-            if (CloudDataHelp.CheckCloudIsLost())
-            {
-                LogMessager.WriteInfo("Cloud Lost, CloudDetailViewModel Click Stop.");
-                return;
-            }
-            switch (toolButton.ButtonType)
-            {
-                case ToolButtonEnum.UploadFile:
-                    UploadFile(true);
-                    break;
-                case ToolButtonEnum.UploadFolder:
-                    UploadFile(false);
-                    break;
-                case ToolButtonEnum.CreateFolder:
-                    CreateFolder();
-                    break;
-                case ToolButtonEnum.Copy:
-                case ToolButtonEnum.Cut:
-                    ProgramCaches.getInstence().HotkeyOperate = toolButton.ButtonType == ToolButtonEnum.Copy ? HotKeyEnum.Copy : HotKeyEnum.Cut;
-                    copyPastItems = isSingleCommand && SelectedFileNode != null ? new List<CloudDetailEntityModel> { SelectedFileNode } : GetSelectItems();
-                    ProgramCaches.getInstence().CopySourceDetailBaseVM = this;
-                    break;
-                case ToolButtonEnum.Past:
-                    PasteData();
-                    break;
-                case ToolButtonEnum.Delete:
-                    Delete(isSingleCommand);
-                    break;
-                case ToolButtonEnum.Download:
-                    DownLoadToPC(isSingleCommand);
-                    break;
-                case ToolButtonEnum.Preview:
-                    PreviewCommand(SelectedFileNode);
-                    break;
-                case ToolButtonEnum.Move:
-                    MoveData();
-                    break;
-                case ToolButtonEnum.Rename:
-                    StartRename(SelectedFileNode);
-                    break;
-                case ToolButtonEnum.Share:
-                    MoreFunctionManager.ShareCloudData(SelectedFileNode);
-                    break;
-                case ToolButtonEnum.Collect:
-                    AddFavoriteData(isSingleCommand);
-                    break;
-                case ToolButtonEnum.Sync:
-                    TBSyncData(true);
-                    break;
-                case ToolButtonEnum.ShowInfo:
-                    ShowDetailInfo(this, false);
-                    break;
-                case ToolButtonEnum.Refresh:
-                    Refresh();
-                    break;
-            }
+            BindDriveToolButtons(ViewEnum.DetailView, "Cloud Lost, CloudDetailViewModel Click Stop.");
         }
 
         #region Load
 
         public override void RefreshData()
         {
-            new Thread(() =>
-            {
-                isRefresh = true;
-                isLoadingData = false;
-                currentExpandedFolder.IsDataLoaded = false;
-                currentExpandedFolder.IsLoadingData = false;
-                ModifyNodeModel = null;
-                LoadCloudData(currentExpandedFolder);
-            })
-            { Name = "RefreshThread", IsBackground = true }.Start();
+            RefreshOpenFolder(true);
         }
 
         /// <summary>
@@ -179,66 +69,14 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// </summary>
         public override void LoadCloudData(CloudDetailEntityModel currentEntityModel, bool isAnimation = true)
         {
-            if (!isAnimation && (currentEntityModel.IsDataLoaded || currentEntityModel.IsLoadingData))
+            if (!BeginLoadFolder(currentEntityModel, isAnimation))
             {
-                return;
-            }
-            currentEntityModel.IsLoadingData = true;
-            if (isAnimation)
-            {
-                isLoadingData = true;
-                if (Application.Current != null)
-                {
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        if (!currentEntityModel.IsDataLoaded)
-                        {
-                            ProgramCaches.getInstence().ControlLoadingView(true);
-                            currentEntityModel.ChildFileList.Clear();
-                            currentEntityModel.CouldMoveDataList.Clear();
-                        }
-                        CloudCurrentDetailList = currentEntityModel.ChildFileList;
-                        if (!isRefresh && !currentEntityModel.IsRootNode && !BackwardHistoryList.Contains(currentEntityModel))
-                        {
-                            currentEntityModel.CommandOpenMenu = new RelayCommand(p => GetNodeChildrenData(currentEntityModel));
-                            BackwardHistoryList.Add(currentEntityModel);
-                        }
-                    });
-                }
-                currentExpandedFolder = currentEntityModel;
-            }
-            else
-            {
-                currentEntityModel.isFromTreeView = true;
-            }
-            if (currentEntityModel.IsDataLoaded)
-            {
-                isLoadingData = false;
-                currentEntityModel.IsLoadingData = false;
-                StatisticsStatusBarData();
                 return;
             }
             new Thread(() =>
             {
                 bool isSucceed = SearchChildren(currentEntityModel);
-                currentEntityModel.IsDataLoaded = isSucceed;
-                currentEntityModel.IsLoadingData = false;
-                if (isAnimation)
-                {
-                    isLoadingData = false;
-                    ProgramCaches.getInstence().ControlLoadingView(false);
-                    if (!isSucceed && currentEntityModel.ChildFileList.Count == 0)
-                    {
-                        SetFailedNoData(true);
-                    }
-                    else
-                    {
-                        InitNoDataControl();
-                    }
-                    StatisticsStatusBarData();
-                    GetCurrentPanelThumbnail(currentEntityModel.ChildFileList.ToList());
-                }
-                isRefresh = false;
+                EndLoadFolder(currentEntityModel, isSucceed, isAnimation, true);
             })
             { Name = "LoadCloudDataThread", IsBackground = true }.Start();
         }
@@ -337,9 +175,9 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// <summary>
         /// Deletes the selected items (or the right-clicked one) after asking, and takes them off history and favorites
         /// </summary>
-        public void Delete(bool isSingleCommand)
+        protected override void DeleteSelected(bool isSingleCommand)
         {
-            if (isDeleting)
+            if (isDeletingItems)
             {
                 return;
             }
@@ -348,50 +186,28 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             {
                 return;
             }
-            isDeleting = true;
-            ChildWindowModel windowModel = new ChildWindowModel();
-            windowModel.WindowClosedEvent += result =>
+            ConfirmDelete(items, DeleteInDrive, RemoveFromHistoryAndFavorite);
+        }
+
+        /// <summary>
+        /// Deletes the items through CloudManager one by one, yielding the id of each one deleted
+        /// </summary>
+        private IEnumerable<string> DeleteInDrive(List<CloudDetailEntityModel> items)
+        {
+            foreach (CloudDetailEntityModel item in items)
             {
-                if (!result)
+                if (CloudManager.Delete(CloudParentNode.CloudIdentifyId, item.FileId, item.IsFolder))
                 {
-                    isDeleting = false;
-                    return;
+                    yield return item.FileId;
                 }
-                new Thread(() =>
-                {
-                    if (items.Any(m => m.IsTransfering))
-                    {
-                        ToolsHelperView.OpenConfirmWindow(null, ButtonTypeEnum.Ok, LanguageResManager.GetResourceValue("CWTitle_FileIsTransfering"), LanguageResManager.GetResourceValue("CWTip_FileIsTransfering"));
-                        isDeleting = false;
-                        return;
-                    }
-                    FlyOutTipsModel tipsModel = MainTipsManager.CreateTopTipsModel(FlyOutEnum.Delete, items.Count);
-                    tipsModel.TopTipsBorderVisual(true, false);
-                    List<string> removeItems = new List<string>();
-                    foreach (CloudDetailEntityModel item in items)
-                    {
-                        if (CloudManager.Delete(CloudParentNode.CloudIdentifyId, item.FileId, item.IsFolder))
-                        {
-                            removeItems.Add(item.FileId);
-                            tipsModel.AlertText = string.Format(LanguageResManager.GetResourceValue("deleteFileProgressTips"), removeItems.Count, items.Count);
-                            RemoveUIFileList(item.FileId);
-                        }
-                    }
-                    RemoveFromHistoryAndFavorite(removeItems);
-                    tipsModel.UpdateTopTipsModel(removeItems.Count > 0);
-                    tipsModel.TopTipsBorderVisual(false, false);
-                    isDeleting = false;
-                })
-                { Name = "DeleteThread", IsBackground = true }.Start();
-            };
-            ToolsHelperView.OpenConfirmWindow(windowModel, ButtonTypeEnum.YesNO, LanguageResManager.GetResourceValue("CWTitle_DeleteFile"), LanguageResManager.GetResourceValue("CWTip_DeleteFile"));
+            }
         }
 
         /// <summary>
         /// Pastes the copied or cut items into the open folder: in the same drive by the drive's own copy or move,
         /// from another drive through this machine (a cut deletes the source once copied)
         /// </summary>
-        private void PasteData()
+        protected override void PasteData()
         {
             DetailBaseViewModel source = ProgramCaches.getInstence().CopySourceDetailBaseVM;
             List<CloudDetailEntityModel> items = source?.copyPastItems;
@@ -447,7 +263,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// <summary>
         /// Moves the selected items to the folder chosen in the move window
         /// </summary>
-        private void MoveData()
+        protected override void MoveData()
         {
             List<CloudDetailEntityModel> items = GetSelectItems();
             if (items.Count == 0 || Application.Current == null)
@@ -494,7 +310,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// <summary>
         /// Adds a new folder at the top of the list, named by the user in its name box
         /// </summary>
-        private void CreateFolder()
+        protected override void CreateFolder()
         {
             if (Application.Current == null)
             {
@@ -503,16 +319,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             CloudDetailEntityModel parent = currentExpandedFolder;
             Application.Current.Dispatcher.Invoke(() =>
             {
-                CloudDetailEntityModel folder = new CloudDetailEntityModel
-                {
-                    IsFolder = true,
-                    IsCreateFolder = true,
-                    FileType = FileTypeEnum.Folder,
-                    FileName = LanguageResManager.GetResourceValue("DetailView_NewFolderName"),
-                    CloudIdentifyId = CloudParentNode.CloudIdentifyId,
-                    CloudType = CloudParentNode.CloudType,
-                    ParentEntityNode = parent
-                };
+                CloudDetailEntityModel folder = CreateNewFolderModel(parent, CloudParentNode.CloudType);
                 folder.GetFileIConCommon();
                 parent.ChildFileList.Insert(0, folder);
                 StartRename(folder);
@@ -522,7 +329,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// <summary>
         /// Opens an item's name box; its rename command renames it (or creates the new folder) in the drive
         /// </summary>
-        private void StartRename(CloudDetailEntityModel item)
+        protected override void StartRename(CloudDetailEntityModel item)
         {
             if (item == null)
             {

@@ -17,6 +17,7 @@ using AnyTrans_for_Cloud.Utilities.Caches;
 using AnyTrans_for_Cloud.View.ChildWindow;
 using AnyTrans_for_Cloud.View.CustomControl;
 using AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel;
+using AnyTrans_for_Cloud.ViewModel.MenuControlViewModel;
 using AnyTrans_for_Cloud.ViewModel.RightSlideViewModel;
 using CloudManagerment;
 using Clouder;
@@ -95,6 +96,16 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
 
         protected List<ToolButtonModel> cachesToolBtnList = new List<ToolButtonModel>();
 
+        /// <summary>
+        /// The drive of a drive's list, as the left menu gives it
+        /// </summary>
+        protected readonly MenuCloudDataMode menuCloudData;
+
+        /// <summary>
+        /// A drive list's delete is being asked or run
+        /// </summary>
+        protected bool isDeletingItems;
+
         protected DetailBaseViewModel()
         {
         }
@@ -102,6 +113,34 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         protected DetailBaseViewModel(iCloudAccountModel account)
         {
             icloudAccount = account;
+        }
+
+        /// <summary>
+        /// A drive's list (CloudDetailControlViewModel, iCLoudDriveDetailViewModel): its root folder from the left
+        /// menu's drive, its no-data view and its buttons
+        /// </summary>
+        protected DetailBaseViewModel(MenuCloudDataMode cloudbase, iCloudAccountModel account)
+            : this(account)
+        {
+            menuCloudData = cloudbase;
+            CloudDetailEntityModel root = new CloudDetailEntityModel
+            {
+                IsRootNode = true,
+                IsFolder = true,
+                MenuIcon = cloudbase.CloudIcon?.ToString(),
+                CloudType = cloudbase.CloudType,
+                FileName = cloudbase.CloudDisplayName,
+                CloudIdentifyId = cloudbase.CloudGuid
+            };
+            if (Application.Current != null)
+            {
+                Application.Current.Dispatcher.Invoke(() => root.IconImage32 = CloudDataHelp.CreatCloudIcon(root.CloudType, CloudIConSize.size_40));
+            }
+            root.CommandOpenMenu = new RelayCommand(p => GetNodeChildrenData(root));
+            CloudParentNode = root;
+            currentExpandedFolder = root;
+            InitNoDataControl();
+            BindingToolMenuButton();
         }
 
         #region Properties
@@ -749,6 +788,295 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             {
                 Application.Current.Dispatcher.Invoke(() => model.CloudIcon = CloudDataHelp.CreatCloudIcon(model.CloudType, CloudIConSize.size_40));
             }
+        }
+
+        #endregion
+
+        #region Drive lists
+
+        /// <summary>
+        /// The no-data view of a drive's list, whose buttons upload files or a folder
+        /// </summary>
+        protected void InitUploadNoDataControl(ListViewSourceTypeEnum sourceType, CloudEnum cloudType)
+        {
+            if (Application.Current == null)
+            {
+                return;
+            }
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                NoDataView = new NoDataControl(sourceType, cloudType);
+                NoDataView.uploadFileBtn.Click += (s, e) => UploadFile(true);
+                NoDataView.uploadFolderBtn.Click += (s, e) => UploadFile(false);
+            });
+        }
+
+        /// <summary>
+        /// Creates the buttons of a drive's list and their commands; lostCloudLog is logged when a click finds the
+        /// drive lost
+        /// </summary>
+        protected void BindDriveToolButtons(ViewEnum view, string lostCloudLog)
+        {
+            CreateButtonItems(view);
+            foreach (ToolButtonModel item in cachesToolBtnList)
+            {
+                item.ClickCommand = new RelayCommand(p => OnDriveClickCommand(item, false, lostCloudLog), p => !isRefresh && !isLoadingData);
+                item.SingleClickCommand = new RelayCommand(p => OnDriveClickCommand(item, true, lostCloudLog), p => !isRefresh && !isLoadingData);
+            }
+            CreateToolBtnVarDifFile(ToolBtnShowEnum.Default);
+            RefreshCommand = new RelayCommand(p => Refresh());
+            DeleteCommand = new RelayCommand(p => DeleteSelected(false));
+        }
+
+        private void OnDriveClickCommand(ToolButtonModel toolButton, bool isSingleCommand, string lostCloudLog)
+        {
+            if (CloudDataHelp.CheckCloudIsLost())
+            {
+                LogMessager.WriteInfo(lostCloudLog);
+                return;
+            }
+            switch (toolButton.ButtonType)
+            {
+                case ToolButtonEnum.UploadFile:
+                    UploadFile(true);
+                    break;
+                case ToolButtonEnum.UploadFolder:
+                    UploadFile(false);
+                    break;
+                case ToolButtonEnum.CreateFolder:
+                    CreateFolder();
+                    break;
+                case ToolButtonEnum.Copy:
+                case ToolButtonEnum.Cut:
+                    ProgramCaches.getInstence().HotkeyOperate = toolButton.ButtonType == ToolButtonEnum.Copy ? HotKeyEnum.Copy : HotKeyEnum.Cut;
+                    copyPastItems = isSingleCommand && SelectedFileNode != null ? new List<CloudDetailEntityModel> { SelectedFileNode } : GetSelectItems();
+                    ProgramCaches.getInstence().CopySourceDetailBaseVM = this;
+                    break;
+                case ToolButtonEnum.Past:
+                    PasteData();
+                    break;
+                case ToolButtonEnum.Delete:
+                    DeleteSelected(isSingleCommand);
+                    break;
+                case ToolButtonEnum.Download:
+                    DownLoadToPC(isSingleCommand);
+                    break;
+                case ToolButtonEnum.Preview:
+                    PreviewCommand(SelectedFileNode);
+                    break;
+                case ToolButtonEnum.Move:
+                    MoveData();
+                    break;
+                case ToolButtonEnum.Rename:
+                    StartRename(SelectedFileNode);
+                    break;
+                case ToolButtonEnum.Share:
+                    MoreFunctionManager.ShareCloudData(SelectedFileNode);
+                    break;
+                case ToolButtonEnum.Collect:
+                    AddFavoriteData(isSingleCommand);
+                    break;
+                case ToolButtonEnum.Sync:
+                    TBSyncData(true);
+                    break;
+                case ToolButtonEnum.ShowInfo:
+                    ShowDetailInfo(this, false);
+                    break;
+                case ToolButtonEnum.Refresh:
+                    Refresh();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// A drive list's new-folder button
+        /// </summary>
+        protected virtual void CreateFolder()
+        {
+        }
+
+        /// <summary>
+        /// A drive list's paste button
+        /// </summary>
+        protected virtual void PasteData()
+        {
+        }
+
+        /// <summary>
+        /// A drive list's delete button and key: the selected items, or the right-clicked one
+        /// </summary>
+        protected virtual void DeleteSelected(bool isSingleCommand)
+        {
+        }
+
+        /// <summary>
+        /// A drive list's move button
+        /// </summary>
+        protected virtual void MoveData()
+        {
+        }
+
+        /// <summary>
+        /// A drive list's rename button: opens the item's name box
+        /// </summary>
+        protected virtual void StartRename(CloudDetailEntityModel item)
+        {
+        }
+
+        /// <summary>
+        /// Lists the open folder of a drive's list again, on a thread; isEndRename also forgets the item being renamed
+        /// </summary>
+        protected void RefreshOpenFolder(bool isEndRename)
+        {
+            new Thread(() =>
+            {
+                isRefresh = true;
+                isLoadingData = false;
+                currentExpandedFolder.IsDataLoaded = false;
+                currentExpandedFolder.IsLoadingData = false;
+                if (isEndRename)
+                {
+                    ModifyNodeModel = null;
+                }
+                LoadCloudData(currentExpandedFolder);
+            })
+            { Name = "RefreshThread", IsBackground = true }.Start();
+        }
+
+        /// <summary>
+        /// Starts showing a folder of a drive's list (isAnimation false: loads it for a tree without changing the list
+        /// shown); true when its children still have to be listed from the drive
+        /// </summary>
+        protected bool BeginLoadFolder(CloudDetailEntityModel currentEntityModel, bool isAnimation)
+        {
+            if (!isAnimation && (currentEntityModel.IsDataLoaded || currentEntityModel.IsLoadingData))
+            {
+                return false;
+            }
+            currentEntityModel.IsLoadingData = true;
+            if (isAnimation)
+            {
+                isLoadingData = true;
+                if (Application.Current != null)
+                {
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        if (!currentEntityModel.IsDataLoaded)
+                        {
+                            ProgramCaches.getInstence().ControlLoadingView(true);
+                            currentEntityModel.ChildFileList.Clear();
+                            currentEntityModel.CouldMoveDataList.Clear();
+                        }
+                        CloudCurrentDetailList = currentEntityModel.ChildFileList;
+                        if (!isRefresh && !currentEntityModel.IsRootNode && !BackwardHistoryList.Contains(currentEntityModel))
+                        {
+                            currentEntityModel.CommandOpenMenu = new RelayCommand(p => GetNodeChildrenData(currentEntityModel));
+                            BackwardHistoryList.Add(currentEntityModel);
+                        }
+                    });
+                }
+                currentExpandedFolder = currentEntityModel;
+            }
+            else
+            {
+                currentEntityModel.isFromTreeView = true;
+            }
+            if (currentEntityModel.IsDataLoaded)
+            {
+                isLoadingData = false;
+                currentEntityModel.IsLoadingData = false;
+                StatisticsStatusBarData();
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Ends loading a folder of a drive's list, listed or not as isSucceed says; isAnimation also updates the list
+        /// shown (loading and no-data views, status bar and, with loadThumbnails, the thumbnails)
+        /// </summary>
+        protected void EndLoadFolder(CloudDetailEntityModel folder, bool isSucceed, bool isAnimation, bool loadThumbnails)
+        {
+            folder.IsDataLoaded = isSucceed;
+            folder.IsLoadingData = false;
+            if (isAnimation)
+            {
+                isLoadingData = false;
+                ProgramCaches.getInstence().ControlLoadingView(false);
+                if (!isSucceed && folder.ChildFileList.Count == 0)
+                {
+                    SetFailedNoData(true);
+                }
+                else
+                {
+                    InitNoDataControl();
+                }
+                StatisticsStatusBarData();
+                if (loadThumbnails)
+                {
+                    GetCurrentPanelThumbnail(folder.ChildFileList.ToList());
+                }
+            }
+            isRefresh = false;
+        }
+
+        /// <summary>
+        /// Asks whether to delete items of a drive's list, then deletes them on a thread: deleteInDrive deletes them
+        /// and yields the id of each one as it is deleted; removeDeleted takes the deleted ids off other lists
+        /// </summary>
+        protected void ConfirmDelete(List<CloudDetailEntityModel> items, Func<List<CloudDetailEntityModel>, IEnumerable<string>> deleteInDrive, Action<List<string>> removeDeleted)
+        {
+            isDeletingItems = true;
+            ChildWindowModel windowModel = new ChildWindowModel();
+            windowModel.WindowClosedEvent += result =>
+            {
+                if (!result)
+                {
+                    isDeletingItems = false;
+                    return;
+                }
+                new Thread(() =>
+                {
+                    if (items.Any(m => m.IsTransfering))
+                    {
+                        ToolsHelperView.OpenConfirmWindow(null, ButtonTypeEnum.Ok, LanguageResManager.GetResourceValue("CWTitle_FileIsTransfering"), LanguageResManager.GetResourceValue("CWTip_FileIsTransfering"));
+                        isDeletingItems = false;
+                        return;
+                    }
+                    FlyOutTipsModel tipsModel = MainTipsManager.CreateTopTipsModel(FlyOutEnum.Delete, items.Count);
+                    tipsModel.TopTipsBorderVisual(true, false);
+                    List<string> removeItems = new List<string>();
+                    foreach (string fileId in deleteInDrive(items))
+                    {
+                        removeItems.Add(fileId);
+                        tipsModel.AlertText = string.Format(LanguageResManager.GetResourceValue("deleteFileProgressTips"), removeItems.Count, items.Count);
+                        RemoveUIFileList(fileId);
+                    }
+                    removeDeleted(removeItems);
+                    tipsModel.UpdateTopTipsModel(removeItems.Count > 0);
+                    tipsModel.TopTipsBorderVisual(false, false);
+                    isDeletingItems = false;
+                })
+                { Name = "DeleteThread", IsBackground = true }.Start();
+            };
+            ToolsHelperView.OpenConfirmWindow(windowModel, ButtonTypeEnum.YesNO, LanguageResManager.GetResourceValue("CWTitle_DeleteFile"), LanguageResManager.GetResourceValue("CWTip_DeleteFile"));
+        }
+
+        /// <summary>
+        /// A new folder of a drive's list in parent, before the user names it
+        /// </summary>
+        protected CloudDetailEntityModel CreateNewFolderModel(CloudDetailEntityModel parent, CloudEnum cloudType)
+        {
+            return new CloudDetailEntityModel
+            {
+                IsFolder = true,
+                IsCreateFolder = true,
+                FileType = FileTypeEnum.Folder,
+                FileName = LanguageResManager.GetResourceValue("DetailView_NewFolderName"),
+                CloudIdentifyId = CloudParentNode.CloudIdentifyId,
+                CloudType = cloudType,
+                ParentEntityNode = parent
+            };
         }
 
         #endregion

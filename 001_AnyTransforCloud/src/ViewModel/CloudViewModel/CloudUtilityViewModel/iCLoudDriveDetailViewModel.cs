@@ -5,14 +5,11 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows;
-using AnyTrans_for_Cloud.Enumeration;
 using AnyTrans_for_Cloud.iCloud;
 using AnyTrans_for_Cloud.iCloud.Model;
 using AnyTrans_for_Cloud.iCloud.Operation;
-using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.Utilities;
-using AnyTrans_for_Cloud.View.CustomControl;
 using AnyTrans_for_Cloud.ViewModel.MenuControlViewModel;
 using CloudManagerment;
 using CloudObject;
@@ -20,7 +17,6 @@ using ToolHelper.Common;
 using ToolHelper.DataBase;
 using ToolHelper.FileNameTools;
 using ToolHelper.Serializa;
-using ToolHelper.SysLog;
 
 namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
 {
@@ -30,31 +26,9 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
     /// </summary>
     public class iCLoudDriveDetailViewModel : DetailBaseViewModel
     {
-        private readonly MenuCloudDataMode menuCloudData;
-        private bool isDeleting;
-
         public iCLoudDriveDetailViewModel(MenuCloudDataMode cloudbase)
-            : base(cloudbase.iCloudAccount)
+            : base(cloudbase, cloudbase.iCloudAccount)
         {
-            menuCloudData = cloudbase;
-            CloudDetailEntityModel root = new CloudDetailEntityModel
-            {
-                IsRootNode = true,
-                IsFolder = true,
-                MenuIcon = cloudbase.CloudIcon?.ToString(),
-                CloudType = cloudbase.CloudType,
-                FileName = cloudbase.CloudDisplayName,
-                CloudIdentifyId = cloudbase.CloudGuid
-            };
-            if (Application.Current != null)
-            {
-                Application.Current.Dispatcher.Invoke(() => root.IconImage32 = CloudDataHelp.CreatCloudIcon(root.CloudType, CloudIConSize.size_40));
-            }
-            root.CommandOpenMenu = new RelayCommand(p => GetNodeChildrenData(root));
-            CloudParentNode = root;
-            currentExpandedFolder = root;
-            InitNoDataControl();
-            BindingToolMenuButton();
         }
 
         private iCloudClient Client
@@ -64,89 +38,19 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
 
         public override void InitNoDataControl()
         {
-            if (Application.Current == null)
-            {
-                return;
-            }
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                NoDataView = new NoDataControl(ListViewSourceTypeEnum.ListView_iCloudDetailValue, CloudEnum.iCloud);
-                NoDataView.uploadFileBtn.Click += (s, e) => UploadFile(true);
-                NoDataView.uploadFolderBtn.Click += (s, e) => UploadFile(false);
-            });
+            InitUploadNoDataControl(ListViewSourceTypeEnum.ListView_iCloudDetailValue, CloudEnum.iCloud);
         }
 
         public override void BindingToolMenuButton()
         {
-            CreateButtonItems(ViewEnum.iCloudDetailView);
-            foreach (ToolButtonModel item in cachesToolBtnList)
-            {
-                item.ClickCommand = new RelayCommand(p => OnClickCommand(item), p => !isRefresh && !isLoadingData);
-                item.SingleClickCommand = new RelayCommand(p => OnClickCommand(item, true), p => !isRefresh && !isLoadingData);
-            }
-            CreateToolBtnVarDifFile(ToolBtnShowEnum.Default);
-            RefreshCommand = new RelayCommand(p => Refresh());
-            DeleteCommand = new RelayCommand(p => Delete(false));
-        }
-
-        private void OnClickCommand(ToolButtonModel toolButton, bool isSingleCommand = false)
-        {
-            if (CloudDataHelp.CheckCloudIsLost())
-            {
-                LogMessager.WriteInfo("Cloud Lost, iCloudDriveDetailViewModel Click Stop.");
-                return;
-            }
-            switch (toolButton.ButtonType)
-            {
-                case ToolButtonEnum.UploadFile:
-                    UploadFile(true);
-                    break;
-                case ToolButtonEnum.UploadFolder:
-                    UploadFile(false);
-                    break;
-                case ToolButtonEnum.CreateFolder:
-                    CreateFolder();
-                    break;
-                case ToolButtonEnum.Copy:
-                case ToolButtonEnum.Cut:
-                    ProgramCaches.getInstence().HotkeyOperate = toolButton.ButtonType == ToolButtonEnum.Copy ? HotKeyEnum.Copy : HotKeyEnum.Cut;
-                    copyPastItems = isSingleCommand && SelectedFileNode != null ? new List<CloudDetailEntityModel> { SelectedFileNode } : GetSelectItems();
-                    ProgramCaches.getInstence().CopySourceDetailBaseVM = this;
-                    break;
-                case ToolButtonEnum.Past:
-                    PasteData();
-                    break;
-                case ToolButtonEnum.Delete:
-                    Delete(isSingleCommand);
-                    break;
-                case ToolButtonEnum.Download:
-                    DownLoadToPC(isSingleCommand);
-                    break;
-                case ToolButtonEnum.Sync:
-                    TBSyncData(true);
-                    break;
-                case ToolButtonEnum.ShowInfo:
-                    ShowDetailInfo(this, false);
-                    break;
-                case ToolButtonEnum.Refresh:
-                    Refresh();
-                    break;
-            }
+            BindDriveToolButtons(ViewEnum.iCloudDetailView, "Cloud Lost, iCloudDriveDetailViewModel Click Stop.");
         }
 
         #region Load
 
         public override void RefreshData()
         {
-            new Thread(() =>
-            {
-                isRefresh = true;
-                isLoadingData = false;
-                currentExpandedFolder.IsDataLoaded = false;
-                currentExpandedFolder.IsLoadingData = false;
-                LoadCloudData(currentExpandedFolder);
-            })
-            { Name = "RefreshThread", IsBackground = true }.Start();
+            RefreshOpenFolder(false);
         }
 
         /// <summary>
@@ -155,43 +59,8 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// </summary>
         public override void LoadCloudData(CloudDetailEntityModel currentEntityModel, bool isAnimation = true)
         {
-            if (!isAnimation && (currentEntityModel.IsDataLoaded || currentEntityModel.IsLoadingData))
+            if (!BeginLoadFolder(currentEntityModel, isAnimation))
             {
-                return;
-            }
-            currentEntityModel.IsLoadingData = true;
-            if (isAnimation)
-            {
-                isLoadingData = true;
-                if (Application.Current != null)
-                {
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        if (!currentEntityModel.IsDataLoaded)
-                        {
-                            ProgramCaches.getInstence().ControlLoadingView(true);
-                            currentEntityModel.ChildFileList.Clear();
-                            currentEntityModel.CouldMoveDataList.Clear();
-                        }
-                        CloudCurrentDetailList = currentEntityModel.ChildFileList;
-                        if (!isRefresh && !currentEntityModel.IsRootNode && !BackwardHistoryList.Contains(currentEntityModel))
-                        {
-                            currentEntityModel.CommandOpenMenu = new RelayCommand(p => GetNodeChildrenData(currentEntityModel));
-                            BackwardHistoryList.Add(currentEntityModel);
-                        }
-                    });
-                }
-                currentExpandedFolder = currentEntityModel;
-            }
-            else
-            {
-                currentEntityModel.isFromTreeView = true;
-            }
-            if (currentEntityModel.IsDataLoaded)
-            {
-                isLoadingData = false;
-                currentEntityModel.IsLoadingData = false;
-                StatisticsStatusBarData();
                 return;
             }
             if (isAnimation)
@@ -207,23 +76,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         private void LoadChildren(CloudDetailEntityModel folder, bool isAnimation)
         {
             bool isSucceed = (Client != null || AutoLoginCloud()) && FillChildren(folder);
-            folder.IsDataLoaded = isSucceed;
-            folder.IsLoadingData = false;
-            if (isAnimation)
-            {
-                isLoadingData = false;
-                ProgramCaches.getInstence().ControlLoadingView(false);
-                if (!isSucceed && folder.ChildFileList.Count == 0)
-                {
-                    SetFailedNoData(true);
-                }
-                else
-                {
-                    InitNoDataControl();
-                }
-                StatisticsStatusBarData();
-            }
-            isRefresh = false;
+            EndLoadFolder(folder, isSucceed, isAnimation, false);
         }
 
         /// <summary>
@@ -367,57 +220,35 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// <summary>
         /// Moves the selected items (or the right-clicked one) to iCloud's trash after asking
         /// </summary>
-        public void Delete(bool isSingleCommand)
+        protected override void DeleteSelected(bool isSingleCommand)
         {
             List<CloudDetailEntityModel> items = isSingleCommand && SelectedFileNode != null ? new List<CloudDetailEntityModel> { SelectedFileNode } : GetSelectItems();
-            if (isDeleting || Client == null || items.Count == 0)
+            if (isDeletingItems || Client == null || items.Count == 0)
             {
                 return;
             }
-            isDeleting = true;
-            ChildWindowModel windowModel = new ChildWindowModel();
-            windowModel.WindowClosedEvent += result =>
+            ConfirmDelete(items, DeleteInDrive, removeItems => ProgramCaches.getInstence().HistoryVM?.FindHistoryToDelete(removeItems));
+        }
+
+        /// <summary>
+        /// Moves the items to iCloud's trash in one request, yielding the id of each one moved
+        /// </summary>
+        private IEnumerable<string> DeleteInDrive(List<CloudDetailEntityModel> items)
+        {
+            iCloudRenameGetItemsData deleteResult = Client.iCloudDriverOperationManager(new iCloudOperationInfo { operateType = iCloudOperatType.Delete, operateItems = items }) as iCloudRenameGetItemsData;
+            foreach (iCloudRenameGetData itemResult in deleteResult?.items ?? new List<iCloudRenameGetData>())
             {
-                if (!result)
+                if (string.Equals(itemResult.status, "ok", StringComparison.OrdinalIgnoreCase))
                 {
-                    isDeleting = false;
-                    return;
+                    yield return itemResult.drivewsid;
                 }
-                new Thread(() =>
-                {
-                    if (items.Any(m => m.IsTransfering))
-                    {
-                        ToolsHelperView.OpenConfirmWindow(null, ButtonTypeEnum.Ok, LanguageResManager.GetResourceValue("CWTitle_FileIsTransfering"), LanguageResManager.GetResourceValue("CWTip_FileIsTransfering"));
-                        isDeleting = false;
-                        return;
-                    }
-                    FlyOutTipsModel tipsModel = MainTipsManager.CreateTopTipsModel(FlyOutEnum.Delete, items.Count);
-                    tipsModel.TopTipsBorderVisual(true, false);
-                    List<string> removeItems = new List<string>();
-                    iCloudRenameGetItemsData deleteResult = Client.iCloudDriverOperationManager(new iCloudOperationInfo { operateType = iCloudOperatType.Delete, operateItems = items }) as iCloudRenameGetItemsData;
-                    foreach (iCloudRenameGetData itemResult in deleteResult?.items ?? new List<iCloudRenameGetData>())
-                    {
-                        if (string.Equals(itemResult.status, "ok", StringComparison.OrdinalIgnoreCase))
-                        {
-                            removeItems.Add(itemResult.drivewsid);
-                            tipsModel.AlertText = string.Format(LanguageResManager.GetResourceValue("deleteFileProgressTips"), removeItems.Count, items.Count);
-                            RemoveUIFileList(itemResult.drivewsid);
-                        }
-                    }
-                    ProgramCaches.getInstence().HistoryVM?.FindHistoryToDelete(removeItems);
-                    tipsModel.UpdateTopTipsModel(removeItems.Count > 0);
-                    tipsModel.TopTipsBorderVisual(false, false);
-                    isDeleting = false;
-                })
-                { Name = "DeleteThread", IsBackground = true }.Start();
-            };
-            ToolsHelperView.OpenConfirmWindow(windowModel, ButtonTypeEnum.YesNO, LanguageResManager.GetResourceValue("CWTitle_DeleteFile"), LanguageResManager.GetResourceValue("CWTip_DeleteFile"));
+            }
         }
 
         /// <summary>
         /// Pastes items copied or cut in this iCloud Drive into the open folder (a copy goes through this machine)
         /// </summary>
-        private void PasteData()
+        protected override void PasteData()
         {
             List<CloudDetailEntityModel> items = ProgramCaches.getInstence().CopySourceDetailBaseVM == this ? copyPastItems : null;
             if (items == null || items.Count == 0 || Client == null)
@@ -450,7 +281,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// <summary>
         /// Creates a folder in the open folder, named by the user in its name box
         /// </summary>
-        private void CreateFolder()
+        protected override void CreateFolder()
         {
             CloudDetailEntityModel parent = currentExpandedFolder;
             if (Client == null || Application.Current == null)
@@ -459,17 +290,8 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             }
             Application.Current.Dispatcher.Invoke(() =>
             {
-                CloudDetailEntityModel folder = new CloudDetailEntityModel
-                {
-                    IsFolder = true,
-                    IsCreateFolder = true,
-                    FileType = FileTypeEnum.Folder,
-                    FileName = LanguageResManager.GetResourceValue("DetailView_NewFolderName"),
-                    CloudIdentifyId = CloudParentNode.CloudIdentifyId,
-                    CloudType = CloudEnum.iCloud,
-                    ParentEntityNode = parent,
-                    IsModifyName = Visibility.Visible
-                };
+                CloudDetailEntityModel folder = CreateNewFolderModel(parent, CloudEnum.iCloud);
+                folder.IsModifyName = Visibility.Visible;
                 folder.ModifyName = folder.FileName;
                 folder.GetFileIConCommon();
                 ModifyNodeModel = folder;
