@@ -100,7 +100,7 @@ namespace StandIns
                 case "POST /2.0/files/{id}/copy": return Copy(item, Find(root, Id(json, "parent"), true), Str(json, "name"));
                 case "DELETE /2.0/folders/{id}":
                 case "DELETE /2.0/files/{id}": return Delete(item, r.Query["recursive"] == "true");
-                case "GET /2.0/files/{id}/content": return Download(item, r.Headers["Range"]);
+                case "GET /2.0/files/{id}/content": return Ranged(r, item.Content, Error(416, "requested_range_not_satisfiable", "The range is outside the file"));
                 case "GET /2.0/files/{id}/thumbnail": return Images.Any(e => item.Name.EndsWith(e, StringComparison.OrdinalIgnoreCase)) ? (200, item.Content) : NotFound();
             }
             return NotFound();
@@ -189,21 +189,6 @@ namespace StandIns
             }
             item.MoveTo(null);
             return (204, new byte[0]);
-        }
-
-        private static (int, object) Download(BoxItem item, string range)
-        {
-            Match m = Regex.Match(range ?? "", @"bytes=(\d+)-(\d*)");
-            if (!m.Success)
-            {
-                return (200, item.Content);
-            }
-            long from = long.Parse(m.Groups[1].Value), to = m.Groups[2].Value == "" ? item.Content.Length - 1 : Math.Min(long.Parse(m.Groups[2].Value), item.Content.Length - 1);
-            if (from > to)
-            {
-                return Error(416, "requested_range_not_satisfiable", "The range is outside the file");
-            }
-            return (206, new ArraySegment<byte>(item.Content, (int)from, (int)(to - from + 1)).ToArray());
         }
 
         /// <summary>

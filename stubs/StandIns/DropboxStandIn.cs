@@ -103,7 +103,7 @@ namespace StandIns
                     return (200, Obj("session_id", id));
                 case "/2/files/upload_session/append_v2":
                 case "/2/files/upload_session/finish": return Append(files, r, (Dictionary<string, object>)arg["cursor"], arg.TryGetValue("commit", out object commit) ? (Dictionary<string, object>)commit : null);
-                case "/2/files/download": return item == null ? Error(409, "path", "not_found") : item.Folder ? Error(409, "path", "not_file") : Range(item.Bytes, r.Headers["Range"]);
+                case "/2/files/download": return item == null ? Error(409, "path", "not_found") : item.Folder ? Error(409, "path", "not_file") : Ranged(r, item.Bytes, (206, new byte[0]));
                 case "/2/files/get_thumbnail": return item == null ? Error(409, "path", "not_found") : Thumbnail(item, Str(arg, "format"), Str(arg, "size"));
             }
             return (404, Obj("error_summary", "Unknown API function: " + r.Path));
@@ -195,17 +195,6 @@ namespace StandIns
                 target = path.Substring(0, dot) + " (" + n + ")" + path.Substring(dot);
             }
             return (200, Meta(Write(files, target, bytes)));
-        }
-
-        private static (int, object) Range(byte[] bytes, string range)
-        {
-            Match m = Regex.Match(range ?? "", @"bytes=(\d+)-(\d*)");
-            if (!m.Success)
-            {
-                return (200, bytes);
-            }
-            long from = long.Parse(m.Groups[1].Value), to = m.Groups[2].Value == "" ? bytes.Length - 1 : Math.Min(long.Parse(m.Groups[2].Value), bytes.Length - 1);
-            return (206, bytes.Skip((int)from).Take((int)Math.Max(0, to - from + 1)).ToArray());
         }
 
         /// <summary>

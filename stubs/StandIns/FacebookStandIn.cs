@@ -45,7 +45,7 @@ namespace StandIns
         {
             if (r.Path.StartsWith("/media/"))
             {
-                return items.TryGetValue(r.Path.Substring(7), out Item media) && media.Bytes != null ? Media.Ranged(r, media.Bytes) : Error(404, "Not found", "", 0);
+                return items.TryGetValue(r.Path.Substring(7), out Item media) && media.Bytes != null ? Ranged(r, media.Bytes, (416, new byte[0])) : Error(404, "Not found", "", 0);
             }
             if (!users.TryGetValue(r.Query["access_token"] ?? "", out User user) || user.Expired)
             {
@@ -139,28 +139,6 @@ namespace StandIns
                 }
                 return json;
             }
-        }
-    }
-
-    /// <summary>
-    /// Media files of the photo stand-ins: the bytes, or the range the Range header asks for
-    /// </summary>
-    internal static class Media
-    {
-        internal static (int, object) Ranged(StandInRequest r, byte[] bytes)
-        {
-            Match range = Regex.Match(r.Headers["Range"] ?? "", @"^bytes=(\d+)-(\d*)$");
-            if (!range.Success)
-            {
-                return (200, bytes);
-            }
-            int from = int.Parse(range.Groups[1].Value), to = Math.Min(range.Groups[2].Value == "" ? int.MaxValue : int.Parse(range.Groups[2].Value), bytes.Length - 1);
-            if (from > to)
-            {
-                return (416, new byte[0]);
-            }
-            r.AnswerHeaders["Content-Range"] = "bytes " + from + "-" + to + "/" + bytes.Length;
-            return (206, bytes.Skip(from).Take(to - from + 1).ToArray());
         }
     }
 }

@@ -148,18 +148,7 @@ namespace StandIns
             {
                 return Error(403, "fileNotDownloadable", "Only files with binary content can be downloaded.");
             }
-            Match range = Regex.Match(r.Headers["Range"] ?? "", @"^bytes=(\d+)-(\d*)$");
-            if (!range.Success)
-            {
-                return (200, file.Bytes);
-            }
-            long from = long.Parse(range.Groups[1].Value), to = Math.Min(range.Groups[2].Value == "" ? long.MaxValue : long.Parse(range.Groups[2].Value), file.Bytes.LongLength - 1);
-            if (from > to)
-            {
-                return Error(416, "requestedRangeNotSatisfiable", "Request range not satisfiable");
-            }
-            r.AnswerHeaders["Content-Range"] = "bytes " + from + "-" + to + "/" + file.Bytes.LongLength;
-            return (206, file.Bytes.Skip((int)from).Take((int)(to - from + 1)).ToArray());
+            return Ranged(r, file.Bytes, Error(416, "requestedRangeNotSatisfiable", "Request range not satisfiable"));
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace StandIns
             Match media = Regex.Match(r.Path, @"^/media/(\d+)(/s\d+)?$");
             if (media.Success)
             {
-                return items.TryGetValue(media.Groups[1].Value, out Item file) && file.Bytes != null ? Media.Ranged(r, file.Bytes) : Text(404, "Not found");
+                return items.TryGetValue(media.Groups[1].Value, out Item file) && file.Bytes != null ? Ranged(r, file.Bytes, (416, new byte[0])) : Text(404, "Not found");
             }
             if (!users.TryGetValue((r.Headers["Authorization"] ?? "").Replace("Bearer ", ""), out User user) || user.Expired)
             {

@@ -38,7 +38,7 @@ namespace StandIns
         {
             if (r.Path.StartsWith("/media/"))
             {
-                return media.TryGetValue(r.Path.Substring(7), out byte[] bytes) ? Media.Ranged(r, bytes) : (404, new byte[0]);
+                return media.TryGetValue(r.Path.Substring(7), out byte[] bytes) ? Ranged(r, bytes, (416, new byte[0])) : (404, new byte[0]);
             }
             if (!users.TryGetValue(r.Query["access_token"] ?? "", out User user))
             {

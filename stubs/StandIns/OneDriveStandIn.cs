@@ -65,7 +65,7 @@ namespace StandIns
                 case "GET item/search":
                     string q = m.Groups["q"].Value.Replace("''", "'");
                     return Page(user.Root.All.Skip(1).Where(i => i.Name.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0), r);
-                case "GET item/content": return Content(item, r);
+                case "GET item/content": return Ranged(r, item.Bytes, Error(416, "invalidRange", "The requested range is not satisfiable"));
                 case "GET item/thumbnails":
                     Match size = Regex.Match(r.Query["select"] ?? "", @"^c(\d+)x(\d+)_Crop$");
                     return (200, Obj("value", item.IsImage && size.Success ? new[] { Obj("id", "0", size.Value, Obj("height", int.Parse(size.Groups[2].Value),
@@ -171,25 +171,6 @@ namespace StandIns
                 page["@odata.nextLink"] = Graph + r.Path + "?$top=" + top + "&$skiptoken=" + (from + top);
             }
             return (200, page);
-        }
-
-        /// <summary>
-        /// The file's bytes, or the range the Range header asks for
-        /// </summary>
-        private static (int, object) Content(Item file, StandInRequest r)
-        {
-            Match range = Regex.Match(r.Headers["Range"] ?? "", @"^bytes=(\d+)-(\d*)$");
-            if (!range.Success)
-            {
-                return (200, file.Bytes);
-            }
-            long from = long.Parse(range.Groups[1].Value), to = Math.Min(range.Groups[2].Value == "" ? long.MaxValue : long.Parse(range.Groups[2].Value), file.Bytes.LongLength - 1);
-            if (from > to)
-            {
-                return Error(416, "invalidRange", "The requested range is not satisfiable");
-            }
-            r.AnswerHeaders["Content-Range"] = "bytes " + from + "-" + to + "/" + file.Bytes.LongLength;
-            return (206, file.Bytes.Skip((int)from).Take((int)(to - from + 1)).ToArray());
         }
 
         private static (int, object) Error(int status, string code, string message)

@@ -53,7 +53,7 @@ namespace StandIns
         {
             if (r.Path.StartsWith("/dl/"))
             {
-                return links.TryGetValue(r.Path.Split('/')[2], out Item link) ? Download(link.Bytes, r) : (404, Obj("message", "Link expired."));
+                return links.TryGetValue(r.Path.Split('/')[2], out Item link) ? Ranged(r, link.Bytes, (206, new byte[0])) : (404, Obj("message", "Link expired."));
             }
             string bearer = Regex.Replace(r.Headers["Authorization"] ?? "", "^bearer ", "", RegexOptions.IgnoreCase);
             if (!tokens.TryGetValue(bearer, out Account a))
@@ -202,18 +202,6 @@ namespace StandIns
                 meta["contents"] = item.Children.Where(c => depth == 2 || c.IsFolder).Select(c => Meta(c, 0)).ToList();
             }
             return meta;
-        }
-
-        private static (int, object) Download(byte[] bytes, StandInRequest r)
-        {
-            Match m = Regex.Match(r.Headers["Range"] ?? "", @"bytes=(\d+)-(\d*)");
-            if (!m.Success)
-            {
-                return (200, bytes);
-            }
-            long from = long.Parse(m.Groups[1].Value), to = m.Groups[2].Value == "" ? bytes.LongLength - 1 : Math.Min(long.Parse(m.Groups[2].Value), bytes.LongLength - 1);
-            r.AnswerHeaders["Content-Range"] = "bytes " + from + "-" + to + "/" + bytes.LongLength;
-            return (206, bytes.Skip((int)from).Take((int)(to - from + 1)).ToArray());
         }
 
         private static byte[] Thumbnail(byte[] bytes, string[] size)

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web.Script.Serialization;
 
@@ -90,6 +91,26 @@ namespace StandIns
                 result[(string)pairs[i]] = pairs[i + 1];
             }
             return result;
+        }
+
+        /// <summary>
+        /// A file's bytes (200), or the range its Range header asks for (206, with Content-Range); unsatisfiable is the
+        /// answer to a range that starts past the end
+        /// </summary>
+        protected static (int, object) Ranged(StandInRequest r, byte[] bytes, (int, object) unsatisfiable)
+        {
+            Match range = Regex.Match(r.Headers["Range"] ?? "", @"^bytes=(\d+)-(\d*)$");
+            if (!range.Success)
+            {
+                return (200, bytes);
+            }
+            long from = long.Parse(range.Groups[1].Value), to = Math.Min(range.Groups[2].Value == "" ? long.MaxValue : long.Parse(range.Groups[2].Value), bytes.LongLength - 1);
+            if (from > to)
+            {
+                return unsatisfiable;
+            }
+            r.AnswerHeaders["Content-Range"] = "bytes " + from + "-" + to + "/" + bytes.LongLength;
+            return (206, bytes.Skip((int)from).Take((int)(to - from + 1)).ToArray());
         }
 
         protected static string Str(Dictionary<string, object> json, string key)
