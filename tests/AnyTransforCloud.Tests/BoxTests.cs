@@ -290,18 +290,7 @@ namespace AnyTransforCloud.Tests
             Assert.Equal("Old:True,a.txt:True,b.txt:True", program.Run(list.Select(i => Line(i.Id, i.Name, i.IsFolder)).Prepend(drive.Id).ToArray(), a =>
             {
                 var files = a.Skip(1).Select(f => f.Split('|')).Select(f => new FileInformation { FileId = f[0], FileName = f[1], IsFolder = f[2] == "True" }).ToList();
-                var reported = new List<string>();
-                var done = new CountdownEvent(files.Count);
-                Action<FileInformation> callback = f =>
-                {
-                    lock (reported) reported.Add(f.FileName + ":" + f.delStatus);
-                    done.Signal();
-                };
-                CloudManager.DeleteListEvent += callback;
-                CloudManager.Deletelist(a[0], files);
-                done.Wait(10000);
-                CloudManager.DeleteListEvent -= callback;
-                return string.Join(",", reported.OrderBy(r => r, StringComparer.Ordinal));
+                return CloudJobs.DeleteList(a[0], files);
             }));
             Assert.Empty(root.Items);
         }
@@ -310,12 +299,7 @@ namespace AnyTransforCloud.Tests
         public void Quota_IsTheUsersSpaceAndWhatItsFilesTake()
         {
             box.Add(box.Add(root, "Docs"), "a.bin", Bytes(1500));
-            Assert.Equal(Line(drive.Email.Split('@')[0], BoxStandIn.SpaceAmount, 1500), program.Run(drive.Id, d =>
-            {
-                CloudManager.GetUserInfo(d);
-                DriverInformation info = CloudManager.GetCloud(d).DriverInfo;
-                return Line(info.userDisplayName, info.quotaTotal, info.quotaUsed);
-            }));
+            Assert.Equal(Line(drive.Email.Split('@')[0], BoxStandIn.SpaceAmount, 1500), program.Run(drive.Id, CloudJobs.Quota));
         }
 
         [Fact]

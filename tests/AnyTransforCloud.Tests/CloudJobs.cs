@@ -56,5 +56,35 @@ namespace AnyTransforCloud.Tests
             CloudManager.CloudFinish -= onFinish;
             return Line(result, Math.Round(progress), string.Join(",", finished.OrderBy(f => f, StringComparer.Ordinal)));
         }
+
+        /// <summary>
+        /// Deletes a list as the list views do (Deletelist, each item reported through DeleteListEvent); returns the
+        /// reports ("name:status") in order
+        /// </summary>
+        internal static string DeleteList(string cloudId, List<FileInformation> files, string separator = ",")
+        {
+            var deleted = new List<string>();
+            var done = new CountdownEvent(files.Count);
+            Action<FileInformation> callback = f =>
+            {
+                lock (deleted) deleted.Add(f.FileName + ":" + f.delStatus);
+                done.Signal();
+            };
+            CloudManager.DeleteListEvent += callback;
+            CloudManager.Deletelist(cloudId, files);
+            done.Wait(10000);
+            CloudManager.DeleteListEvent -= callback;
+            return string.Join(separator, deleted.OrderBy(d => d, StringComparer.Ordinal));
+        }
+
+        /// <summary>
+        /// The user's name and quota as the drive's page shows them after GetUserInfo
+        /// </summary>
+        internal static string Quota(string cloudId)
+        {
+            CloudManager.GetUserInfo(cloudId);
+            DriverInformation info = CloudManager.GetCloud(cloudId).DriverInfo;
+            return Line(info.userDisplayName, info.quotaTotal, info.quotaUsed);
+        }
     }
 }

@@ -166,18 +166,7 @@ namespace AnyTransforCloud.Tests
             Assert.Equal("True|Sub:True,b.txt:True", program.Run(new[] { cloud, a.Id, b.Id, sub.Id }, x =>
             {
                 bool one = CloudManager.Delete(x[0], x[1]);
-                var deleted = new List<string>();
-                var done = new CountdownEvent(2);
-                Action<FileInformation> callback = f =>
-                {
-                    lock (deleted) deleted.Add(f.FileName + ":" + f.delStatus);
-                    done.Signal();
-                };
-                CloudManager.DeleteListEvent += callback;
-                CloudManager.Deletelist(x[0], new List<FileInformation> { new FileInformation { FileId = x[2], FileName = "b.txt" }, new FileInformation { FileId = x[3], FileName = "Sub", IsFolder = true } });
-                done.Wait(10000);
-                CloudManager.DeleteListEvent -= callback;
-                return Line(one, string.Join(",", deleted.OrderBy(d => d, StringComparer.Ordinal)));
+                return Line(one, DeleteList(x[0], new List<FileInformation> { new FileInformation { FileId = x[2], FileName = "b.txt" }, new FileInformation { FileId = x[3], FileName = "Sub", IsFolder = true } }));
             }));
             Assert.Equal("Docs/|Docs/c.txt:1", user.Tree());
         }
@@ -187,12 +176,7 @@ namespace AnyTransforCloud.Tests
         {
             user.Add("Docs/a.bin", Data(1000));
             user.Add("b.txt", Data(1));
-            Assert.Equal(Line(user.Email.Split('@')[0], 15L << 30, 1001), program.Run(cloud, id =>
-            {
-                CloudManager.GetUserInfo(id);
-                var info = CloudManager.GetCloud(id).DriverInfo;
-                return Line(info.userDisplayName, info.quotaTotal, info.quotaUsed);
-            }));
+            Assert.Equal(Line(user.Email.Split('@')[0], 15L << 30, 1001), program.Run(cloud, Quota));
         }
 
         [Fact]

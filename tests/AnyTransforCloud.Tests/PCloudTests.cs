@@ -254,21 +254,10 @@ namespace AnyTransforCloud.Tests
             string result = program.Run(ids, all =>
             {
                 string[] i = all.Split(',');
-                var deleted = new List<string>();
-                var done = new CountdownEvent(2);
-                Action<FileInformation> onDeleted = f =>
-                {
-                    lock (deleted) deleted.Add(f.FileName + ":" + f.delStatus);
-                    done.Signal();
-                };
-                CloudManager.DeleteListEvent += onDeleted;
                 string archive = CloudManager.CreateFolder(i[0], i[1], "Archive");
                 string line = Line(archive, CloudManager.ReNameFile(i[0], i[2], "alpha.txt"), CloudManager.MoveFile(i[0], new FileInformation { FileId = i[3] }, archive),
                     CloudManager.CopyFile(i[0], new FileInformation { FileId = i[4], FileName = "c.txt" }, "root"), CloudManager.Delete(i[0], i[5], true));
-                CloudManager.Deletelist(i[0], new List<FileInformation> { new FileInformation { FileId = i[4], FileName = "c.txt" }, new FileInformation { FileId = i[2], FileName = "alpha.txt" } });
-                done.Wait(10000);
-                CloudManager.DeleteListEvent -= onDeleted;
-                return Line(line, string.Join(";", deleted.OrderBy(d => d)));
+                return Line(line, CloudJobs.DeleteList(i[0], new List<FileInformation> { new FileInformation { FileId = i[4], FileName = "c.txt" }, new FileInformation { FileId = i[2], FileName = "alpha.txt" } }, ";"));
             });
             Item archived = docs["Archive"];
             Assert.Equal(Line(archived.Id, "f" + a.Id, "f" + b.Id, "f" + root["c.txt"].Id, true, "alpha.txt:True;c.txt:True"), result);
@@ -279,12 +268,7 @@ namespace AnyTransforCloud.Tests
         public void Quota_IsTheUserInfo_AnExpiredTokenReaches401ToTheExceptionEvent()
         {
             PCloud.Add(root, "a.bin", Bytes(1000));
-            Assert.Equal(Line(email, 10L << 30, 1000), program.Run(drive, d =>
-            {
-                CloudManager.GetUserInfo(d);
-                DriverInformation info = CloudManager.GetCloud(d).DriverInfo;
-                return Line(info.userDisplayName, info.quotaTotal, info.quotaUsed);
-            }));
+            Assert.Equal(Line(email, 10L << 30, 1000), program.Run(drive, CloudJobs.Quota));
 
             Assert.Equal(Line(drive, "Unauthorized", "{\"result\":2094,\"error\":\"Invalid \\u0027access_token\\u0027 provided.\"}"), program.Run(drive, d =>
             {
