@@ -38,7 +38,10 @@ namespace AnyTrans_for_Cloud.View.CloudView
             rootGrid.DataContext = null;
         }
 
-        private static void Detach(FrameworkElement element)
+        /// <summary>
+        /// Takes a control out of the page that holds it, so that another page can show it
+        /// </summary>
+        internal static void Detach(FrameworkElement element)
         {
             ContentControl host = element?.Parent as ContentControl;
             if (host != null)

@@ -28,22 +28,13 @@ namespace AnyTrans_for_Cloud.View.CloudView
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            Detach(ViewModel?.NoDataView);
+            CloudDetailControl.Detach(ViewModel?.NoDataView);
             rootGrid.DataContext = DataContext;
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
             rootGrid.DataContext = null;
-        }
-
-        private static void Detach(FrameworkElement element)
-        {
-            ContentControl host = element?.Parent as ContentControl;
-            if (host != null)
-            {
-                host.Content = null;
-            }
         }
 
         private ShareDataDetailViewModel ViewModel
