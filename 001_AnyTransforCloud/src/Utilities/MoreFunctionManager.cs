@@ -45,17 +45,27 @@ namespace AnyTrans_for_Cloud.Utilities
             {
                 return;
             }
+            string folder = ChooseSaveFolder();
+            if (string.IsNullOrEmpty(folder))
+            {
+                return;
+            }
+            new ExportCloudDataManager().ExportCloudData(new List<CloudDetailEntityModel> { cloudDetail }, folder);
+        }
+
+        /// <summary>
+        /// The folder to download to: the one the settings give, or the one the user picks when the settings say to ask
+        /// or give none; empty when the user cancels
+        /// </summary>
+        public static string ChooseSaveFolder()
+        {
             SoftwareConfiguration config = SoftwareConfiguration.GetInstance();
             string folder = config.fileSavePath;
             if (config.isAlwaysQuerySavePath || string.IsNullOrEmpty(folder))
             {
                 folder = Application.Current == null ? "" : Application.Current.Dispatcher.Invoke(() => ToolsHelperView.FolderChooseDialog(config.fileSavePath));
             }
-            if (string.IsNullOrEmpty(folder))
-            {
-                return;
-            }
-            new ExportCloudDataManager().ExportCloudData(new List<CloudDetailEntityModel> { cloudDetail }, folder);
+            return folder;
         }
     }
 }

@@ -134,7 +134,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             };
             if (Application.Current != null)
             {
-                Application.Current.Dispatcher.Invoke(() => root.IconImage32 = CloudDataHelp.CreatCloudIcon(root.CloudType, CloudIConSize.size_40));
+                root.IconImage32 = root.CloudIcon;
             }
             root.CommandOpenMenu = new RelayCommand(p => GetNodeChildrenData(root));
             CloudParentNode = root;
@@ -578,12 +578,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
                 ToolsHelperView.OpenConfirmWindow(null, ButtonTypeEnum.Ok, LanguageResManager.GetResourceValue("CWTip_FileTransferNotSelect"), "");
                 return;
             }
-            SoftwareConfiguration config = SoftwareConfiguration.GetInstance();
-            string folder = config.fileSavePath;
-            if (config.isAlwaysQuerySavePath || string.IsNullOrEmpty(folder))
-            {
-                folder = Application.Current == null ? "" : Application.Current.Dispatcher.Invoke(() => ToolsHelperView.FolderChooseDialog(config.fileSavePath));
-            }
+            string folder = MoreFunctionManager.ChooseSaveFolder();
             if (string.IsNullOrEmpty(folder))
             {
                 return;
@@ -619,12 +614,12 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             }
             else
             {
-                System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog();
-                if (folderDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                string folder = ToolsHelperView.FolderChooseDialog("");
+                if (string.IsNullOrEmpty(folder))
                 {
                     return;
                 }
-                files.Add(folderDialog.SelectedPath);
+                files.Add(folder);
             }
             if (files.Count == 0)
             {
@@ -763,7 +758,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         /// </summary>
         protected void GetCurrentPanelThumbnail(List<CloudDetailEntityModel> items)
         {
-            List<CloudDetailEntityModel> media = items?.Where(p => !p.IsFolder && (p.FileType == FileTypeEnum.Picture || p.FileType == FileTypeEnum.Video)).ToList();
+            List<CloudDetailEntityModel> media = items?.Where(p => !p.IsFolder && (p.FileType == FileTypeEnum.Image || p.FileType == FileTypeEnum.Video)).ToList();
             if (media == null || media.Count == 0)
             {
                 return;
@@ -784,10 +779,6 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
         {
             model.CloudType = CloudDataHelp.GetCloudEnum(cloudService);
             model.CloudDisplayName = CloudDataHelp.GetCloudDisplayName(model.CloudType);
-            if (Application.Current != null)
-            {
-                Application.Current.Dispatcher.Invoke(() => model.CloudIcon = CloudDataHelp.CreatCloudIcon(model.CloudType, CloudIConSize.size_40));
-            }
         }
 
         #endregion
@@ -1227,8 +1218,8 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             else
             {
                 string extension = FileNameTool.GetFileExtension(model.FileName);
-                FileTypeEnum fileType = string.IsNullOrEmpty(mimeType) ? FileTypeEnum.UnKnow : FileMimeTypeHelper.GetInstence().GetFileTypeEnum(mimeType);
-                model.FileType = fileType == FileTypeEnum.UnKnow ? ToolsHelperView.GetFileType(extension) : fileType;
+                FileTypeEnum fileType = string.IsNullOrEmpty(mimeType) ? FileTypeEnum.Other : FileMimeTypeHelper.GetInstence().GetFileTypeEnum(mimeType);
+                model.FileType = fileType == FileTypeEnum.Other ? ToolsHelperView.GetFileType(extension) : fileType;
                 if (!string.IsNullOrEmpty(extension))
                 {
                     model.FileExtension = extension.ToUpper();
