@@ -30,12 +30,24 @@ namespace AnyTrans_for_Cloud
             caches.MainWinView = mainWindow;
             MainWindow = mainWindow;
 
+            ShowSigninView();
+            mainWindow.Show();
+        }
+
+        /// <summary>
+        /// Shows a new sign-in page, with the users signed in before, in the main window
+        /// </summary>
+        public static void ShowSigninView()
+        {
             SigninViewModel signinViewModel = new SigninViewModel();
             SigninView signinView = new SigninView { DataContext = signinViewModel };
             signinViewModel.SigninViewControl = signinView;
             signinViewModel.LoadRecordUsers();
-            mainWindow.ControlContent = signinView;
-            mainWindow.Show();
+            MainWindow mainWindow = ProgramCaches.getInstence().MainWinView;
+            if (mainWindow != null)
+            {
+                mainWindow.ControlContent = signinView;
+            }
         }
     }
 }

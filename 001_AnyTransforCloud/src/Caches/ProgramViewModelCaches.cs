@@ -43,10 +43,16 @@ namespace AnyTrans_for_Cloud.Caches
             {
                 return;
             }
+            DetailBaseViewModel viewModel;
             lock (viewModels)
             {
+                if (!viewModels.TryGetValue(cloudId, out viewModel))
+                {
+                    return;
+                }
                 viewModels.Remove(cloudId);
             }
+            viewModel?.Dispose();
         }
     }
 }

@@ -14,7 +14,6 @@ using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Utilities;
 using AnyTrans_for_Cloud.View.CloudView;
 using AnyTrans_for_Cloud.View.CloudView.CloudUtilityControl;
-using AnyTrans_for_Cloud.View.LoginView;
 using AnyTrans_for_Cloud.View.MenuControl;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel;
@@ -249,7 +248,6 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             MyCloudList.Remove(cloud);
             TopCloudList.Remove(cloud);
             OtherCloudList.Remove(cloud);
-            ProgramViewModelCaches.GetInstance().GetCacheViewModelData(cloud.DriveID)?.Dispose();
             ProgramViewModelCaches.GetInstance().RemoveCache(cloud.DriveID);
             if (cloud.IsChecked)
             {
@@ -509,7 +507,6 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             RadioNotification.GetInstence().UserInfoUpdatedEvent -= LeftMenuControlViewModel_UserInfoUpdatedEvent;
             foreach (MenuCloudDataMode cloud in MyCloudList)
             {
-                ProgramViewModelCaches.GetInstance().GetCacheViewModelData(cloud.DriveID)?.Dispose();
                 ProgramViewModelCaches.GetInstance().RemoveCache(cloud.DriveID);
             }
             ProgramCaches caches = ProgramCaches.getInstence();
@@ -526,14 +523,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             }
             Application.Current.Dispatcher.Invoke(() =>
             {
-                SigninViewModel signinViewModel = new SigninViewModel();
-                SigninView signinView = new SigninView { DataContext = signinViewModel };
-                signinViewModel.SigninViewControl = signinView;
-                signinViewModel.LoadRecordUsers();
-                if (caches.MainWinView != null)
-                {
-                    caches.MainWinView.ControlContent = signinView;
-                }
+                App.ShowSigninView();
                 caches.MainCloudView = null;
             });
         }
