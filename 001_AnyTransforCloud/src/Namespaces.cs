@@ -1,5 +1,6 @@
 // Namespaces the program's files import without using a type from them.
 namespace AnyTrans_for_Cloud.CloudFactory { }
+namespace AnyTrans_for_Cloud.Controls.TopTips { }
 namespace AnyTrans_for_Cloud.Events { }
 namespace AnyTrans_for_Cloud.Interface { }
 namespace AnyTrans_for_Cloud.ListViewDataSource { }

@@ -69,6 +69,14 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
         /// </summary>
         private void Tree_Expanded(object sender, RoutedEventArgs e)
         {
+            LoadExpandedFolder(e);
+        }
+
+        /// <summary>
+        /// Lists the drive folder of the tree item the Expanded event comes from
+        /// </summary>
+        internal static void LoadExpandedFolder(RoutedEventArgs e)
+        {
             CloudDetailEntityModel node = (e.OriginalSource as TreeViewItem)?.DataContext as CloudDetailEntityModel;
             if (node != null)
             {

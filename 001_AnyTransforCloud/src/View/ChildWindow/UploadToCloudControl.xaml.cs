@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using AnyTrans_for_Cloud.Caches;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.TransferManager;
 using AnyTrans_for_Cloud.Utilities;
 using AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel;
-using AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel;
 using ToolHelper.Common;
 
 namespace AnyTrans_for_Cloud.View.ChildWindow
@@ -52,11 +50,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
         /// </summary>
         private void TreeView_Expanded(object sender, RoutedEventArgs e)
         {
-            CloudDetailEntityModel node = (e.OriginalSource as TreeViewItem)?.DataContext as CloudDetailEntityModel;
-            if (node != null)
-            {
-                (ProgramViewModelCaches.GetInstance().GetCacheViewModelData(node.CloudIdentifyId) as DetailBaseViewModel)?.LoadCloudData(node, false);
-            }
+            SyncFilesControl.LoadExpandedFolder(e);
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
 
@@ -44,12 +43,7 @@ namespace AnyTrans_for_Cloud.View.CloudView
                 return;
             }
             ViewModel.CreateToolButon(item);
-            ContextMenu menu = new ContextMenu();
-            foreach (ToolButtonModel button in ViewModel.FileMenuList)
-            {
-                menu.Items.Add(new MenuItem { Header = button.MenuName, Command = button.ClickCommand });
-            }
-            menu.IsOpen = true;
+            CloudDetailControl.OpenMenu(ViewModel.FileMenuList);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -66,16 +67,19 @@ namespace AnyTrans_for_Cloud.View.CloudView
 
         private void checkedAll_Click(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = (sender as CheckBox)?.IsChecked;
-            if (ViewModel != null && isChecked != null)
-            {
-                ViewModel.SetParentCheckedStatus(isChecked.Value);
-            }
+            CheckAll(ViewModel, sender);
         }
 
-        private void CheckBox_Click(object sender, RoutedEventArgs e)
+        /// <summary>
+        /// Checks or unchecks every item of the list as the select-all check box says
+        /// </summary>
+        internal static void CheckAll(DetailBaseViewModel viewModel, object checkBox)
         {
-            ViewModel?.UpdateSelectAllState();
+            bool? isChecked = (checkBox as CheckBox)?.IsChecked;
+            if (viewModel != null && isChecked != null)
+            {
+                viewModel.SetParentCheckedStatus(isChecked.Value);
+            }
         }
 
         private void listView_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -116,14 +120,30 @@ namespace AnyTrans_for_Cloud.View.CloudView
         /// </summary>
         private void listView_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
+            ShowItemMenu(ViewModel, e);
+        }
+
+        /// <summary>
+        /// Selects the right-clicked item of the list and opens the list's item menu
+        /// </summary>
+        internal static void ShowItemMenu(DetailBaseViewModel viewModel, MouseButtonEventArgs e)
+        {
             CloudDetailEntityModel item = (e.OriginalSource as FrameworkElement)?.DataContext as CloudDetailEntityModel;
-            if (item == null || ViewModel == null || ViewModel.FileMenuList.Count == 0)
+            if (item == null || viewModel == null || viewModel.FileMenuList.Count == 0)
             {
                 return;
             }
-            ViewModel.SelectedFileNode = item;
+            viewModel.SelectedFileNode = item;
+            OpenMenu(viewModel.FileMenuList);
+        }
+
+        /// <summary>
+        /// Opens a context menu with one entry per button
+        /// </summary>
+        internal static void OpenMenu(IEnumerable<ToolButtonModel> buttons)
+        {
             ContextMenu menu = new ContextMenu();
-            foreach (ToolButtonModel button in ViewModel.FileMenuList)
+            foreach (ToolButtonModel button in buttons)
             {
                 menu.Items.Add(new MenuItem { Header = button.MenuName, Command = button.SingleClickCommand ?? button.ClickCommand });
             }

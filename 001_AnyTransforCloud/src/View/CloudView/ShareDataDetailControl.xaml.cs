@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AnyTrans_for_Cloud.LoadingWinControl;
-using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Model.CloudDetail;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
 
@@ -70,11 +69,7 @@ namespace AnyTrans_for_Cloud.View.CloudView
 
         private void checkedAll_Click(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = (sender as CheckBox)?.IsChecked;
-            if (ViewModel != null && isChecked != null)
-            {
-                ViewModel.SetParentCheckedStatus(isChecked.Value);
-            }
+            CloudDetailControl.CheckAll(ViewModel, sender);
         }
 
         private void listView_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -88,18 +83,7 @@ namespace AnyTrans_for_Cloud.View.CloudView
 
         private void listView_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
-            CloudDetailEntityModel item = (e.OriginalSource as FrameworkElement)?.DataContext as CloudDetailEntityModel;
-            if (item == null || ViewModel == null || ViewModel.FileMenuList.Count == 0)
-            {
-                return;
-            }
-            ViewModel.SelectedFileNode = item;
-            ContextMenu menu = new ContextMenu();
-            foreach (ToolButtonModel button in ViewModel.FileMenuList)
-            {
-                menu.Items.Add(new MenuItem { Header = button.MenuName, Command = button.SingleClickCommand ?? button.ClickCommand });
-            }
-            menu.IsOpen = true;
+            CloudDetailControl.ShowItemMenu(ViewModel, e);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using AnyTrans_for_Cloud.Utilities;
+using AnyTrans_for_Cloud.View.CloudView.CloudUtilityControl;
+using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
+using AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel;
 using AnyTrans_for_Cloud.ViewModel.MenuControlViewModel;
 using ToolHelper.Common;
 
@@ -31,9 +34,21 @@ namespace AnyTrans_for_Cloud.View.MenuControl
         }
 
         /// <summary>
-        /// Opens the photos of an iCloud account (LeftMenuControl.iCloudPhotos.cs)
+        /// Opens the photos of an iCloud account
         /// </summary>
-        partial void OpenICloudPhotos(MenuCloudDataMode cloud);
+        private void OpenICloudPhotos(MenuCloudDataMode cloud)
+        {
+            MainCloudViewModel mainViewModel = ProgramCaches.getInstence().MainCloudViewModel;
+            if (mainViewModel == null)
+            {
+                return;
+            }
+            iCloudPhotoDetailViewModel photoViewModel = new iCloudPhotoDetailViewModel(cloud);
+            mainViewModel.CloudDisplayName = cloud.CloudDisplayName;
+            mainViewModel.CloudIcon = cloud.CloudIcon;
+            mainViewModel.RightControl = new iCoudPhotoDetailControl { DataContext = photoViewModel };
+            photoViewModel.LoadCloudData(photoViewModel.CloudParentNode);
+        }
 
         private void iCloudPhotos_Click(object sender, RoutedEventArgs e)
         {

@@ -121,7 +121,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow.PreviewControl
             var word = new WordPreviewControl();
             word.LoadWordFinishEvent += finish.Invoke;
             previewControl.Content = word;
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "AnyTransPreview", Guid.NewGuid().ToString("N"));
+            string folder = System.IO.Path.Combine(ToolHelper.Common.CommonTools.GetDownlaodTempDataPath(), Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(folder);
             Action<string> show = path => Dispatcher.BeginInvoke(new Action(() => word.LoadWordFile(path, item.FileType)));
             if (iClient != null)
