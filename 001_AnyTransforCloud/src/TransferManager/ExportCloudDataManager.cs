@@ -96,9 +96,6 @@ namespace AnyTrans_for_Cloud.TransferManager
                                 }));
                     }
                     ProgramCaches.getInstence().MainCloudView?.MainTopControl?.OpenTransferTips(ListViewSourceTypeEnum.downloadComplete, cloudTransferM.DownLoadDataList.Count);
-                    CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
-                    CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
-                    CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
                     CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
                     CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
                     CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
@@ -208,9 +205,6 @@ namespace AnyTrans_for_Cloud.TransferManager
                             });
                             cloudTransferM.DownLoadDataList.Add(_transferData);
                         }));
-                CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
-                CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
-                CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
                 CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
                 CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
                 CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);

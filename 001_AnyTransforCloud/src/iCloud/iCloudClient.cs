@@ -18,7 +18,7 @@ namespace AnyTrans_for_Cloud.iCloud
         private const string SetupUrl = "https://setup.icloud.com/setup/ws/1";
         private const string AuthUrl = "https://idmsa.apple.com/appleauth/auth";
         private const string WidgetKey = "d39ba9916b7251055b22c7f910e2ea796ee65e98b2ddecea8f5dde8d9d1a815d";
-        private const string ClientBuild = "clientBuildNumber=18BProject92&clientMasteringNumber=18B55";
+        internal const string ClientBuild = "clientBuildNumber=18BProject92&clientMasteringNumber=18B55";
         private const string RootDrivewsid = "FOLDER::com.apple.CloudDocs::root";
 
         private string _userName;

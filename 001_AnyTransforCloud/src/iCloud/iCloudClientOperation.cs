@@ -33,7 +33,7 @@ namespace AnyTrans_for_Cloud.iCloud
         {
             CloudDetailEntityModel entity = operateInfo.operateEntity;
             bool isFolder = !string.IsNullOrEmpty(operateInfo.uploadfoldertemppath);
-            iCloudUploadManager.ProgressTransferHadle progress = (total, sent) =>
+            Action<long, long> progress = (total, sent) =>
             {
                 if (!isFolder)
                 {
@@ -45,15 +45,7 @@ namespace AnyTrans_for_Cloud.iCloud
                     entity.TransferProgress = Math.Round((isFolder ? entity.TransferSize + sent : sent) * 100.0 / totalSize, 2);
                 }
             };
-            iCloudUploadManager.ProgressTransferEvent += progress;
-            try
-            {
-                return iCloudUploadManager.UploadFilesToDrive(operateInfo.prepareurl, isFolder ? operateInfo.uploadfoldertemppath : entity.TransferSourcePath, CookieContainerData, cookie, "");
-            }
-            finally
-            {
-                iCloudUploadManager.ProgressTransferEvent -= progress;
-            }
+            return iCloudUploadManager.UploadFilesToDrive(operateInfo.prepareurl, isFolder ? operateInfo.uploadfoldertemppath : entity.TransferSourcePath, CookieContainerData, cookie, "", progress);
         }
 
         private NetClient CreateNetClient()

@@ -16,7 +16,6 @@ namespace AnyTrans_for_Cloud.iCloud.Operation
     /// </summary>
     public static class iCloudUploadManager
     {
-        private const string ClientBuild = "clientBuildNumber=18BProject92&clientMasteringNumber=18B55";
         public delegate void ProgressTransferHadle(long totalByte, long transferedByte);
         public static event ProgressTransferHadle ProgressTransferEvent;
 
@@ -29,7 +28,7 @@ namespace AnyTrans_for_Cloud.iCloud.Operation
             try
             {
                 Uri uri = new Uri(docwsUrl);
-                string path = string.Format("/ws/com.apple.CloudDocs/upload/web?token=NONE&{0}&clientId={1}&dsid={2}", ClientBuild, clientId, dsid);
+                string path = string.Format("/ws/com.apple.CloudDocs/upload/web?token=NONE&{0}&clientId={1}&dsid={2}", iCloudClient.ClientBuild, clientId, dsid);
                 string content = SerializerHelper.SerializerObject(new
                 {
                     filename = fileName,
@@ -57,7 +56,7 @@ namespace AnyTrans_for_Cloud.iCloud.Operation
         /// <summary>
         /// 把文件内容以 multipart 上传到准备时拿到的地址
         /// </summary>
-        public static DriveUploadCompleteModel UploadFilesToDrive(string url, string filePath, CookieContainer cookieContainer, string cookieStr, string fileName)
+        public static DriveUploadCompleteModel UploadFilesToDrive(string url, string filePath, CookieContainer cookieContainer, string cookieStr, string fileName, Action<long, long> progress = null)
         {
             DriveUploadCompleteModel model = null;
             try
@@ -100,6 +99,7 @@ namespace AnyTrans_for_Cloud.iCloud.Operation
                             stream.Write(buffer, 0, read);
                             sent += read;
                             ProgressTransferEvent?.Invoke(total, sent);
+                            progress?.Invoke(total, sent);
                         }
                         stream.Write(tail, 0, tail.Length);
                     }
@@ -126,7 +126,7 @@ namespace AnyTrans_for_Cloud.iCloud.Operation
             try
             {
                 Uri uri = new Uri(docwsUrl);
-                string path = string.Format("/ws/com.apple.CloudDocs/update/documents?{0}&usertz={1}", ClientBuild, Uri.EscapeDataString(timeZone ?? ""));
+                string path = string.Format("/ws/com.apple.CloudDocs/update/documents?{0}&usertz={1}", iCloudClient.ClientBuild, Uri.EscapeDataString(timeZone ?? ""));
                 long now = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
                 DriveUploadSingleFile file = uploadComplete.singleFile;
                 string content = SerializerHelper.SerializerObject(new
