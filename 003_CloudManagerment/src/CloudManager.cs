@@ -211,7 +211,6 @@ namespace CloudManagerment
                         UserRealInfo.Password = pwdEncrypt;
                         var userLoginDB = UserLoginDB.getInstence();
                         var loginDBResult = userLoginDB.RecordUserLogin(UserRealInfo.email, pwdEncrypt, false);
-                        userLoginDB.CurrentUserLogin = userLoginDB.QueryUserLogin(UserRealInfo.email);
                         if (loginDBResult == 0)
                         {
                             var imageName = userLoginDB.GetUserImage(UserRealInfo.loginName);
@@ -649,7 +648,6 @@ namespace CloudManagerment
                         UserRealInfo.Password = pwdEncrypt;
                         var userLoginDB = UserLoginDB.getInstence();
                         var loginDBResult = userLoginDB.RecordUserLogin(username, pwdEncrypt, remember_me);
-                        userLoginDB.CurrentUserLogin = userLoginDB.QueryUserLogin(username);
                         if (loginDBResult == 0)
                         {
                             var imageName = userLoginDB.GetUserImage(username);

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using CloudManagerment;
 using StandIns;
+using ToolHelper.DataBase;
 using Xunit;
 
 namespace AnyTransforCloud.Tests
@@ -61,7 +62,12 @@ namespace AnyTransforCloud.Tests
             {
                 Server.AddDrive(email, service);
             }
-            Assert.True(Run(() => CloudManager.GetCouldListPHP()));
+            Assert.True(Run(email, e =>
+            {
+                UserLoginDB userLoginDB = UserLoginDB.getInstence();
+                userLoginDB.CurrentUserLogin = userLoginDB.QueryUserLogin(e);
+                return CloudManager.GetCouldListPHP();
+            }));
             return email;
         }
 
