@@ -72,16 +72,7 @@ namespace GoogleDrivedll.GoogleDriveOperation
         /// <returns></returns>
         public HttpResponse SearchList<T>(T t, string folderId)
         {
-            string access_token = t as string;
-            if (string.IsNullOrEmpty(access_token))
-            {
-                LogMessager.WriteInfo("google drive search list token is null.");
-                return null;
-            }
-            Dictionary<string, string> param = new Dictionary<string, string>();
-            param.Add("q", string.Format("'{0}' in parents and trashed=false", this.FolderId(folderId)));
-            param.Add("pageSize", "1000");
-            return this.GetFiles(access_token, param);
+            return this.SearchFile(t, folderId, 1000, null);
         }
 
         /// <summary>
