@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 
 namespace StandIns
@@ -23,7 +22,6 @@ namespace StandIns
         /// </summary>
         public const int AddCloudDays = 3;
 
-        private static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
         private const string VipOnly = "Share settings are for VIP accounts.";
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
@@ -171,20 +169,14 @@ namespace StandIns
 
         private (int, object) Upload(Account a, StandInRequest r)
         {
-            string boundary = Regex.Match(r.Headers["Content-Type"] ?? "", "boundary=\"?([^\";]+)").Groups[1].Value;
-            string body = Latin1.GetString(r.Body);
-            foreach (string part in body.Split(new[] { "--" + boundary }, StringSplitOptions.None))
+            var (_, fileName, bytes) = FormParts(r).FirstOrDefault(p => p.name == "file" && p.fileName != null);
+            if (fileName == null)
             {
-                int head = part.IndexOf("\r\n\r\n");
-                Match file = Regex.Match(head < 0 ? "" : part.Substring(0, head), "name=\"file\"; filename=\"([^\"]*)\"");
-                if (file.Success)
-                {
-                    string url = Url + "feedback/" + NextId() + "/" + Uri.EscapeDataString(file.Groups[1].Value);
-                    a.Uploads[url] = Latin1.GetBytes(part.Substring(head + 4, part.Length - head - 6));
-                    return (200, Obj("name", file.Groups[1].Value, "url", url));
-                }
+                return Invalid("file", "The file field is required.");
             }
-            return Invalid("file", "The file field is required.");
+            string url = Url + "feedback/" + NextId() + "/" + Uri.EscapeDataString(fileName);
+            a.Uploads[url] = bytes;
+            return (200, Obj("name", fileName, "url", url));
         }
 
         private (int, object) Feedback(Account a, Dictionary<string, object> json)

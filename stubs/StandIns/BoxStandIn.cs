@@ -26,7 +26,6 @@ namespace StandIns
         public const int PartSize = 8 << 20, SessionMinimum = 20000000;
 
         private const string Sessions = "https://upload.box.com/api/2.0/files/upload_sessions/";
-        private static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
         private static readonly string[] Images = { ".png", ".jpg", ".jpeg", ".gif", ".bmp" };
         private readonly Dictionary<Drive, BoxItem> roots = new Dictionary<Drive, BoxItem>();
         private readonly Dictionary<string, BoxItem> items = new Dictionary<string, BoxItem>();
@@ -196,29 +195,23 @@ namespace StandIns
         /// </summary>
         private (int, object) Upload(BoxItem root, StandInRequest r)
         {
-            string boundary = Regex.Match(r.Headers["Content-Type"] ?? "", "boundary=\"?([^\";]+)").Groups[1].Value;
-            var parts = new Dictionary<string, string>();
-            foreach (string part in ("\r\n" + Latin1.GetString(r.Body)).Split(new[] { "\r\n--" + boundary }, StringSplitOptions.None).Skip(1))
+            var parts = new Dictionary<string, byte[]>();
+            foreach (var (name, _, bytes) in FormParts(r))
             {
-                int head = part.IndexOf("\r\n\r\n");
-                Match name = Regex.Match(head < 0 ? "" : part.Substring(0, head), "name=\"([^\"]*)\"");
-                if (name.Success)
-                {
-                    parts[name.Groups[1].Value] = part.Substring(head + 4);
-                }
+                parts[name] = bytes;
             }
             if (!parts.ContainsKey("attributes") || !parts.ContainsKey("file"))
             {
                 return Error(400, "bad_request", "The attributes and the file are required");
             }
-            var attributes = (Dictionary<string, object>)Serializer.DeserializeObject(Encoding.UTF8.GetString(Latin1.GetBytes(parts["attributes"])));
+            var attributes = (Dictionary<string, object>)Serializer.DeserializeObject(Encoding.UTF8.GetString(parts["attributes"]));
             BoxItem parent = Find(root, Id(attributes, "parent"), true);
             if (parent == null)
             {
                 return NotFound();
             }
             string fileName = Str(attributes, "name");
-            return Conflict(parent, fileName, null) ?? (201, Obj("total_count", 1, "entries", new[] { Add(parent, fileName, Latin1.GetBytes(parts["file"])).Json() }));
+            return Conflict(parent, fileName, null) ?? (201, Obj("total_count", 1, "entries", new[] { Add(parent, fileName, parts["file"]).Json() }));
         }
 
         private (int, object) NewSession(BoxItem root, Dictionary<string, object> json)

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 
 namespace StandIns
@@ -21,7 +20,6 @@ namespace StandIns
         /// </summary>
         public static readonly string[] Hosts = { "idmsa.apple.com", "setup.icloud.com", "p28-drivews.icloud.com", "p28-docws.icloud.com" };
         private const string Zone = "com.apple.CloudDocs";
-        private static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         private readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
         private readonly Dictionary<string, Account> authTokens = new Dictionary<string, Account>();
@@ -283,14 +281,12 @@ namespace StandIns
         /// </summary>
         private (int, object) Upload(StandInRequest r)
         {
-            Match boundary = Regex.Match(r.Headers["Content-Type"] ?? "", "boundary=(.+)$");
-            string text = Latin1.GetString(r.Body);
-            int start = text.IndexOf("\r\n\r\n"), end = text.LastIndexOf("\r\n--" + boundary.Groups[1].Value + "--");
-            if (!uploads.ContainsKey(r.Path.Substring(8)) || !boundary.Success || start < 0 || end < start)
+            var parts = FormParts(r);
+            if (!uploads.ContainsKey(r.Path.Substring(8)) || parts.Count == 0)
             {
                 return (400, Obj("error", "Bad upload"));
             }
-            byte[] bytes = r.Body.Skip(start + 4).Take(end - start - 4).ToArray();
+            byte[] bytes = parts[0].bytes;
             string receipt = Guid.NewGuid().ToString("N");
             receipts[receipt] = bytes;
             string checksum = Convert.ToBase64String(System.Security.Cryptography.SHA1.Create().ComputeHash(bytes));

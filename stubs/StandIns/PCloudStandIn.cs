@@ -20,7 +20,6 @@ namespace StandIns
         /// </summary>
         public const string DownloadHost = "c1.pcloud.com";
 
-        private static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
         private readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
         private readonly Dictionary<string, Item> links = new Dictionary<string, Item>();
         private long lastId;
@@ -115,33 +114,15 @@ namespace StandIns
 
         private (int, object) Upload(Account a, StandInRequest r)
         {
-            string boundary = Regex.Match(r.Headers["Content-Type"] ?? "", "boundary=\"?([^\";]+)").Groups[1].Value;
-            var fields = new Dictionary<string, string>();
-            var files = new List<(string name, byte[] bytes)>();
-            foreach (string part in Latin1.GetString(r.Body).Split(new[] { "--" + boundary }, StringSplitOptions.None))
-            {
-                int head = part.IndexOf("\r\n\r\n");
-                Match field = Regex.Match(head < 0 ? "" : part.Substring(0, head), "name=\"([^\"]*)\"(?:; filename=\"([^\"]*)\")?");
-                if (field.Success)
-                {
-                    string value = part.Substring(head + 4, part.Length - head - 6);
-                    if (field.Groups[2].Success)
-                    {
-                        files.Add((Encoding.UTF8.GetString(Latin1.GetBytes(field.Groups[2].Value)), Latin1.GetBytes(value)));
-                    }
-                    else
-                    {
-                        fields[field.Groups[1].Value] = value;
-                    }
-                }
-            }
-            Item folder = a.Find(r.Query["folderid"] ?? (fields.TryGetValue("folderid", out string id) ? id : null), true);
+            var parts = FormParts(r);
+            byte[] folderId = parts.LastOrDefault(p => p.fileName == null && p.name == "folderid").bytes;
+            Item folder = a.Find(r.Query["folderid"] ?? (folderId == null ? null : Encoding.UTF8.GetString(folderId)), true);
             if (folder == null)
             {
                 return NoFolder();
             }
             var added = new List<Item>();
-            foreach (var (name, bytes) in files)
+            foreach (var (_, name, bytes) in parts.Where(p => p.fileName != null))
             {
                 string free = name;
                 for (int n = 1; r.Query["renameifexists"] == "1" && folder.Children.Any(c => c.Name == free); n++)

@@ -40,6 +40,7 @@ namespace StandIns
     public abstract class StandInServer : IDisposable
     {
         protected static readonly JavaScriptSerializer Serializer = new JavaScriptSerializer();
+        private static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
         /// <summary>
         /// Held while a request is answered, and while the caller changes the state
         /// </summary>
@@ -57,12 +58,21 @@ namespace StandIns
             get { lock (Gate) return requests.ToList(); }
         }
 
-        public void Start()
+        /// <summary>
+        /// A loopback port no one listens on
+        /// </summary>
+        public static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            return port;
+        }
+
+        public virtual void Start()
+        {
+            Url = "http://127.0.0.1:" + FreePort() + "/";
             listener.Prefixes.Add(Prefix);
             listener.Start();
             new Thread(Serve) { IsBackground = true, Name = GetType().Name }.Start();
@@ -73,7 +83,7 @@ namespace StandIns
         /// </summary>
         protected virtual string Prefix => Url;
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             listener.Close();
         }
@@ -111,6 +121,26 @@ namespace StandIns
             }
             r.AnswerHeaders["Content-Range"] = "bytes " + from + "-" + to + "/" + bytes.LongLength;
             return (206, bytes.Skip((int)from).Take((int)(to - from + 1)).ToArray());
+        }
+
+        /// <summary>
+        /// The parts of a multipart/form-data body: each part's name, file name (null for a field) and bytes
+        /// </summary>
+        protected static List<(string name, string fileName, byte[] bytes)> FormParts(StandInRequest r)
+        {
+            string boundary = Regex.Match(r.Headers["Content-Type"] ?? "", "boundary=\"?([^\";]+)").Groups[1].Value;
+            var parts = new List<(string, string, byte[])>();
+            foreach (string part in ("\r\n" + Latin1.GetString(r.Body)).Split(new[] { "\r\n--" + boundary }, StringSplitOptions.None).Skip(1))
+            {
+                int head = part.IndexOf("\r\n\r\n");
+                Match field = Regex.Match(head < 0 ? "" : part.Substring(0, head), "name=\"([^\"]*)\"(?:; filename=\"([^\"]*)\")?");
+                if (field.Success)
+                {
+                    string fileName = field.Groups[2].Success ? Encoding.UTF8.GetString(Latin1.GetBytes(field.Groups[2].Value)) : null;
+                    parts.Add((field.Groups[1].Value, fileName, Latin1.GetBytes(part.Substring(head + 4))));
+                }
+            }
+            return parts;
         }
 
         protected static string Str(Dictionary<string, object> json, string key)

@@ -10,14 +10,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using WebSocketSharp;
 using WebSocketSharp.Server;
 
 namespace StandIns
 {
-    public sealed class SyncServerStandIn : StandInServer, IDisposable
+    public sealed class SyncServerStandIn : StandInServer
     {
         private static readonly string[] Editable = { "name", "type", "mode", "scope", "conflict", "channel", "frequency", "execute_time", "notice" };
         private readonly List<(string token, Dictionary<string, object> task)> waiting = new List<(string, Dictionary<string, object>)>();
@@ -64,13 +63,10 @@ namespace StandIns
             get { lock (Gate) return asks.Select(a => (a.session.ID, a.id)).ToList(); }
         }
 
-        public new void Start()
+        public override void Start()
         {
             base.Start();
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = FreePort();
             progress = new WebSocketServer(IPAddress.Loopback, port);
             progress.Log.Output = (data, file) => { };
             progress.AddWebSocketService("/progress", () => new Progress { Server = this });
@@ -78,7 +74,7 @@ namespace StandIns
             ProgressUrl = "ws://127.0.0.1:" + port + "/progress";
         }
 
-        public new void Dispose()
+        public override void Dispose()
         {
             progress?.Stop();
             base.Dispose();

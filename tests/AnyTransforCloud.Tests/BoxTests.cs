@@ -11,6 +11,7 @@ using CloudObject.Model;
 using StandIns;
 using Xunit;
 using static AnyTransforCloud.Tests.AccountServerTests;
+using static AnyTransforCloud.Tests.CloudJobs;
 
 namespace AnyTransforCloud.Tests
 {
@@ -47,15 +48,6 @@ namespace AnyTransforCloud.Tests
         private int Seen => box.Requests.Count;
 
         private IEnumerable<StandInRequest> Since(int seen) => box.Requests.Skip(seen);
-
-        private static byte[] Bytes(int count)
-        {
-            var bytes = new byte[count];
-            new Random(count).NextBytes(bytes);
-            return bytes;
-        }
-
-        private static string LocalFolder() => Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "box-" + Guid.NewGuid().ToString("N"))).FullName;
 
         private static IEnumerable<string> Paths(BoxItem folder, string path) =>
             folder.Items.SelectMany(i => i.IsFolder ? Paths(i, path + i.Name + "/").Prepend(path + i.Name + "/") : new[] { path + i.Name });
@@ -94,7 +86,7 @@ namespace AnyTransforCloud.Tests
             BoxItem docs = box.Add(root, "Docs");
             foreach (string name in new[] { "b.txt", "a.txt", "c.txt" })
             {
-                box.Add(docs, name, Bytes(3));
+                box.Add(docs, name, Data(3));
             }
             BoxItem old = box.Add(docs, "Old");
             int seen = Seen;
@@ -126,8 +118,8 @@ namespace AnyTransforCloud.Tests
         {
             BoxItem docs = box.Add(root, "Docs");
             box.Add(docs, "Plans");
-            box.Add(docs, "notes.txt", Bytes(1));
-            box.Add(root, "plan.txt", Bytes(1));
+            box.Add(docs, "notes.txt", Data(1));
+            box.Add(root, "plan.txt", Data(1));
             Assert.Equal("True|False|Plans|True|" + docs.Id + ";plan.txt|False|0", program.Run(drive.Id, d =>
             {
                 string found = null;
@@ -149,8 +141,8 @@ namespace AnyTransforCloud.Tests
         public void Upload_ASmallFileInOneRequest_ALargeOneInAnUploadSession()
         {
             BoxItem docs = box.Add(root, "Docs");
-            string local = LocalFolder();
-            byte[] small = Bytes(1000), large = Bytes(20 * 1024 * 1024 + 5);
+            string local = LocalFolder("box");
+            byte[] small = Data(1000), large = Data(20 * 1024 * 1024 + 5);
             File.WriteAllBytes(Path.Combine(local, "small.txt"), small);
             File.WriteAllBytes(Path.Combine(local, "large.bin"), large);
             int seen = Seen;
@@ -179,25 +171,25 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void UploadFolder_CreatesTheFoldersAndUploadsEachFile()
         {
-            string local = LocalFolder();
+            string local = LocalFolder("box");
             Directory.CreateDirectory(Path.Combine(local, "Album", "Sub"));
-            File.WriteAllBytes(Path.Combine(local, "Album", "a.txt"), Bytes(5));
-            File.WriteAllBytes(Path.Combine(local, "Album", "Sub", "b.txt"), Bytes(6));
+            File.WriteAllBytes(Path.Combine(local, "Album", "a.txt"), Data(5));
+            File.WriteAllBytes(Path.Combine(local, "Album", "Sub", "b.txt"), Data(6));
             Assert.Equal("False|100|a.txt:True,b.txt:True", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, a =>
             {
                 string task = Guid.NewGuid().ToString();
                 return Transfer(task, () => { CloudManager.UploadFolder(a[0], a[1], "root", task); return false; });
             }));
             Assert.Equal("Album/,Album/Sub/,Album/Sub/b.txt,Album/a.txt", Tree());
-            Assert.Equal(Bytes(6), root["Album"]["Sub"]["b.txt"].Content);
+            Assert.Equal(Data(6), root["Album"]["Sub"]["b.txt"].Content);
         }
 
         [Fact]
         public void Download_AFileInRanges_AsTheExportStartsIt()
         {
-            byte[] video = Bytes(2 * 1024 * 1024 + 100);
+            byte[] video = Data(2 * 1024 * 1024 + 100);
             BoxItem file = box.Add(box.Add(root, "Docs"), "video.bin", video);
-            string local = LocalFolder();
+            string local = LocalFolder("box");
             int seen = Seen;
             Assert.Equal("True|100|video.bin:True", program.Run(new[] { drive.Id, file.Id, local }, a => Download(a[0], a[1], "video.bin", 2 * 1024 * 1024 + 100, a[2])));
             Assert.True(video.SequenceEqual(File.ReadAllBytes(Path.Combine(local, "video.bin"))));
@@ -218,25 +210,25 @@ namespace AnyTransforCloud.Tests
         public void DownloadFolder_FetchesTheTreeAndFinishesWithItsFiles()
         {
             BoxItem trip = box.Add(root, "Trip");
-            box.Add(trip, "a.jpg", Bytes(7));
-            box.Add(box.Add(trip, "Day2"), "b.txt", Bytes(8));
-            string local = LocalFolder();
+            box.Add(trip, "a.jpg", Data(7));
+            box.Add(box.Add(trip, "Day2"), "b.txt", Data(8));
+            string local = LocalFolder("box");
             Assert.Equal("False|100|a.jpg:True,b.txt:True", program.Run(new[] { drive.Id, trip.Id, local }, a =>
             {
                 var folder = new FileInformation { FileId = a[1], FileName = "Trip", IsFolder = true };
                 string task = Guid.NewGuid().ToString();
                 return Transfer(task, () => { CloudManager.DownloadFolder(a[0], folder, a[2], task); return false; });
             }));
-            Assert.Equal(Bytes(7), File.ReadAllBytes(Path.Combine(local, "Trip", "a.jpg")));
-            Assert.Equal(Bytes(8), File.ReadAllBytes(Path.Combine(local, "Trip", "Day2", "b.txt")));
+            Assert.Equal(Data(7), File.ReadAllBytes(Path.Combine(local, "Trip", "a.jpg")));
+            Assert.Equal(Data(8), File.ReadAllBytes(Path.Combine(local, "Trip", "Day2", "b.txt")));
         }
 
         [Fact]
         public void PauseAndCancel_StopTheTransferAfterTheChunkInHand()
         {
-            BoxItem file = box.Add(root, "video.bin", Bytes(3 * 1024 * 1024));
-            string local = LocalFolder();
-            File.WriteAllBytes(Path.Combine(local, "large.bin"), Bytes(20 * 1024 * 1024 + 5));
+            BoxItem file = box.Add(root, "video.bin", Data(3 * 1024 * 1024));
+            string local = LocalFolder("box");
+            File.WriteAllBytes(Path.Combine(local, "large.bin"), Data(20 * 1024 * 1024 + 5));
             int seen = Seen;
             Assert.Equal(new[] { "False|33|;video.bin:False;", "False|40|;large.bin:False;" }, program.Run(new[] { drive.Id, file.Id, local }, a => new[]
             {
@@ -251,9 +243,9 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void Thumbnail_IsAskedInTheSizeTheViewShows()
         {
-            BoxItem photo = box.Add(root, "photo.png", Bytes(300));
+            BoxItem photo = box.Add(root, "photo.png", Data(300));
             int seen = Seen;
-            Assert.Equal(Bytes(300), program.Run(new[] { drive.Id, photo.Id }, a => CloudManager.GetThumbnails(a[0], a[1], "png", ThumbnailSize.small)));
+            Assert.Equal(Data(300), program.Run(new[] { drive.Id, photo.Id }, a => CloudManager.GetThumbnails(a[0], a[1], "png", ThumbnailSize.small)));
             StandInRequest asked = Since(seen).Single();
             Assert.Equal(Line("/2.0/files/" + photo.Id + "/thumbnail.png", "64", "64"), Line(asked.Path, asked.Query["min_height"], asked.Query["min_width"]));
         }
@@ -261,7 +253,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void FolderJobs_CreateRenameMoveCopyAndDelete()
         {
-            BoxItem plan = box.Add(root, "plan.txt", Bytes(4));
+            BoxItem plan = box.Add(root, "plan.txt", Data(4));
             BoxItem archive = box.Add(root, "Archive");
             string[] ids = program.Run(new[] { drive.Id, plan.Id, archive.Id }, a =>
             {
@@ -285,8 +277,8 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void Deletelist_DeletesEachAndReportsEach()
         {
-            var list = new[] { box.Add(root, "a.txt", Bytes(1)), box.Add(root, "b.txt", Bytes(1)), box.Add(root, "Old") };
-            box.Add(list[2], "c.txt", Bytes(1));
+            var list = new[] { box.Add(root, "a.txt", Data(1)), box.Add(root, "b.txt", Data(1)), box.Add(root, "Old") };
+            box.Add(list[2], "c.txt", Data(1));
             Assert.Equal("Old:True,a.txt:True,b.txt:True", program.Run(list.Select(i => Line(i.Id, i.Name, i.IsFolder)).Prepend(drive.Id).ToArray(), a =>
             {
                 var files = a.Skip(1).Select(f => f.Split('|')).Select(f => new FileInformation { FileId = f[0], FileName = f[1], IsFolder = f[2] == "True" }).ToList();
@@ -298,7 +290,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void Quota_IsTheUsersSpaceAndWhatItsFilesTake()
         {
-            box.Add(box.Add(root, "Docs"), "a.bin", Bytes(1500));
+            box.Add(box.Add(root, "Docs"), "a.bin", Data(1500));
             Assert.Equal(Line(drive.Email.Split('@')[0], BoxStandIn.SpaceAmount, 1500), program.Run(drive.Id, CloudJobs.Quota));
         }
 

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using CloudManagerment;
 using CloudObject;
 using CloudObject.EventHandler;
 using CloudObject.Model;
+using StandIns;
 using static AnyTransforCloud.Tests.AccountServerTests;
 
 namespace AnyTransforCloud.Tests
@@ -16,6 +18,31 @@ namespace AnyTransforCloud.Tests
     internal static class CloudJobs
     {
         internal static byte[] Data(int size) => Enumerable.Range(0, size).Select(i => (byte)(i * 7 % 251)).ToArray();
+
+        /// <summary>
+        /// A stand-in started the first time a test asks for it, kept for the run
+        /// </summary>
+        internal static Lazy<T> Started<T>() where T : StandInServer, new() => new Lazy<T>(() =>
+        {
+            var server = new T();
+            server.Start();
+            return server;
+        });
+
+        /// <summary>
+        /// A new empty folder of the cloud's tests under the test app data
+        /// </summary>
+        internal static string LocalFolder(string cloud) => Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), cloud, Guid.NewGuid().ToString("N"))).FullName;
+
+        /// <summary>
+        /// A file with the bytes in a new folder of the cloud's tests; returns its path
+        /// </summary>
+        internal static string LocalFile(string cloud, string name, byte[] bytes)
+        {
+            string path = Path.Combine(LocalFolder(cloud), name);
+            File.WriteAllBytes(path, bytes);
+            return path;
+        }
 
         /// <summary>
         /// A folder's pages (Search, as CloudLocalSyncManager loads them), or with a third value a keyword's (SearchCloudText on
@@ -29,14 +56,14 @@ namespace AnyTransforCloud.Tests
             Action next = () => { if (x.Length > 2) CloudManager.SearchCloudText(search); else CloudManager.Search(search); };
             Action<SearchEventHandler> callback = e =>
             {
-                pages.Add(string.Join(",", e.FileList.Select(f => f.FileName + (f.IsFolder ? "/" : ""))));
+                pages.Add(string.Join(",", (e.FileList ?? new List<FileInformation>()).Select(f => f.FileName + (f.IsFolder ? "/" : ""))));
                 if (e.IsNextPage && !e.IsError) next(); else done.Set();
             };
             CloudManager.SearchCallback += callback;
             next();
-            done.Wait(10000);
+            bool answered = done.Wait(10000);
             CloudManager.SearchCallback -= callback;
-            return string.Join("|", pages);
+            return answered ? string.Join("|", pages) : "no answer";
         }
 
         /// <summary>

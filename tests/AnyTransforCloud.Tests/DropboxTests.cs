@@ -13,6 +13,7 @@ using CloudObject.Model;
 using StandIns;
 using Xunit;
 using static AnyTransforCloud.Tests.AccountServerTests;
+using static AnyTransforCloud.Tests.CloudJobs;
 
 namespace AnyTransforCloud.Tests
 {
@@ -22,12 +23,7 @@ namespace AnyTransforCloud.Tests
     [Collection(AccountFixture.Name)]
     public class DropboxTests
     {
-        private static readonly Lazy<DropboxStandIn> dropbox = new Lazy<DropboxStandIn>(() =>
-        {
-            var server = new DropboxStandIn();
-            server.Start();
-            return server;
-        });
+        private static readonly Lazy<DropboxStandIn> dropbox = Started<DropboxStandIn>();
         private readonly AccountFixture program;
         private readonly string drive, token;
 
@@ -47,28 +43,12 @@ namespace AnyTransforCloud.Tests
 
         private IEnumerable<string> PathsSince(int seen) => Dropbox.Requests.Skip(seen).Select(r => r.Path);
 
-        private static byte[] Bytes(int count)
-        {
-            var bytes = new byte[count];
-            new Random(count).NextBytes(bytes);
-            return bytes;
-        }
-
-        private static string LocalFile(string name, byte[] bytes)
-        {
-            string path = Path.Combine(LocalFolder(), name);
-            File.WriteAllBytes(path, bytes);
-            return path;
-        }
-
-        private static string LocalFolder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "atc-dropbox-" + Guid.NewGuid().ToString("N"))).FullName;
-
         [Fact]
         public void Browse_PagesThroughAFolder_AndReadsAFilesInfo()
         {
             foreach (string name in new[] { "a.txt", "b.txt", "c.txt" })
             {
-                Dropbox.Put(token, "/Docs/" + name, Bytes(3));
+                Dropbox.Put(token, "/Docs/" + name, Data(3));
             }
             Dropbox.Put(token, "/Docs/Old");
             int seen = Seen;
@@ -106,9 +86,9 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void KeywordSearch_FindsTheNamesInEveryFolder_PageByPage()
         {
-            Dropbox.Put(token, "/Docs/Plan 2024.txt", Bytes(1));
-            Dropbox.Put(token, "/Work/plan.md", Bytes(1));
-            Dropbox.Put(token, "/Work/notes.txt", Bytes(1));
+            Dropbox.Put(token, "/Docs/Plan 2024.txt", Data(1));
+            Dropbox.Put(token, "/Work/plan.md", Data(1));
+            Dropbox.Put(token, "/Work/notes.txt", Data(1));
             Assert.Equal("True|/Docs/Plan 2024.txt;True|/Work/plan.md", program.Run(drive, d =>
             {
                 var search = new SearchCloudDrive { CloudId = d, SearchText = "plan", Limit = 1 };
@@ -171,7 +151,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void Upload_SmallInOneRequest_LargeThroughASession()
         {
-            string small = LocalFile("note.txt", Bytes(10)), large = LocalFile("big.bin", Bytes(8000000));
+            string small = LocalFile("dropbox", "note.txt", Data(10)), large = LocalFile("dropbox", "big.bin", Data(8000000));
             Assert.Equal(Line(true, 100, true, "/Docs/note.txt", small), program.Run(new[] { drive, small, "/Docs", "Upload", "u1", "" }, Transfer));
             int seen = Seen;
             Assert.Equal(Line(true, "26,52,79,100", true, "/Docs/big.bin", ""), program.Run(new[] { drive, large, "/Docs", "Upload", "u2", "" }, Transfer));
@@ -184,10 +164,10 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void UploadFolder_CreatesItsFoldersAndSendsItsFiles()
         {
-            string local = Path.Combine(LocalFolder(), "Trip");
+            string local = Path.Combine(LocalFolder("dropbox"), "Trip");
             Directory.CreateDirectory(Path.Combine(local, "Days"));
-            File.WriteAllBytes(Path.Combine(local, "a.txt"), Bytes(5));
-            File.WriteAllBytes(Path.Combine(local, "Days", "b.txt"), Bytes(6));
+            File.WriteAllBytes(Path.Combine(local, "a.txt"), Data(5));
+            File.WriteAllBytes(Path.Combine(local, "Days", "b.txt"), Data(6));
             Assert.Equal("/Trip/Days/b.txt|True;/Trip/a.txt|True", program.Run(new[] { drive, local }, a =>
             {
                 var finished = new List<string>();
@@ -198,20 +178,20 @@ namespace AnyTransforCloud.Tests
                 return string.Join(";", finished.OrderBy(f => f, StringComparer.Ordinal));
             }));
             Assert.Equal(new[] { "/Trip/", "/Trip/Days/", "/Trip/Days/b.txt", "/Trip/a.txt" }, Dropbox.Paths(token));
-            Assert.Equal(Bytes(6), Dropbox.Read(token, "/Trip/Days/b.txt"));
+            Assert.Equal(Data(6), Dropbox.Read(token, "/Trip/Days/b.txt"));
         }
 
         [Fact]
         public void Download_AFileInRanges_AndAFolderWithItsSubfolders()
         {
-            Dropbox.Put(token, "/Docs/big.bin", Bytes(4000000));
-            Dropbox.Put(token, "/Trip/a.txt", Bytes(5));
-            Dropbox.Put(token, "/Trip/Days/b.txt", Bytes(6));
-            string local = LocalFolder(), saved = Path.Combine(local, "big.bin");
+            Dropbox.Put(token, "/Docs/big.bin", Data(4000000));
+            Dropbox.Put(token, "/Trip/a.txt", Data(5));
+            Dropbox.Put(token, "/Trip/Days/b.txt", Data(6));
+            string local = LocalFolder("dropbox"), saved = Path.Combine(local, "big.bin");
             int seen = Seen;
             Assert.Equal(Line(true, "82,100", true, "/Docs/big.bin", saved), program.Run(new[] { drive, "/Docs/big.bin", local, "Download", "d1", "" }, Transfer));
             Assert.Equal(new[] { "bytes=0-3276799", "bytes=3276800-3999999" }, Dropbox.Requests.Skip(seen).Where(r => r.Path == "/2/files/download").Select(r => r.Headers["Range"]));
-            Assert.Equal(Bytes(4000000), File.ReadAllBytes(saved));
+            Assert.Equal(Data(4000000), File.ReadAllBytes(saved));
 
             Assert.Equal(Line(2, true), program.Run(new[] { drive, local }, a =>
             {
@@ -222,15 +202,15 @@ namespace AnyTransforCloud.Tests
                 CloudManager.CloudFinish -= onFinish;
                 return Line(finished.Count, finished.All(f => f.LoadStatus == true));
             }));
-            Assert.Equal(Bytes(5), File.ReadAllBytes(Path.Combine(local, "Trip", "a.txt")));
-            Assert.Equal(Bytes(6), File.ReadAllBytes(Path.Combine(local, "Trip", "Days", "b.txt")));
+            Assert.Equal(Data(5), File.ReadAllBytes(Path.Combine(local, "Trip", "a.txt")));
+            Assert.Equal(Data(6), File.ReadAllBytes(Path.Combine(local, "Trip", "Days", "b.txt")));
         }
 
         [Fact]
         public void PauseADownload_AndCancelAnUpload_StopAfterTheChunkUnderway()
         {
-            Dropbox.Put(token, "/big.bin", Bytes(8000000));
-            string local = LocalFolder(), large = LocalFile("up.bin", Bytes(8000000));
+            Dropbox.Put(token, "/big.bin", Data(8000000));
+            string local = LocalFolder("dropbox"), large = LocalFile("dropbox", "up.bin", Data(8000000));
             int seen = Seen;
             Assert.Equal(Line(false, 41, false, "/big.bin", ""), program.Run(new[] { drive, "/big.bin", local, "Download", "p1", "Pause" }, Transfer));
             Assert.Equal(3276800, new FileInfo(Path.Combine(local, "big.bin")).Length);
@@ -261,7 +241,7 @@ namespace AnyTransforCloud.Tests
         {
             foreach (string path in new[] { "/Docs/a.txt", "/Docs/b.txt", "/Docs/c.txt", "/Old/x.txt" })
             {
-                Dropbox.Put(token, path, Bytes(2));
+                Dropbox.Put(token, path, Data(2));
             }
             Assert.Equal("/Docs/Archive|/Docs/alpha.txt|/Docs/Archive/b.txt|/c.txt|True|True;True", program.Run(drive, d =>
             {
@@ -288,20 +268,20 @@ namespace AnyTransforCloud.Tests
         public void NonAsciiName_TravelsEscapedInTheApiArgHeader_BothWays()
         {
             const string name = "Überblick 报告.txt";
-            string file = LocalFile(name, Bytes(7)), local = LocalFolder();
+            string file = LocalFile("dropbox", name, Data(7)), local = LocalFolder("dropbox");
             int seen = Seen;
             Assert.Equal(Line(true, 100, true, "/Docs/" + name, file), program.Run(new[] { drive, file, "/Docs", "Upload", "n1", "" }, Transfer));
             Assert.Equal(Line(true, 100, true, "/Docs/" + name, Path.Combine(local, name)), program.Run(new[] { drive, "/Docs/" + name, local, "Download", "n2", "" }, Transfer));
 
             Assert.Equal(new[] { "\\u00dcberblick \\u62a5\\u544a.txt" }, Dropbox.Requests.Skip(seen).Where(r => r.Path == "/2/files/upload")
                 .Select(r => r.Headers["Dropbox-API-Arg"].Split('"')[3].Substring("/Docs/".Length)));
-            Assert.Equal(Bytes(7), File.ReadAllBytes(Path.Combine(local, name)));
+            Assert.Equal(Data(7), File.ReadAllBytes(Path.Combine(local, name)));
         }
 
         [Fact]
         public void Quota_IsTheSpaceUsage_AnExpiredTokenReaches401ToTheExceptionEvent()
         {
-            Dropbox.Put(token, "/a.bin", Bytes(1000));
+            Dropbox.Put(token, "/a.bin", Data(1000));
             Assert.Equal(Line(DropboxStandIn.Allocated, 1000), program.Run(drive, d =>
             {
                 CloudManager.GetUserInfo(d);

@@ -22,12 +22,7 @@ namespace AnyTransforCloud.Tests
     [Collection(AccountFixture.Name)]
     public class GoogleDriveTests
     {
-        private static readonly Lazy<GoogleDriveStandIn> google = new Lazy<GoogleDriveStandIn>(() =>
-        {
-            var server = new GoogleDriveStandIn();
-            server.Start();
-            return server;
-        });
+        private static readonly Lazy<GoogleDriveStandIn> google = Started<GoogleDriveStandIn>();
         private readonly AccountFixture program;
         private readonly string cloud, local;
         private readonly GoogleDriveStandIn.User user;
@@ -40,7 +35,7 @@ namespace AnyTransforCloud.Tests
             Drive drive = program.Server[program.SignUp("google")].Drives[0];
             cloud = drive.Id;
             user = google.Value.AddUser(drive.Token, drive.Email, 15L << 30);
-            local = Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "google", Guid.NewGuid().ToString("N"))).FullName;
+            local = LocalFolder("google");
         }
 
         private IEnumerable<StandInRequest> Since(int seen) => google.Value.Requests.Skip(seen);

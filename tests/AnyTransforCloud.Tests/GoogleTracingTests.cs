@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Web;
 using GoogleTracing;
+using StandIns;
 using Xunit;
 
 namespace AnyTransforCloud.Tests
@@ -14,10 +14,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void ActionIsPostedToTheAnalyticsServiceInTheBackground()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = StandInServer.FreePort();
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

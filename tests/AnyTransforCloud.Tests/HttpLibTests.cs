@@ -2,56 +2,33 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Schedulers;
 using HttpLib;
+using StandIns;
 using Xunit;
 
 namespace AnyTransforCloud.Tests
 {
     public class HttpLibTests
     {
-        /// <summary>A loopback HTTP server on a free port that records each request (path, Range, body).</summary>
-        private sealed class Loopback : IDisposable
+        /// <summary>A stand-in on a free loopback port that records each request and gives it the answer passed in.</summary>
+        private sealed class Loopback : StandInServer
         {
-            private readonly HttpListener listener = new HttpListener();
-            public readonly string Url;
-            public readonly List<Tuple<string, string, byte[]>> Requests = new List<Tuple<string, string, byte[]>>();
+            private readonly Func<StandInRequest, (int, object)> answer;
 
-            public Loopback(Action<HttpListenerContext> handle)
+            public Loopback(Func<StandInRequest, (int, object)> answer)
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-                probe.Stop();
-                listener.Prefixes.Add(Url);
-                listener.Start();
-                Task.Run(async () =>
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context;
-                        try { context = await listener.GetContextAsync(); } catch { return; }
-                        var body = new MemoryStream();
-                        context.Request.InputStream.CopyTo(body);
-                        lock (Requests) Requests.Add(Tuple.Create(context.Request.Url.AbsolutePath, context.Request.Headers["Range"], body.ToArray()));
-                        handle(context);
-                    }
-                });
+                this.answer = answer;
+                Start();
             }
 
-            public static void Reply(HttpListenerContext context, int status, byte[] body)
-            {
-                context.Response.StatusCode = status;
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }
+            /// <summary>A stand-in answering Content in the range each request asks for.</summary>
+            public static Loopback RangeServer() => new Loopback(r => Ranged(r, Content, (416, new byte[0])));
 
-            public void Dispose() => listener.Close();
+            protected override (int status, object body) Answer(StandInRequest request, Dictionary<string, object> json) => answer(request);
         }
 
         private static readonly byte[] Content = Encoding.ASCII.GetBytes("0123456789");
@@ -62,7 +39,7 @@ namespace AnyTransforCloud.Tests
         [InlineData(422, "422")]
         public void ResponseCodeIsTheStatusNameOrItsDigits_WithTheBody(int status, string code)
         {
-            using (var server = new Loopback(c => Loopback.Reply(c, status, Encoding.UTF8.GetBytes("body " + status))))
+            using (var server = new Loopback(r => (status, Encoding.UTF8.GetBytes("body " + status))))
             {
                 var response = new HttpReqNetClient(server.Url + "x", "POST").GetHttpResponse("{}");
                 Assert.Equal(code, response.ResponseCode);
@@ -74,7 +51,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void ResponseCodeIsTheWebExceptionStatusWhenNoResponseCame()
         {
-            using (var server = new Loopback(c => { }))
+            using (var server = new Loopback(r => { Thread.Sleep(10000); return (200, new byte[0]); }))
             {
                 var client = new HttpReqNetClient(server.Url + "slow");
                 client.TimeOutSet(500);
@@ -92,7 +69,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public async Task ChunkedUploadSendsEveryChunkAndFollowsNewUrl()
         {
-            using (var server = new Loopback(c => Loopback.Reply(c, 308, new byte[0])))
+            using (var server = new Loopback(r => (308, new byte[0])))
             {
                 var ranges = new List<string>();
                 var codes = new List<string>();
@@ -106,8 +83,8 @@ namespace AnyTransforCloud.Tests
                     (p, total, speed, id) => percent = p, 0, (response, proceed) => codes.Add(response.ResponseCode));
                 Assert.True(result);
                 Assert.Equal(new[] { "1/3:0+4", "2/3:4+4", "3/3:8+2" }, ranges);
-                Assert.Equal(new[] { "/start", "/next", "/next" }, server.Requests.Select(r => r.Item1));
-                Assert.Equal(Content, server.Requests.SelectMany(r => r.Item3));
+                Assert.Equal(new[] { "/start", "/next", "/next" }, server.Requests.Select(r => r.Path));
+                Assert.Equal(Content, server.Requests.SelectMany(r => r.Body));
                 Assert.Equal(new[] { "308", "308", "308" }, codes);
                 Assert.Equal(100, percent);
             }
@@ -116,7 +93,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public async Task ChunkedUploadStopsWhenProceedIsFalse()
         {
-            using (var server = new Loopback(c => Loopback.Reply(c, 500, new byte[0])))
+            using (var server = new Loopback(r => (500, new byte[0])))
             {
                 bool result = await new UploadFileUtil().UploadFile(UploadOf(server.Url, CancellationToken.None), new Dictionary<string, string>(), null, null, 0,
                     (response, proceed) => proceed.Proceed = response.ResponseCode == "OK");
@@ -128,7 +105,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public async Task ChunkedUploadStopsWhenCancelled()
         {
-            using (var server = new Loopback(c => Loopback.Reply(c, 200, new byte[0])))
+            using (var server = new Loopback(r => (200, new byte[0])))
             using (var cts = new CancellationTokenSource())
             {
                 bool result = await new UploadFileUtil().UploadFile(UploadOf(server.Url, cts.Token), new Dictionary<string, string>(), null, null, 0, (response, proceed) => cts.Cancel());
@@ -137,24 +114,17 @@ namespace AnyTransforCloud.Tests
             }
         }
 
-        private static Loopback RangeServer() => new Loopback(c =>
-        {
-            var range = c.Request.Headers["Range"].Substring("bytes=".Length).Split('-').Select(int.Parse).ToArray();
-            c.Response.Headers["Content-Range"] = string.Format("bytes {0}-{1}/{2}", range[0], range[1], Content.Length);
-            Loopback.Reply(c, 206, Content.Skip(range[0]).Take(range[1] - range[0] + 1).ToArray());
-        });
-
         [Fact]
         public async Task RangedDownloadWritesTheFileInTheTargetFolder()
         {
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
-            using (var server = RangeServer())
+            using (var server = Loopback.RangeServer())
             {
                 var progress = new List<double>();
                 var entity = new LoadEntity { Url = server.Url + "file", FileSize = Content.Length, ChunkSize = 4, TaskId = "t" };
                 bool result = await new DownloadUtil().DownloadFile(entity, folder, "a:b.txt", null, (p, total, speed, id) => progress.Add(p), null);
                 Assert.True(result);
-                Assert.Equal(new[] { "bytes=0-3", "bytes=4-7", "bytes=8-9" }, server.Requests.Select(r => r.Item2));
+                Assert.Equal(new[] { "bytes=0-3", "bytes=4-7", "bytes=8-9" }, server.Requests.Select(r => r.Headers["Range"]));
                 Assert.Equal(Content, File.ReadAllBytes(Path.Combine(folder, ToolHelper.FileNameTools.FileNameTool.GetValidFileName("a:b.txt"))));
                 Assert.Equal(new[] { 40.0, 80, 100 }, progress);
             }
@@ -163,7 +133,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public async Task RangedDownloadStopsWhenCancelled()
         {
-            using (var server = RangeServer())
+            using (var server = Loopback.RangeServer())
             using (var cts = new CancellationTokenSource())
             {
                 var entity = new LoadEntity { Url = server.Url + "file", FileSize = Content.Length, ChunkSize = 4, TaskId = "t", CancelToken = cts.Token };

@@ -10,6 +10,7 @@ using CloudObject;
 using StandIns;
 using ToolHelper.Serializa;
 using Xunit;
+using static AnyTransforCloud.Tests.CloudJobs;
 using Account = StandIns.ICloudStandIn.Account;
 
 namespace AnyTransforCloud.Tests
@@ -137,13 +138,11 @@ namespace AnyTransforCloud.Tests
             Assert.Equal(Apple.Find(account.Root, "Docs/New").Drivewsid, result.folders.Single().drivewsid);
         }
 
-        private static string LocalFolder() => Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "icloud", Guid.NewGuid().ToString("N"))).FullName;
-
         [Fact]
         public void UploadAFile()
         {
             ICloudStandIn.Item docs = Apple.Add(account.Root, "Docs");
-            string local = Path.Combine(LocalFolder(), "up.txt");
+            string local = Path.Combine(LocalFolder("icloud"), "up.txt");
             byte[] bytes = Enumerable.Range(0, 100000).Select(i => (byte)i).ToArray();
             File.WriteAllBytes(local, bytes);
             iCloudClient client = SignIn();
@@ -161,7 +160,7 @@ namespace AnyTransforCloud.Tests
         public void UploadAFolder_MakesItsSubFoldersForItsFiles()
         {
             ICloudStandIn.Item docs = Apple.Add(account.Root, "Docs");
-            string local = Directory.CreateDirectory(Path.Combine(LocalFolder(), "Up", "Sub", "Deep")).FullName;
+            string local = Directory.CreateDirectory(Path.Combine(LocalFolder("icloud"), "Up", "Sub", "Deep")).FullName;
             File.WriteAllBytes(Path.Combine(local, "x.txt"), new byte[7]);
             iCloudClient client = SignIn();
 
@@ -181,7 +180,7 @@ namespace AnyTransforCloud.Tests
             iCloudClient client = SignIn();
 
             // as the sync walk names the file and its link, and CloudLocalSyncManager downloads it
-            var info = new FileInformation { FileName = "report", data_file_extension = "txt", FilePath = LocalFolder(), path = client.DownloadiCloudDrive(file.Docwsid, "com.apple.CloudDocs") };
+            var info = new FileInformation { FileName = "report", data_file_extension = "txt", FilePath = LocalFolder("icloud"), path = client.DownloadiCloudDrive(file.Docwsid, "com.apple.CloudDocs") };
             Assert.True(new iCloudDownloadFile().DownloadSyncFileToPC(info, client.CookieContainerData));
 
             Assert.Equal(bytes, File.ReadAllBytes(info.FilePath));

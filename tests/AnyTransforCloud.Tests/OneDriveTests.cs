@@ -23,12 +23,7 @@ namespace AnyTransforCloud.Tests
     public class OneDriveTests
     {
         private const int Chunk = 3276800;
-        private static readonly Lazy<OneDriveStandIn> onedrive = new Lazy<OneDriveStandIn>(() =>
-        {
-            var server = new OneDriveStandIn();
-            server.Start();
-            return server;
-        });
+        private static readonly Lazy<OneDriveStandIn> onedrive = Started<OneDriveStandIn>();
         private readonly AccountFixture program;
         private readonly string cloud, local;
         private readonly OneDriveStandIn.User user;
@@ -41,7 +36,7 @@ namespace AnyTransforCloud.Tests
             Drive drive = program.Server[program.SignUp("onedrive")].Drives[0];
             cloud = drive.Id;
             user = onedrive.Value.AddUser(drive.Token, drive.Email.Split('@')[0], 5L << 30);
-            local = Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "onedrive", Guid.NewGuid().ToString("N"))).FullName;
+            local = LocalFolder("onedrive");
         }
 
         private IEnumerable<StandInRequest> Since(int seen) => onedrive.Value.Requests.Skip(seen);

@@ -13,6 +13,7 @@ using CloudObject.Model;
 using StandIns;
 using Xunit;
 using static AnyTransforCloud.Tests.AccountServerTests;
+using static AnyTransforCloud.Tests.CloudJobs;
 using Item = StandIns.PCloudStandIn.Item;
 
 namespace AnyTransforCloud.Tests
@@ -23,12 +24,7 @@ namespace AnyTransforCloud.Tests
     [Collection(AccountFixture.Name)]
     public class PCloudTests
     {
-        private static readonly Lazy<PCloudStandIn> pcloud = new Lazy<PCloudStandIn>(() =>
-        {
-            var server = new PCloudStandIn();
-            server.Start();
-            return server;
-        });
+        private static readonly Lazy<PCloudStandIn> pcloud = Started<PCloudStandIn>();
         private readonly AccountFixture program;
         private readonly string drive, email;
         private readonly Item root;
@@ -46,22 +42,6 @@ namespace AnyTransforCloud.Tests
         private static PCloudStandIn PCloud => pcloud.Value;
 
         private int Seen => PCloud.Requests.Count;
-
-        private static byte[] Bytes(int count)
-        {
-            var bytes = new byte[count];
-            new Random(count).NextBytes(bytes);
-            return bytes;
-        }
-
-        private static string LocalFolder() => Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "pcloud-" + Guid.NewGuid().ToString("N"))).FullName;
-
-        private static string LocalFile(string name, byte[] bytes)
-        {
-            string path = Path.Combine(LocalFolder(), name);
-            File.WriteAllBytes(path, bytes);
-            return path;
-        }
 
         /// <summary>
         /// A folder's list as the detail view loads it, asking for the next page while there is one
@@ -88,7 +68,7 @@ namespace AnyTransforCloud.Tests
         public void Browse_ListsAFolderInOnePage_AndReadsAFoldersParent()
         {
             Item docs = PCloud.Add(root, "Docs"), old = PCloud.Add(docs, "Old");
-            PCloud.Add(docs, "a.txt", Bytes(3));
+            PCloud.Add(docs, "a.txt", Data(3));
             Assert.Equal(Line("Docs", true, 0, 0), program.Run(new[] { drive, "root" }, Browse));
             Assert.Equal(Line("Old", true, docs.Id, 0) + ";" + Line("a.txt", false, docs.Id, 3), program.Run(new[] { drive, docs.Id.ToString() }, Browse));
 
@@ -100,10 +80,10 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void KeywordSearch_WalksEveryFolder_ThenEnds()
         {
-            PCloud.Add(PCloud.Add(root, "Docs"), "Plan 2024.txt", Bytes(1));
+            PCloud.Add(PCloud.Add(root, "Docs"), "Plan 2024.txt", Data(1));
             Item work = PCloud.Add(root, "Work");
-            PCloud.Add(work, "plan.md", Bytes(1));
-            PCloud.Add(work, "notes.txt", Bytes(1));
+            PCloud.Add(work, "plan.md", Data(1));
+            PCloud.Add(work, "notes.txt", Data(1));
             Assert.Equal("True|True|Plan 2024.txt;True|True|plan.md;True|False|", program.Run(drive, d =>
             {
                 var search = new SearchCloudDrive { CloudId = d, SearchText = "plan" };
@@ -184,43 +164,43 @@ namespace AnyTransforCloud.Tests
         public void Upload_AFileAsAForm_AndAFolderWithItsSubfolders()
         {
             Item docs = PCloud.Add(root, "Docs");
-            string note = LocalFile("note.txt", Bytes(10));
+            string note = LocalFile("pcloud", "note.txt", Data(10));
             string result = program.Run(new[] { drive, note, docs.Id.ToString(), "Upload", "u1", "" }, Transfer);
             Assert.Equal(Line(true, drive + ":100", true, "note.txt", docs["note.txt"].Id, note), result);
-            Assert.Equal(Bytes(10), docs["note.txt"].Bytes);
+            Assert.Equal(Data(10), docs["note.txt"].Bytes);
 
-            string local = Path.Combine(LocalFolder(), "Trip");
+            string local = Path.Combine(LocalFolder("pcloud"), "Trip");
             Directory.CreateDirectory(Path.Combine(local, "Days"));
-            File.WriteAllBytes(Path.Combine(local, "a.txt"), Bytes(5));
-            File.WriteAllBytes(Path.Combine(local, "Days", "b.txt"), Bytes(6));
+            File.WriteAllBytes(Path.Combine(local, "a.txt"), Data(5));
+            File.WriteAllBytes(Path.Combine(local, "Days", "b.txt"), Data(6));
             Assert.Equal("a.txt|True;b.txt|True", program.Run(new[] { drive, "Upload", local, "root" }, FolderTransfer));
-            Assert.Equal(Bytes(5), root["Trip"]["a.txt"].Bytes);
-            Assert.Equal(Bytes(6), root["Trip"]["Days"]["b.txt"].Bytes);
+            Assert.Equal(Data(5), root["Trip"]["a.txt"].Bytes);
+            Assert.Equal(Data(6), root["Trip"]["Days"]["b.txt"].Bytes);
         }
 
         [Fact]
         public void Download_AFileInRangesThroughItsLink_AndAFolder()
         {
-            Item big = PCloud.Add(root, "big.bin", Bytes(6000000)), trip = PCloud.Add(root, "Trip");
-            PCloud.Add(trip, "a.txt", Bytes(5));
-            PCloud.Add(PCloud.Add(trip, "Days"), "b.txt", Bytes(6));
-            string local = LocalFolder(), saved = Path.Combine(local, "big.bin");
+            Item big = PCloud.Add(root, "big.bin", Data(6000000)), trip = PCloud.Add(root, "Trip");
+            PCloud.Add(trip, "a.txt", Data(5));
+            PCloud.Add(PCloud.Add(trip, "Days"), "b.txt", Data(6));
+            string local = LocalFolder("pcloud"), saved = Path.Combine(local, "big.bin");
             int seen = Seen;
             Assert.Equal(Line(true, drive + ":87," + drive + ":100", true, "big.bin", big.Id, saved),
                 program.Run(new[] { drive, big.Id.ToString(), local, "Download", "d1", "", "big.bin", "6000000" }, Transfer));
             Assert.Equal(new[] { "/getfilelink ", "/dl/ bytes=0-5242879", "/dl/ bytes=5242880-5999999" },
                 PCloud.Requests.Skip(seen).Select(r => (r.Path.StartsWith("/dl/") ? "/dl/" : r.Path) + " " + r.Headers["Range"]));
-            Assert.Equal(Bytes(6000000), File.ReadAllBytes(saved));
+            Assert.Equal(Data(6000000), File.ReadAllBytes(saved));
 
             Assert.Equal("a.txt|True;b.txt|True", program.Run(new[] { drive, "Download", trip.Id.ToString(), local, "Trip" }, FolderTransfer));
-            Assert.Equal(Bytes(6), File.ReadAllBytes(Path.Combine(local, "Trip", "Days", "b.txt")));
+            Assert.Equal(Data(6), File.ReadAllBytes(Path.Combine(local, "Trip", "Days", "b.txt")));
         }
 
         [Fact]
         public void PauseAnUpload_AndCancelADownload_StopAfterTheChunkUnderway()
         {
-            Item big = PCloud.Add(root, "big.bin", Bytes(12000000));
-            string local = LocalFolder(), large = LocalFile("up.bin", Bytes(12000000));
+            Item big = PCloud.Add(root, "big.bin", Data(12000000));
+            string local = LocalFolder("pcloud"), large = LocalFile("pcloud", "up.bin", Data(12000000));
             Assert.Equal(Line(false, drive + ":44", ";" + Line(false, "up.bin", "", large) + ";"), program.Run(new[] { drive, large, "root", "Upload", "p1", "Pause" }, Transfer));
             Assert.Equal(new[] { "big.bin" }, root.Children.Select(c => c.Name));
 
@@ -248,8 +228,8 @@ namespace AnyTransforCloud.Tests
         public void FileOperations_CreateRenameMoveCopyDeleteAndDeleteAList()
         {
             Item docs = PCloud.Add(root, "Docs"), old = PCloud.Add(root, "Old");
-            Item a = PCloud.Add(docs, "a.txt", Bytes(2)), b = PCloud.Add(docs, "b.txt", Bytes(2)), c = PCloud.Add(docs, "c.txt", Bytes(2));
-            PCloud.Add(old, "x.txt", Bytes(2));
+            Item a = PCloud.Add(docs, "a.txt", Data(2)), b = PCloud.Add(docs, "b.txt", Data(2)), c = PCloud.Add(docs, "c.txt", Data(2));
+            PCloud.Add(old, "x.txt", Data(2));
             string ids = string.Join(",", drive, docs.Id, a.Id, b.Id, c.Id, old.Id);
             string result = program.Run(ids, all =>
             {
@@ -267,7 +247,7 @@ namespace AnyTransforCloud.Tests
         [Fact]
         public void Quota_IsTheUserInfo_AnExpiredTokenReaches401ToTheExceptionEvent()
         {
-            PCloud.Add(root, "a.bin", Bytes(1000));
+            PCloud.Add(root, "a.bin", Data(1000));
             Assert.Equal(Line(email, 10L << 30, 1000), program.Run(drive, CloudJobs.Quota));
 
             Assert.Equal(Line(drive, "Unauthorized", "{\"result\":2094,\"error\":\"Invalid \\u0027access_token\\u0027 provided.\"}"), program.Run(drive, d =>

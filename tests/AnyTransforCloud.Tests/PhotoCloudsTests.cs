@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Clouder;
 using CloudManagerment;
 using CloudObject;
@@ -34,39 +33,10 @@ namespace AnyTransforCloud.Tests
             program.Redirect("graph.facebook.com", facebook.Value.Url);
             program.Redirect("picasaweb.google.com", photos.Value.Url);
             program.Redirect("api.instagram.com", instagram.Value.Url);
-            local = Directory.CreateDirectory(Path.Combine(TempAppData.Ensure(), "photos", Guid.NewGuid().ToString("N"))).FullName;
+            local = LocalFolder("photos");
         }
-
-        private static Lazy<T> Started<T>() where T : StandInServer, new() => new Lazy<T>(() =>
-        {
-            var server = new T();
-            server.Start();
-            return server;
-        });
 
         private Drive Sign(string service) => program.Server[program.SignUp(service)].Drives[0];
-
-        /// <summary>
-        /// A folder's pages (Search, as CloudLocalSyncManager loads them), or with a third value a keyword's (SearchCloudText on
-        /// its thread, as SearchResultViewModel does): each callback asks for the next page while there is one
-        /// </summary>
-        private static string Pages(string[] x)
-        {
-            var pages = new List<string>();
-            var done = new ManualResetEventSlim();
-            var search = new SearchCloudDrive { CloudId = x[0], SearchText = x[1], Limit = 2 };
-            Action next = () => { if (x.Length > 2) CloudManager.SearchCloudText(search); else CloudManager.Search(search); };
-            Action<SearchEventHandler> callback = e =>
-            {
-                pages.Add(string.Join(",", (e.FileList ?? new List<FileInformation>()).Select(f => f.FileName + (f.IsFolder ? "/" : ""))));
-                if (search.IsNextPage && !e.IsError) next(); else done.Set();
-            };
-            CloudManager.SearchCallback += callback;
-            next();
-            bool answered = done.Wait(10000);
-            CloudManager.SearchCallback -= callback;
-            return answered ? string.Join("|", pages) : "no answer";
-        }
 
         /// <summary>
         /// Start(download) of a file as ExportCloudDataManager makes it from a listed item; returns what Start returned, the
