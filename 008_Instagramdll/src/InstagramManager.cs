@@ -84,13 +84,12 @@ namespace Instagramdll
         }
 
         /// <summary>
-        /// 列出文件夹（没有可列出的文件）
+        /// 按页列出照片和视频
         /// </summary>
         /// <param name="searchCloud"></param>
         public override void Search(CloudObject.Model.SearchCloudDrive searchCloud)
         {
-            searchCloud.IsNextPage = false;
-            OnSearchCallBack(new EventHandler.SearchEventHandler(CloudId, false, null, searchCloud.SearchFolder, false));
+            Search(searchCloud, false);
         }
 
         /// <summary>
@@ -99,8 +98,29 @@ namespace Instagramdll
         /// <param name="search_text"></param>
         public override void SearchText(CloudObject.Model.SearchCloudDrive search_text)
         {
-            search_text.IsNextPage = false;
-            OnSearchCallBack(new EventHandler.SearchEventHandler(CloudId, false, null, search_text.SearchFolder, true));
+            Search(search_text, true);
+        }
+
+        /// <summary>
+        /// 按页取照片和视频（text 时只留说明含关键字的），IsNextPage 跟随 pagination.next_url
+        /// </summary>
+        private void Search(CloudObject.Model.SearchCloudDrive searchModel, bool text)
+        {
+            if (!searchModel.IsNextPage)
+            {
+                OnSearchCallBack(new EventHandler.SearchEventHandler(CloudId, false, null, searchModel.SearchFolder, text));
+                return;
+            }
+            string nextUrl = string.IsNullOrEmpty(searchModel.NextLink) ? null : searchModel.NextLink;
+            var list = new InstagramFileSearch().SearchFile<String>(Cloud.CloudToken, searchModel.Limit, text ? searchModel.SearchText : null, ref nextUrl);
+            if (list == null)
+            {
+                OnSearchCallBack(new EventHandler.SearchEventHandler(CloudId, searchModel.IsNextPage, null, searchModel.SearchFolder, text) { IsError = true });
+                return;
+            }
+            searchModel.NextLink = nextUrl;
+            searchModel.IsNextPage = !string.IsNullOrEmpty(nextUrl);
+            OnSearchCallBack(new EventHandler.SearchEventHandler(CloudId, searchModel.IsNextPage, list, searchModel.SearchFolder, text));
         }
 
         /// <summary>

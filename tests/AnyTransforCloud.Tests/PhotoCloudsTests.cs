@@ -171,12 +171,15 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void Instagram_UserInfo_BrowsingAndKeywordSearchAnswerNoFiles()
+        public void Instagram_UserInfo_MediaPagedThroughNewestFirst_KeywordSearchOverCaptions()
         {
             Drive drive = Sign("instagram");
-            instagram.Value.AddUser(drive.Token, "ann.lee");
+            var user = instagram.Value.AddUser(drive.Token, "ann.lee");
+            string[] m = new[] { instagram.Value.AddMedia(user, Data(10), "Beach day"), instagram.Value.AddMedia(user, Data(10), "hotel", true), instagram.Value.AddMedia(user, Data(10)) }
+                .Select(link => link.Substring(link.LastIndexOf('/') + 1)).ToArray();
             Assert.Equal(Line("ann.lee", "", "error False"), program.Run(drive.Id, Info));
-            Assert.Equal("", program.Run(new[] { drive.Id, "beach", "keyword" }, Pages));
+            Assert.Equal(m[2] + ".jpg," + m[1] + ".mp4|" + m[0] + ".jpg", program.Run(new[] { drive.Id, "root" }, Pages));
+            Assert.Equal("|" + m[0] + ".jpg", program.Run(new[] { drive.Id, "BEACH", "keyword" }, Pages));
         }
 
         [Fact]
