@@ -59,10 +59,8 @@ namespace AnyTrans_for_Cloud.Utilities
             switch (cloudType)
             {
                 case CloudEnum.GoogleDrive:
-                case CloudEnum.Google:
                     return "Google Drive";
                 case CloudEnum.Box:
-                case CloudEnum.box:
                     return "Box";
                 case CloudEnum.iCloud:
                 case CloudEnum.Apple:
@@ -98,7 +96,6 @@ namespace AnyTrans_for_Cloud.Utilities
                     type = "Folder";
                     break;
                 case FileTypeEnum.Image:
-                case FileTypeEnum.Picture:
                     type = "Picture";
                     break;
                 case FileTypeEnum.Video:

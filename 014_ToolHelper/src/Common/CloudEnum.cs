@@ -7,9 +7,7 @@ namespace ToolHelper.Common
     {
         UnKnown,
         Box,
-        box,
         Dropbox,
-        Google,
         GoogleDrive,
         OneDrive,
         pCloud,

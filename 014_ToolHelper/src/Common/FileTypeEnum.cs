@@ -13,7 +13,6 @@ namespace ToolHelper.Common
         File_Folder,
         Menu_History,
         Image,
-        Picture,
         Video,
         Audio,
         Record,

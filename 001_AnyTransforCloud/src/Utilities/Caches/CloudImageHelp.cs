@@ -113,10 +113,10 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                 case CloudEnum.Amazon:
                 case CloudEnum.BaiduYun:
                 case CloudEnum.Dropbox:
-                case CloudEnum.Google:
+                case CloudEnum.GoogleDrive:
                 case CloudEnum.OneDrive:
                 case CloudEnum.HiDrive:
-                case CloudEnum.box:
+                case CloudEnum.Box:
                     {
                         isCanFastThumbnail = true;
                     }
@@ -201,10 +201,10 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                     case CloudEnum.Amazon:
                     case CloudEnum.BaiduYun:
                     case CloudEnum.Dropbox:
-                    case CloudEnum.Google:
+                    case CloudEnum.GoogleDrive:
                     case CloudEnum.OneDrive:
                     case CloudEnum.HiDrive:
-                    case CloudEnum.box:
+                    case CloudEnum.Box:
                         {
                             isCanFastThumbnail = true;
                         }

@@ -520,7 +520,7 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
                 case SearchTypeEnum.Picture:
                     foreach (var item in searchFiles)
                     {
-                        if (ToolsHelperView.GetFileType(ToolHelper.FileNameTools.FileNameTool.GetFileExtension(item.FileName)) == FileTypeEnum.Picture)
+                        if (ToolsHelperView.GetFileType(ToolHelper.FileNameTools.FileNameTool.GetFileExtension(item.FileName)) == FileTypeEnum.Image)
                         {
                             result.Add(item);
                         }
