@@ -327,33 +327,19 @@ namespace PClouddll
 
                         }
 
-                        if (unSearchFolderLists.Count == 0)
-                        {
-                            searchCloud.IsNextPage = false;
-                        }
-                        else
-                        {
-                            searchCloud.IsNextPage = true;
-                        }
-
-                        if (searchFileLists!=null && searchFileLists.Count>0)
-                        {
-                            OnSearchCallBack(new SearchEventHandler(CloudId, searchCloud.IsNextPage, searchFileLists, searchCloud.SearchFolder, true));
-
-                        }
                         if (unSearchFolderLists.Count > 0)
                         {
                             foreach (var item in unSearchFolderLists)
                             {
 
-                                SearchTextTraverse(item.folderid, searchCloud);
+                                SearchTextTraverse(item.folderid, searchCloud, searchFileLists);
                             }
                             unSearchFolderLists.Clear();
                         }
                         unSearchFolderLists = null;
 
                         searchCloud.IsNextPage = false;
-                        OnSearchCallBack(new SearchEventHandler(CloudId, searchCloud.IsNextPage, null, searchCloud.SearchFolder, true) );
+                        OnSearchCallBack(new SearchEventHandler(CloudId, searchCloud.IsNextPage, searchFileLists, searchCloud.SearchFolder, true) );
                     }
                     else
                     {
@@ -373,7 +359,7 @@ namespace PClouddll
             }
 
         }
-        private void SearchTextTraverse(string folderId, SearchCloudDrive searchCloud)
+        private void SearchTextTraverse(string folderId, SearchCloudDrive searchCloud, List<FileInformation> searchFileLists)
         {
 
 
@@ -388,7 +374,6 @@ namespace PClouddll
                     var fileLists = SerializerHelper.DeserializeObject<PCloudSearchModel>(res.ResponseBody);
                     if (fileLists?.result == "0")
                     {
-                        var searchFileLists = new List<FileInformation>();
                         var unSearchFolderLists = new List<ContentsItem>();
                         if (fileLists != null && fileLists.metadata.contents.Count > 0)
                         {
@@ -428,17 +413,12 @@ namespace PClouddll
 
                                 }
                             }
-                            if (searchFileLists != null && searchFileLists.Count > 0)
-                            {
-                                OnSearchCallBack(new SearchEventHandler(CloudId, searchCloud.IsNextPage, searchFileLists, searchCloud.SearchFolder, true));
-
-                            }
                             if (unSearchFolderLists.Count > 0)
                             {
                                 foreach (var itemfolderId in unSearchFolderLists)
                                 {
 
-                                    SearchTextTraverse(itemfolderId.folderid, searchCloud);
+                                    SearchTextTraverse(itemfolderId.folderid, searchCloud, searchFileLists);
                                 }
                                 unSearchFolderLists.Clear();
                             }

@@ -78,31 +78,14 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void KeywordSearch_WalksEveryFolder_ThenEnds()
+        public void KeywordSearch_RepeatedAsTheSearchPageDoes_EndsWithEachNameOnce()
         {
             PCloud.Add(PCloud.Add(root, "Docs"), "Plan 2024.txt", Data(1));
             Item work = PCloud.Add(root, "Work");
             PCloud.Add(work, "plan.md", Data(1));
             PCloud.Add(work, "notes.txt", Data(1));
-            Assert.Equal("True|True|Plan 2024.txt;True|True|plan.md;True|False|", program.Run(drive, d =>
-            {
-                var search = new SearchCloudDrive { CloudId = d, SearchText = "plan" };
-                var found = new List<string>();
-                var done = new ManualResetEventSlim();
-                Action<SearchEventHandler> callback = e =>
-                {
-                    found.Add(Line(e.FromSearchText, e.IsNextPage, string.Join(",", e.FileList?.Select(f => f.FileName) ?? new string[0])));
-                    if (e.FileList == null)
-                    {
-                        done.Set();
-                    }
-                };
-                CloudManager.SearchCallback += callback;
-                CloudManager.SearchCloudText(search);
-                done.Wait(10000);
-                CloudManager.SearchCallback -= callback;
-                return string.Join(";", found);
-            }));
+            PCloud.Add(PCloud.Add(work, "Plans"), "old plan.txt", Data(1));
+            Assert.Equal("Plan 2024.txt,plan.md,Plans/,old plan.txt", program.Run(new[] { drive, "plan", "text" }, Pages));
         }
 
         /// <summary>
