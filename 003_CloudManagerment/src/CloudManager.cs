@@ -3110,14 +3110,14 @@ namespace CloudManagerment
                 else
                 {
                     result = false;
-                    OnSearchCallback(new SearchEventHandler(false, null, searchCloudDrive, false));
+                    OnSearchCallback(new SearchEventHandler(cloudId, false, null, searchCloudDrive.SearchFolder) { IsError = true });
                 }
             }
             catch (Exception ex)
             {
                 result = false;
                 LogMessager.WriteInfo(string.Format("Search Cloud {0} Search error : {1}", cloudId.ToString(), ex.StackTrace));
-                OnSearchCallback(new SearchEventHandler(false, null, searchCloudDrive, false));
+                OnSearchCallback(new SearchEventHandler(cloudId, false, null, searchCloudDrive.SearchFolder) { IsError = true });
                 TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.Crash, "Method Name: Search(); Exception:" + ex.Message);
             }
             return result;

@@ -6,6 +6,8 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using CloudManagerment;
+using CloudObject.EventHandler;
+using CloudObject.Model;
 using StandIns;
 using ToolHelper.DataBase;
 using Xunit;
@@ -151,6 +153,22 @@ namespace AnyTransforCloud.Tests
                 CloudManager.GetUserInfo();
                 CloudManager.DriveException -= handler;
                 return raised;
+            }));
+        }
+
+        [Fact]
+        public void FolderListing_OfADriveNotInTheAccount_AnswersTheWaitingFolderWithAnError()
+        {
+            program.SignUp("pcloud");
+            Assert.Equal("gone|True|False|True", program.Run("gone", drive =>
+            {
+                var search = new SearchCloudDrive { CloudId = drive, SearchText = "root", Limit = 100, SearchFolder = new object() };
+                var answers = new List<string>();
+                Action<SearchEventHandler> callback = e => answers.Add(AccountServerTests.Line(e.CouldId, e.IsError, e.IsNextPage, e.SearchFolder == search.SearchFolder));
+                CloudManager.SearchCallback += callback;
+                CloudManager.Search(search);
+                CloudManager.SearchCallback -= callback;
+                return string.Join(";", answers);
             }));
         }
     }
