@@ -703,9 +703,10 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             Application.Current.Dispatcher.Invoke(() =>
             {
                 string cloudId = CloudParentNode?.CloudIdentifyId;
-                InformationViewModel info = icloudAccount != null ? new InformationViewModel(icloudAccount)
-                    : new InformationViewModel(CloudManager.Clouds.FirstOrDefault(c => c.CloudId == cloudId));
                 CloudDetailEntityModel node = DetailFileInfoNode ?? SelectedFileNode;
+                InformationViewModel info = icloudAccount != null ? new InformationViewModel(icloudAccount)
+                    : string.IsNullOrEmpty(cloudId) ? new InformationViewModel(node?.CloudDisplayName, node?.CloudIdentifyId ?? "")
+                    : new InformationViewModel(CloudManager.Clouds.FirstOrDefault(c => c.CloudId == cloudId));
                 if (node != null)
                 {
                     info.UpdateFileDetail(node);
