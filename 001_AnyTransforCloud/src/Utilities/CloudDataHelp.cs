@@ -120,11 +120,12 @@ namespace AnyTrans_for_Cloud.Utilities
         }
 
         /// <summary>
-        /// 账户下没有可用网盘时为 true
+        /// 账户下没有可用网盘（CloudManager.Clouds 中没有，左侧菜单中也没有 iCloud 网盘）时为 true
         /// </summary>
         public static bool CheckCloudIsLost()
         {
-            return CloudManager.Clouds == null || CloudManager.Clouds.Count == 0;
+            return (CloudManager.Clouds == null || CloudManager.Clouds.Count == 0)
+                && !(ProgramCaches.getInstence().MenuControlVM?.MyCloudList.Any(c => c.CloudType == CloudEnum.iCloud) ?? false);
         }
 
         /// <summary>
