@@ -57,6 +57,13 @@ namespace AnyTrans_for_Cloud.View.CustomControl
         private void Search_Click(object sender, RoutedEventArgs e)
         {
             string keyword = searchBox.Text.Trim();
+            // the account's drives as they are now; a drive the user unchecked stays unchecked
+            List<string> uncheckedIds = cloudList.Items.OfType<MenuCloudDataMode>().Where(c => !cloudList.SelectedItems.Contains(c)).Select(c => c.CloudGuid).ToList();
+            ResetCloudCheckState();
+            foreach (MenuCloudDataMode cloud in cloudList.Items.OfType<MenuCloudDataMode>().Where(c => uncheckedIds.Contains(c.CloudGuid)).ToList())
+            {
+                cloudList.SelectedItems.Remove(cloud);
+            }
             List<MenuCloudDataMode> clouds = cloudList.SelectedItems.OfType<MenuCloudDataMode>().ToList();
             MainCloudViewModel mainViewModel = ProgramCaches.getInstence().MainCloudViewModel;
             if (string.IsNullOrEmpty(keyword) || clouds.Count == 0 || mainViewModel == null)

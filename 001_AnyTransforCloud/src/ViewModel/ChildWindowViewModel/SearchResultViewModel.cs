@@ -96,6 +96,7 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
                 }
             }
             CreateToolBtnVarDifFile(ToolBtnShowEnum.Default, false);
+            RefreshCommand = new RelayCommand(p => Refresh());
         }
 
         private Predicate<object> OnToolButtonCanExecute(ToolButtonModel toolButton)
@@ -128,7 +129,15 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
 
         public override void LoadCloudData(CloudDetailEntityModel currentEntityModel, bool isAnimatino = true) { }
 
-        public override void RefreshData() { }
+        /// <summary>
+        /// 以同样的条件重新搜索
+        /// </summary>
+        public override void RefreshData()
+        {
+            if (_searchCloud == null || this.isLoadingData) return;
+            SearchControlView?._searchDataControl?.AnimationSearchOperation(true);
+            SearchCloudData(new SearchCloudModel { SearchClouds = _searchCloud.SearchClouds.Select(s => new SearchCloudDrive { CloudId = s.CloudId, SearchText = s.SearchText, SearchType = s.SearchType, SearchTime = s.SearchTime, Limit = s.Limit }).ToList() });
+        }
 
         private void OnClickCommand(ToolButtonModel toolButton, bool isSingleCommand = false)
         {
