@@ -59,10 +59,8 @@ namespace AnyTrans_for_Cloud.Utilities
             switch (cloudType)
             {
                 case CloudEnum.GoogleDrive:
-                case CloudEnum.Google:
                     return "Google Drive";
                 case CloudEnum.Box:
-                case CloudEnum.box:
                     return "Box";
                 case CloudEnum.iCloud:
                 case CloudEnum.Apple:
@@ -98,7 +96,6 @@ namespace AnyTrans_for_Cloud.Utilities
                     type = "Folder";
                     break;
                 case FileTypeEnum.Image:
-                case FileTypeEnum.Picture:
                     type = "Picture";
                     break;
                 case FileTypeEnum.Video:
@@ -123,11 +120,12 @@ namespace AnyTrans_for_Cloud.Utilities
         }
 
         /// <summary>
-        /// 账户下没有可用网盘时为 true
+        /// 账户下没有可用网盘（CloudManager.Clouds 中没有，左侧菜单中也没有 iCloud 网盘）时为 true
         /// </summary>
         public static bool CheckCloudIsLost()
         {
-            return CloudManager.Clouds == null || CloudManager.Clouds.Count == 0;
+            return (CloudManager.Clouds == null || CloudManager.Clouds.Count == 0)
+                && !(ProgramCaches.getInstence().MenuControlVM?.MyCloudList.Any(c => c.CloudType == CloudEnum.iCloud) ?? false);
         }
 
         /// <summary>
