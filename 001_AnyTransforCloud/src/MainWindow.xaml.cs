@@ -1,6 +1,9 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Media.Animation;
+using AnyTrans_for_Cloud.Utilities;
 using AnyTrans_for_Cloud.View.LoginView;
 using CloudModernUI.Windows.Controls;
 
@@ -23,6 +26,19 @@ namespace AnyTrans_for_Cloud
         public MainWindow()
         {
             InitializeComponent();
+            RadioNotification.GetInstence().FontUpdatedEvent += MainWindow_FontUpdatedEvent;
+        }
+
+        /// <summary>
+        /// Takes the font chosen in the settings, for the window and the page it shows (which sets its own)
+        /// </summary>
+        private void MainWindow_FontUpdatedEvent(FontFamily font)
+        {
+            FontFamily = font;
+            if (ControlContent is Control page)
+            {
+                page.FontFamily = font;
+            }
         }
 
         /// <summary>
