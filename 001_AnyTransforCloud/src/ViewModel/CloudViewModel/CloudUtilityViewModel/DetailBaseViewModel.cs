@@ -1176,6 +1176,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             if (int.TryParse(item.data_visit, out number))
             {
                 model.VisitCount = number;
+                model.VisitCountText = number.ToString();
             }
             if (int.TryParse(item.data_download_number, out number))
             {
@@ -1189,6 +1190,12 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
             if (DateTime.TryParse(item.data_expire_at, out expire))
             {
                 model.ShareExpireTime = expire;
+                model.ShareExpireLimit = expire.ToString(Converts.ConvertParameters.timeFormat);
+            }
+            else
+            {
+                model.ShareExpireLimitKey = "ShareSetting_Modify_ValidTime_1";
+                model.ShareExpireLimit = LanguageResManager.GetResourceValue(model.ShareExpireLimitKey);
             }
             GetCloudTypeAndDisplayName(model, item.data_drive_service);
             SetTimes(model, item.CreatedDateTime, item.LastModifiedDateTime);
