@@ -178,9 +178,16 @@ namespace AnyTrans_for_Cloud.View.CloudView.CloudUtilityControl
             }
             if (fileEntity != null)
             {
-                if (!string.IsNullOrEmpty(fileEntity.FileId))
+                if (!string.IsNullOrEmpty(fileEntity.FileId) && this.DataContext is DetailBaseViewModel viewModel)
                 {
-                    return;
+                    if (fileEntity.IsFolder)
+                    {
+                        viewModel.GetNodeChildrenData(fileEntity);
+                    }
+                    else
+                    {
+                        viewModel.PreviewCommand(fileEntity);
+                    }
                 }
             }
 
