@@ -358,6 +358,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
                                 operateEntityModel.IsSourceChecked = true;
                                 SyncFilesControl syncFilesControl = new SyncFilesControl();
                                 SyncFilesViewModel syncFilesViewModel = new SyncFilesViewModel(historyViewModel);
+                                syncFilesViewModel.viewControl = syncFilesControl;
                                 syncFilesControl.DataContext = syncFilesViewModel;
                                 ChildWindowManager.GetInstance().OpenChildWindow(syncFilesControl);
                                 operateEntityModel.IsSourceChecked = false;
