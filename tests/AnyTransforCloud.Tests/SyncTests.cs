@@ -188,5 +188,31 @@ namespace AnyTransforCloud.Tests
                 Sync.CloseProgressTaskConnection(onProgress);
             }
         }
+
+        [Fact]
+        public void ProgressComesForTheListedRunningTaskAndItsCancelMovesItToCompleted()
+        {
+            Commit(Request("Photos", 2));
+            server.Step();
+            server.Step();
+            var got = new BlockingCollection<SyncProgressModel>();
+            SyncHelper.SyncProgressHaldle onProgress = got.Add;
+            Assert.True(Sync.ConnectProgressTask(server.ProgressUrl, true, onProgress));
+            try
+            {
+                string id = Running().Single().id;
+                Func<string> next = () => got.TryTake(out SyncProgressModel m, 10000) ? m.id + " " + m.current_count + "/" + m.count + " " + m.message : "none";
+                Assert.Equal(id + " 1/2 running", next());
+                Sync.DeleteSyncingTask(At(URLManager.URL_SyncTaskCancel), id, token).Wait();
+                Assert.Equal(id + " 1/2 failed", next());
+                Assert.Empty(Running());
+                CloudTaskModel done = Completed().Single();
+                Assert.Equal((id, "failed", "cancel"), (done.id, done.status, done.code));
+            }
+            finally
+            {
+                Sync.CloseProgressTaskConnection(onProgress);
+            }
+        }
     }
 }

@@ -65,6 +65,15 @@ namespace CloudManagerment.Utility
         public static readonly string URL_SyncTasksRunning = Host + "/api/sync-tasks/running";
         public static readonly string URL_SyncTasksWaiting = Host + "/api/sync-tasks/waiting";
         public static readonly string URL_SyncTasksCompleted = Host + "/api/sync-tasks/completed";
+        public static readonly string URL_SyncTask = Host + "/api/sync-tasks/{0}";
+        public static readonly string URL_SyncTaskWaiting = Host + "/api/sync-tasks/waiting/{0}";
+        public static readonly string URL_SyncTaskCancel = Host + "/api/sync-tasks/running/{0}/cancel";
+        public static readonly string URL_SyncTaskCompleted = Host + "/api/sync-tasks/completed/{0}";
+        public static readonly string URL_SyncTaskRetry = Host + "/api/sync-tasks/completed/{0}/retry";
+        /// <summary>
+        /// 同步进度 websocket（账户服务器的主机，ws 或 wss）
+        /// </summary>
+        public static readonly string URL_SyncProgress = Host.Replace("http", "ws") + "/progress";
         #endregion
 
         #region 反馈

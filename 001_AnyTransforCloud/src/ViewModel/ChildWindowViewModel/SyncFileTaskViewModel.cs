@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using AnyTrans_for_Cloud.Enumeration;
 using AnyTrans_for_Cloud.Model.CloudDetail;
+using AnyTrans_for_Cloud.Model.Sync;
 using AnyTrans_for_Cloud.Utilities;
 using AnyTrans_for_Cloud.Utilities.Caches;
 using AnyTrans_for_Cloud.View.ChildWindow;
@@ -23,7 +24,8 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
 {
     /// <summary>
     /// The sync task page: mode, way (the sync server, or through this computer), when (now, once, weekly, monthly,
-    /// at a time) and name; creating the task goes to SyncHelper (server) or CloudLocalSyncManager (this computer)
+    /// at a time) and name; creating the task goes to SyncHelper (server) or CloudLocalSyncManager (this computer),
+    /// editing a task of the server to SyncHelper's EditSyncTaks
     /// </summary>
     public class SyncFileTaskViewModel : ViewModelBase
     {
@@ -98,6 +100,21 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
                 MinuteList.Add(new SyncChooseTimeModel { TimeCount = minute, IsSelected = minute == DateTime.Now.Minute });
             }
             SetChooseTime();
+        }
+
+        /// <summary>
+        /// The page editing a waiting task of the sync server, with its name, mode and notice
+        /// </summary>
+        public SyncFileTaskViewModel(TaskItemModel task)
+            : this(new SyncResquestModel { id = task.TaskID, SyncMode = task.TaskModel == ETSMode.InsertOrUpdate ? task.TaskModel.ToString() : null }, new List<CloudDetailEntityModel>(), null)
+        {
+            TaskName = task.TaskName;
+            IsNotice = task.IsNotice;
+            SyncModeList[0].IsSelected = false;
+            SelectSyncModel = SyncModeList[task.TaskModel == ETSMode.backup ? 2 : task.TaskConflict == ETSConflict.rename ? 1 : 0];
+            SelectSyncModel.IsSelected = true;
+            SyncPassList[0].IsSelected = true;
+            SyncPassList[1].IsSelected = false;
         }
 
         #region Properties
@@ -235,12 +252,13 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
 
         /// <summary>
         /// Creates the task: through this computer with CloudLocalSyncManager, else on the sync server with SyncHelper;
-        /// then shows the created page, or the page's failure tip
+        /// then shows the created page, or the page's failure tip. An edited task is saved on the server and the page closes
         /// </summary>
         public void OnCommandCreateSync()
         {
             FillRequest();
-            if (SyncPassList.FirstOrDefault(p => p.IsSelected)?.SyncPass == ETSChannel.CloudChannel)
+            bool isEdit = !string.IsNullOrEmpty(resquestModel.id);
+            if (!isEdit && SyncPassList.FirstOrDefault(p => p.IsSelected)?.SyncPass == ETSChannel.CloudChannel)
             {
                 CloudLocalSyncManager localSync = new CloudLocalSyncManager { sourceiCloudDrive = selectSourceiCloud, targetiCloudDrive = selectTargetiCloud };
                 new System.Threading.Thread(() => localSync.LoaclSyncCloudData(syncList, resquestModel, targetFolder)) { Name = "LocalSyncThread", IsBackground = true }.Start();
@@ -249,10 +267,16 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
             }
             Task.Run(async () =>
             {
-                object result = await SyncHelper.GetInstance().CommitSyncTask(URLManager.URL_SyncTasks, CloudManager.UserRealInfo.token, resquestModel, LanguageResManager.GetCultureDomainName());
+                object result = isEdit ? await SyncHelper.GetInstance().EditSyncTaks(URLManager.URL_SyncTask, resquestModel, CloudManager.UserRealInfo.token)
+                    : await SyncHelper.GetInstance().CommitSyncTask(URLManager.URL_SyncTasks, CloudManager.UserRealInfo.token, resquestModel, LanguageResManager.GetCultureDomainName());
                 if (result is CloudTaskItemModel)
                 {
                     SyncViewModel.GetInstance().LoadSyncTasks();
+                    if (isEdit)
+                    {
+                        Application.Current?.Dispatcher.BeginInvoke(new Action(() => ChildWindowManager.GetInstance().CloseChildWindow()));
+                        return;
+                    }
                     ShowCreated(2);
                 }
                 else

@@ -517,6 +517,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             caches.InviteFriendsVM = null;
             caches.MenuControlVM = null;
             CloudManager.Clouds.Clear();
+            SyncViewModel.GetInstance().CloseProgressConnection();
             if (Application.Current == null)
             {
                 return;

@@ -2,10 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Input;
 using AnyTrans_for_Cloud.Converts;
+using AnyTrans_for_Cloud.Enumeration;
 using AnyTrans_for_Cloud.Model.Sync;
 using AnyTrans_for_Cloud.Utilities;
+using AnyTrans_for_Cloud.View.ChildWindow;
+using AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel;
 using AnyTrans_for_Cloud.ViewModel.MenuControlViewModel;
 using CloudManagerment;
 using CloudManagerment.Utility;
@@ -18,11 +23,14 @@ namespace AnyTrans_for_Cloud.ViewModel.RightSlideViewModel
 {
     /// <summary>
     /// The sync task lists of the transfer panel: running, waiting and completed, read from the sync server through
-    /// SyncHelper; tasks copied through this computer (CloudLocalSyncManager) join the running and completed lists
+    /// SyncHelper, the running ones' progress from its progress connection; tasks copied through this computer
+    /// (CloudLocalSyncManager) join the running and completed lists
     /// </summary>
     public class SyncViewModel : ViewModelBase
     {
         private static readonly SyncViewModel _instance = new SyncViewModel();
+        private readonly object progressLock = new object();
+        private bool isProgressConnected;
 
         public static SyncViewModel GetInstance()
         {
@@ -42,7 +50,8 @@ namespace AnyTrans_for_Cloud.ViewModel.RightSlideViewModel
         public ObservableCollection<SyncTaskModel> ListSyncComplete { get; } = new ObservableCollection<SyncTaskModel>();
 
         /// <summary>
-        /// Reloads the three lists from the sync server (the tasks of this computer stay)
+        /// Reloads the three lists from the sync server (the tasks of this computer stay); connects to the progress
+        /// server first, so that listing the running tasks asks for their progress
         /// </summary>
         public async void LoadSyncTasks()
         {
@@ -54,9 +63,28 @@ namespace AnyTrans_for_Cloud.ViewModel.RightSlideViewModel
                 ListSyncWaiting.Clear();
                 RemoveServerTasks(ListSyncComplete);
             });
+            lock (progressLock)
+            {
+                if (!isProgressConnected)
+                {
+                    isProgressConnected = SyncHelper.GetInstance().ConnectProgressTask(URLManager.URL_SyncProgress, true, OnSyncProgress);
+                }
+            }
             await SyncHelper.GetInstance().GetSyncingTask(URLManager.URL_SyncTasksRunning, token, (tasks, isLast) => AddTasks(ListSyncing, tasks, ListViewSourceTypeEnum.Syncing));
             await SyncHelper.GetInstance().GetSyncWaittingTaskList(URLManager.URL_SyncTasksWaiting, token, language);
             await SyncHelper.GetInstance().GetSyncCompleteTaskList(URLManager.URL_SyncTasksCompleted, token, language);
+        }
+
+        /// <summary>
+        /// Closes the progress connection (sign-out)
+        /// </summary>
+        public void CloseProgressConnection()
+        {
+            lock (progressLock)
+            {
+                SyncHelper.GetInstance().CloseProgressTaskConnection(OnSyncProgress);
+                isProgressConnected = false;
+            }
         }
 
         /// <summary>
@@ -98,6 +126,10 @@ namespace AnyTrans_for_Cloud.ViewModel.RightSlideViewModel
             {
                 taskModel.FailedText = taskModel.ErroeMessage;
             }
+            if (cloudTask.status == "running")
+            {
+                taskModel.TransferProgressVisibility = Visibility.Visible;
+            }
             cloudTask.files?.ForEach(f => taskModel.TransferFailedList.Add(f.name));
             CloudTaskItemModel task = cloudTask.task;
             if (task != null)
@@ -124,7 +156,92 @@ namespace AnyTrans_for_Cloud.ViewModel.RightSlideViewModel
                 SetCloud(task.source_drive_id, task.source_drive?.service, true, taskModel);
                 SetCloud(task.target_drive_id, task.target_drive?.service, false, taskModel);
             }
+            if (task?.channel != ETSChannel.sticky.ToString())
+            {
+                SetCommands(taskModel);
+            }
             return taskModel;
+        }
+
+        /// <summary>
+        /// A task of the sync server: a running one is cancelled, a waiting one deleted or edited, a completed one
+        /// deleted or (failed) retried; the lists are reloaded after
+        /// </summary>
+        private void SetCommands(SyncTaskModel taskModel)
+        {
+            SyncHelper sync = SyncHelper.GetInstance();
+            string id = taskModel.TaskID;
+            if (taskModel.TransferEnumType == ListViewSourceTypeEnum.SyncComplete)
+            {
+                taskModel.CancelCommand = Reloading(() => sync.DeleteSyncCompleteTask(string.Format(URLManager.URL_SyncTaskCompleted, id), CloudManager.UserRealInfo?.token));
+                if (taskModel.Status == "failed")
+                {
+                    taskModel.RestartCommand = Reloading(() => sync.RetrySyncTask(URLManager.URL_SyncTaskRetry, id, CloudManager.UserRealInfo?.token));
+                    taskModel.RestartButtonVisibility = Visibility.Visible;
+                }
+            }
+            else if (taskModel.Status == "running")
+            {
+                ICommand cancel = Reloading(() => sync.DeleteSyncingTask(URLManager.URL_SyncTaskCancel, id, CloudManager.UserRealInfo?.token));
+                taskModel.CancelCommand = new RelayCommand(p =>
+                {
+                    ChildWindowModel confirm = new ChildWindowModel();
+                    confirm.WindowClosedEvent += result =>
+                    {
+                        if (result)
+                        {
+                            cancel.Execute(null);
+                        }
+                    };
+                    ToolsHelperView.OpenConfirmWindow(confirm, ButtonTypeEnum.YesNO, LanguageResManager.GetResourceValue("CWTitle_SyncTaskCancel"), LanguageResManager.GetResourceValue("CWTip_SyncTaskCancel"));
+                });
+            }
+            else
+            {
+                taskModel.CancelCommand = Reloading(() => sync.DeleteSyncWaittingTask(string.Format(URLManager.URL_SyncTaskWaiting, id), CloudManager.UserRealInfo?.token));
+                taskModel.EditCommand = new RelayCommand(p =>
+                {
+                    SyncFileTaskControl editControl = new SyncFileTaskControl(true) { DataContext = new SyncFileTaskViewModel(taskModel.Task) };
+                    editControl.Part_Start.Content = LanguageResManager.GetResourceValue("Button_Save");
+                    ChildWindowManager.GetInstance().OpenChildWindow(editControl);
+                });
+            }
+        }
+
+        /// <summary>
+        /// A command that sends the request, then reloads the lists
+        /// </summary>
+        private ICommand Reloading(Func<Task> request)
+        {
+            return new RelayCommand(async p =>
+            {
+                await request();
+                LoadSyncTasks();
+            });
+        }
+
+        /// <summary>
+        /// Shows the progress the progress server sends on its running task; one that ended moves to the completed list
+        /// </summary>
+        private void OnSyncProgress(SyncProgressModel model)
+        {
+            int count, current;
+            int.TryParse(model.count, out count);
+            int.TryParse(model.current_count, out current);
+            RunOnUI(() =>
+            {
+                SyncTaskModel taskModel = ListSyncing.FirstOrDefault(t => t.TaskID == model.id);
+                if (taskModel == null)
+                {
+                    return;
+                }
+                taskModel.Progress = count > 0 ? current * 100d / count : 0;
+                taskModel.TransferStateText = string.Format("{0}/{1}", current, count);
+                if (model.message != "running")
+                {
+                    LoadSyncTasks();
+                }
+            });
         }
 
         private static void SetCloud(string driveId, string service, bool isSource, SyncTaskModel taskModel)
