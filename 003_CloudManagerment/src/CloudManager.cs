@@ -3526,7 +3526,7 @@ namespace CloudManagerment
             return result;
         }
 
-        public static void UploadFolder(string cloudid, string source, string target, string taskId)
+        public static bool UploadFolder(string cloudid, string source, string target, string taskId)
         {
             var cloudclass = GetCloud(cloudid, false);
             if (cloudclass != null)
@@ -3534,7 +3534,7 @@ namespace CloudManagerment
                 DirectoryInfo folder = new DirectoryInfo(source);
                 if (!folder.Exists)
                 {
-                    return;
+                    return false;
                 }
                 List<FileInformation> UpfileList = new List<FileInformation>();
                 long total = 0;
@@ -3543,7 +3543,7 @@ namespace CloudManagerment
                 if (UpfileList.Count <= 0)
                 {
                     OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, null, true));
-                    return;
+                    return true;
                 }
                 if (total <= 0)
                 {
@@ -3576,13 +3576,14 @@ namespace CloudManagerment
                             if (fileInfo.LastFile)
                             {
                                 OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, fileList, false));
-                                return;
+                                return false;
                             }
                             continue;
                         }
                         RefreshCloudToken(cloudid);
                         if (cloudclass.UploadFolder(fileInfo, fileList, total, current, taskId, cts))
                         {
+                            fileInfo.LoadStatus = true;
                             current += fileInfo.FileSize;
                         }
                     }
@@ -3592,9 +3593,10 @@ namespace CloudManagerment
                         TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.Error, "Method Name: UploadFolder(); Exception:" + ex.Message);
                     }
                 }
-                return;
+                return UpfileList.All(f => f.LoadStatus == true);
             }
             OnCloudFinish(new FinishEventhandler("", taskId, null, null, false));
+            return false;
         }
 
         private static string TraverseDir(string cloudid, DirectoryInfo dirInfo, string desFileId,
@@ -3651,7 +3653,7 @@ namespace CloudManagerment
         /// <param name="target"></param>
         /// <param name="taskId"></param>
         /// <returns></returns>
-        public static void DownloadFolder(string cloudid, FileInformation source, string target, string taskId)
+        public static bool DownloadFolder(string cloudid, FileInformation source, string target, string taskId)
         {
             var cloudclass = GetCloud(cloudid, false);
             if (cloudclass != null)
@@ -3661,11 +3663,11 @@ namespace CloudManagerment
                 long total = 0;
                 CancellationTokenSource cts = new CancellationTokenSource();
                 TraverseFolder(cloudid, source, target, total, DownloadList, cts);
-                if (isStopAll) return;
+                if (isStopAll) return false;
                 if (DownloadList.Count <= 0)
                 {
                     OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, null, true));
-                    return;
+                    return true;
                 }
                 if (total <= 0)
                 {
@@ -3700,7 +3702,7 @@ namespace CloudManagerment
                             if (fileInfo.LastFile)
                             {
                                 OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, fileList, false));
-                                return;
+                                return false;
                             }
                             continue;
                         }
@@ -3718,7 +3720,9 @@ namespace CloudManagerment
                     }
                 }
                 cloudclass.Progress -= CloudOnProgress;
+                return DownloadList.All(f => f.LoadStatus == true);
             }
+            return false;
         }
 
         public static void TraverseFolder(string cloudid, FileInformation folder, string target,
@@ -3832,6 +3836,7 @@ namespace CloudManagerment
             int result = -1;
             var srcCloudObj = GetCloud(sourceCloud);
             var tarCloudObj = GetCloud(targetCloud);
+            Cloudbase eventCloudObj = null;
             try
             {
                 string taskId = syncTaskId;
@@ -3855,13 +3860,14 @@ namespace CloudManagerment
                 srcCloudObj.Exception += CloudOnException;
                 srcCloudObj.FinishEvent += CloudOnFinishEvent;
                 srcCloudObj.Progress += CloudOnProgress;
+                eventCloudObj = srcCloudObj;
 
                 RefreshCloudToken(sourceCloud);
                 CancellationTokenSource cts = new CancellationTokenSource();
                 var pt = cts.Token;
                 if (sourceFile.IsFolder) //文件夹
                 {
-                    if (srcCloudObj != null && srcCloudObj.DownLoadFolder(sourceFile, null, 0, 0, taskId, cts))
+                    if (srcCloudObj != null && DownloadFolder(sourceCloud, sourceFile, tmpFile, taskId))
                     {
                         srcCloudObj.Exception -= CloudOnException;
                         srcCloudObj.FinishEvent -= CloudOnFinishEvent;
@@ -3872,11 +3878,15 @@ namespace CloudManagerment
                         tarCloudObj.Exception += CloudOnException;
                         tarCloudObj.FinishEvent += CloudOnFinishEvent;
                         tarCloudObj.Progress += CloudOnProgress;
+                        eventCloudObj = tarCloudObj;
 
                         RefreshCloudToken(targetCloud);
                         CancellationTokenSource ctst = new CancellationTokenSource();
                         var vpt = ctst.Token;
-                        UploadFolder(targetCloud, ps, targetFile, syncTaskId);
+                        if (UploadFolder(targetCloud, ps, targetFile, syncTaskId))
+                        {
+                            result = 0;
+                        }
                     }
 
                 }
@@ -3901,6 +3911,7 @@ namespace CloudManagerment
                         tarCloudObj.Exception += CloudOnException;
                         tarCloudObj.FinishEvent += CloudOnFinishEvent;
                         tarCloudObj.Progress += CloudOnProgress;
+                        eventCloudObj = tarCloudObj;
                         RefreshCloudToken(targetCloud);
                         CancellationTokenSource ctst = new CancellationTokenSource();
                         var vpt = ctst.Token;
@@ -3914,6 +3925,7 @@ namespace CloudManagerment
                         srcCloudObj.Exception -= CloudOnException;
                         srcCloudObj.FinishEvent -= CloudOnFinishEvent;
                         srcCloudObj.Progress -= CloudOnProgress;
+                        eventCloudObj = null;
                         result = 4;
                     }
                 }
@@ -3925,9 +3937,12 @@ namespace CloudManagerment
                 TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.Error, "Method Name: Sync2Cloud(); Exception:" + ex.Message);
             }
 
-            tarCloudObj.Exception -= CloudOnException;
-            tarCloudObj.FinishEvent -= CloudOnFinishEvent;
-            tarCloudObj.Progress -= CloudOnProgress;
+            if (eventCloudObj != null)
+            {
+                eventCloudObj.Exception -= CloudOnException;
+                eventCloudObj.FinishEvent -= CloudOnFinishEvent;
+                eventCloudObj.Progress -= CloudOnProgress;
+            }
             return result;
         }
 

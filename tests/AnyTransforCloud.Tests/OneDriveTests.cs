@@ -23,7 +23,7 @@ namespace AnyTransforCloud.Tests
     public class OneDriveTests
     {
         private const int Chunk = 3276800;
-        private static readonly Lazy<OneDriveStandIn> onedrive = Started<OneDriveStandIn>();
+        internal static readonly Lazy<OneDriveStandIn> onedrive = Started<OneDriveStandIn>();
         private readonly AccountFixture program;
         private readonly string cloud, local;
         private readonly OneDriveStandIn.User user;
