@@ -998,14 +998,14 @@ namespace AnyTrans_for_Cloud.Model.CloudDetail
                 if (_transferEnumType == ListViewSourceTypeEnum.Transfering)
                 {
                     CancelTransfering = Visibility.Visible;
-                    PauseTransfering = Visibility.Collapsed;
+                    PauseTransfering = Visibility.Visible;
                     ReStartTransfering = Visibility.Collapsed;
                 }
                 else if (_transferEnumType == ListViewSourceTypeEnum.TransforPause)
                 {
                     CancelTransfering = Visibility.Visible;
-                    PauseTransfering = Visibility.Visible;
-                    ReStartTransfering = Visibility.Collapsed;
+                    PauseTransfering = Visibility.Collapsed;
+                    ReStartTransfering = Visibility.Visible;
                 }
                 else if (_transferEnumType == ListViewSourceTypeEnum.TransforRestart)
                 {

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using AnyTrans_for_Cloud.Model.CloudDetail;
+using AnyTrans_for_Cloud.TransferManager;
 using AnyTrans_for_Cloud.Utilities;
 using AnyTrans_for_Cloud.View.CustomControl;
 using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
@@ -24,6 +25,7 @@ namespace AnyTrans_for_Cloud.View.CloudView
         {
             InitializeComponent();
             this.FontFamily = ProgramCaches.getInstence().GlobalFont;
+            prepareBorder.DataContext = PrepareTransferDataManager.getInstence();
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)

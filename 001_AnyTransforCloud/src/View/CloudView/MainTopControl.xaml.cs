@@ -27,6 +27,7 @@ namespace AnyTrans_for_Cloud.View.CloudView
             transferPanel.DataContext = SyncViewModel.GetInstance();
             uploadList.ItemsSource = CloudTransferManager.getInstence().TransferDataList;
             downloadList.ItemsSource = CloudTransferManager.getInstence().DownLoadDataList;
+            historyList.ItemsSource = CloudTransferManager.getInstence().HistoryDataList;
         }
 
         /// <summary>
@@ -64,6 +65,26 @@ namespace AnyTrans_for_Cloud.View.CloudView
         private void Upload_Click(object sender, RoutedEventArgs e)
         {
             UploadToCloudControl.Open();
+        }
+
+        /// <summary>
+        /// The transfer panel's actions: pause or start every download, clear the history
+        /// </summary>
+        private void TransferAction_Click(object sender, RoutedEventArgs e)
+        {
+            CloudTransferManager transferManager = CloudTransferManager.getInstence();
+            switch ((sender as Button)?.Tag as string)
+            {
+                case "StopAll":
+                    transferManager.OnStopAllDownloadData();
+                    break;
+                case "StartAll":
+                    transferManager.OnStartAllDownloadData();
+                    break;
+                case "ClearAll":
+                    transferManager.OnClearAllCommand();
+                    break;
+            }
         }
 
         private void Menu_Click(object sender, RoutedEventArgs e)

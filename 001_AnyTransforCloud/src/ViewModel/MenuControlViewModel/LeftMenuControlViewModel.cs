@@ -12,6 +12,7 @@ using AnyTrans_for_Cloud.Caches;
 using AnyTrans_for_Cloud.Enumeration;
 using AnyTrans_for_Cloud.Model;
 using AnyTrans_for_Cloud.Utilities;
+using AnyTrans_for_Cloud.Utilities.Caches;
 using AnyTrans_for_Cloud.View.CloudView;
 using AnyTrans_for_Cloud.View.CloudView.CloudUtilityControl;
 using AnyTrans_for_Cloud.View.MenuControl;
@@ -503,7 +504,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
                 return;
             }
             LogMessager.WriteInfo("Sign out.");
-            CloudManager.StopAll();
+            CloudTransferManager.getInstence().OnStopAllDownloadData();
             RadioNotification.GetInstence().UserInfoUpdatedEvent -= LeftMenuControlViewModel_UserInfoUpdatedEvent;
             foreach (MenuCloudDataMode cloud in MyCloudList)
             {
