@@ -3,7 +3,7 @@ using Google.ProtocolBuffers.Descriptors;
 using System.Collections.Generic;
 using pb = global::Google.ProtocolBuffers;
 using scg = global::System.Collections.Generic;
-namespace TransMob.Profile;
+namespace TransMob.Profile {
 public sealed class StorageContainerChunkList : Google.ProtocolBuffers.GeneratedMessage<StorageContainerChunkList, StorageContainerChunkList.Builder> {
   private static readonly StorageContainerChunkList defaultInstance;
   public static StorageContainerChunkList DefaultInstance {
@@ -401,4 +401,5 @@ public sealed class StorageContainerChunkList : Google.ProtocolBuffers.Generated
     }
   }
 
+}
 }

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using ToolHelper.Serializa;
 using ToolHelper.SysLog;
 using WebSocketSharp;
-using SyncCloudLib.CloudSync.Classes;
+using WebSocket = SyncCloudLib.CloudSync.Classes.WebSocket;
 
 namespace SyncCloudLib.CloudSync
 {

@@ -508,7 +508,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             OperationHistory historyItem = null;
             if (!cloudEntity.IsFolder)
             {
-                if (cloudBase?.Cloud.CloudService == "googlephoto")
+                if (cloudName == "Google Photo")
                 {
                     historyItem = UserHistoryDB.getInstence().GetOperationHistoryItem(cloudEntity.CloudIdentifyId,
                         cloudName, cloudEntity.FileId, cloudEntity.FileName, cloudEntity.FileSize.ToString(),

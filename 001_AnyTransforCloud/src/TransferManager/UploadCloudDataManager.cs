@@ -714,7 +714,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             {
                 operation = UserHistoryDB.getInstence().GetOperationHistoryItem(cloudEntity.CloudIdentifyId, cloudname, cloudEntity.FileId, cloudEntity.FileName, true);
             }
-            else if (curState?.Cloud.CloudService == "googlephoto")
+            else if (cloudname == "Google Photo")
             {
                 operation = UserHistoryDB.getInstence().GetOperationHistoryItem(cloudEntity.CloudIdentifyId, cloudname, cloudEntity.FileId, cloudEntity.FileName, cloudEntity.FileSize.ToString(), cloudEntity.ParentID);
             }

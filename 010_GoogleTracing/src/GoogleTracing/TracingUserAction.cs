@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -23,9 +24,9 @@ namespace GoogleTracing {
         #region 属性
 
         /// <summary>
-        /// 统计服务地址
+        /// 统计服务地址：主机取自配置 appSettings "AnalyticsServer"
         /// </summary>
-        public string CollectUrl { get; set; } = "https://www.google-analytics.com/collect";
+        public string CollectUrl { get; set; } = ( ConfigurationManager.AppSettings[ "AnalyticsServer" ] ?? "" ).TrimEnd( '/' ) + "/collect";
 
         /// <summary>
         /// 统计账号Id
