@@ -22,7 +22,6 @@ namespace StandIns
         /// </summary>
         public const int AddCloudDays = 3;
 
-        private const string VipOnly = "Share settings are for VIP accounts.";
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
         private readonly Dictionary<string, (Account account, string service)> binds = new Dictionary<string, (Account, string)>();
@@ -37,7 +36,7 @@ namespace StandIns
         {
             lock (Gate)
             {
-                var drive = new Drive { Id = NextId(), Service = service, Email = cloudEmail ?? email, Name = char.ToUpper(service[0]) + service.Substring(1), CreatedAt = Now() };
+                var drive = new Drive { Id = NextId(), Service = service, Email = cloudEmail ?? email, Name = service == "googlephoto" ? "Google Photo" : char.ToUpper(service[0]) + service.Substring(1), CreatedAt = Now() };
                 drive.NewToken(expiresIn);
                 accounts[email].Drives.Add(drive);
                 return drive;
@@ -214,10 +213,6 @@ namespace StandIns
 
         private (int, object) Share(Account a, Drive drive, Dictionary<string, object> json)
         {
-            if (a.VipDays == 0 && (json.ContainsKey("max_download") || json.ContainsKey("expire_at") || Str(json, "public") == "0"))
-            {
-                return (403, Obj("message", VipOnly));
-            }
             var share = Entry(a, drive, Str(json, "path_id"), Str(json, "is_folder") == "1", Str(json, "album_id"));
             share["url"] = Url + "s/" + share["id"];
             share["visit"] = 0;
@@ -233,7 +228,7 @@ namespace StandIns
             {
                 return NotFound();
             }
-            return a.VipDays == 0 ? (403, Obj("message", VipOnly)) : Settings(share, json);
+            return Settings(share, json);
         }
 
         private static (int, object) Settings(Dictionary<string, object> share, Dictionary<string, object> json)

@@ -1,4 +1,4 @@
-// Base of the stand-ins for the servers the program talks to (shared/PLAN.md, "Servers the program talks to"): an
+// Base of the stand-ins for the servers the program talks to (README, "Stand-ins"): an
 // HttpListener on 127.0.0.1 at a free port, started and stopped by the caller, that records every request and answers
 // it from the stand-in's in-memory state.
 using System;

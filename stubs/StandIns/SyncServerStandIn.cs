@@ -107,7 +107,7 @@ namespace StandIns
 
         protected override (int status, object body) Answer(StandInRequest r, Dictionary<string, object> json)
         {
-            string token = (r.Headers["Authorization"] ?? "").Replace("Bearer ", "");
+            string token = Regex.Match(r.Headers["Authorization"] ?? "", "^Bearer (.+)$").Groups[1].Value;
             if (token.Length == 0) return (401, Obj("message", "Unauthenticated."));
             Match m = Regex.Match(r.Path, @"^/api/sync-tasks(?:/(running|waiting|completed))?(?:/(\w+))?(?:/(cancel|retry))?$");
             string list = m.Groups[1].Value, id = m.Groups[2].Value;

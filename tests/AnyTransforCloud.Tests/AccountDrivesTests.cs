@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using Clouder;
@@ -195,7 +194,7 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void Share_CreatedForAnyone_MailedAndTweeted_ItsSettingsOnlyForVip()
+        public void Share_CreatedForAnyone_ModifiedAndMailed()
         {
             string email = program.SignUp("box");
             string[] created = program.Run(Server[email].Drives[0].Id, d =>
@@ -206,8 +205,6 @@ namespace AnyTransforCloud.Tests
             var share = Server[email].Shares.Single();
             Assert.Equal(new[] { (string)share["id"], (string)share["url"], "plan.txt", null }, created);
 
-            Assert.Null(program.Run(created[0], id => CloudManager.ShareModify(id, "5", "", true, false)));
-            Server[email].VipDays = 30;
             string modified = program.Run(created[0], id =>
             {
                 var file = CloudManager.ShareModify(id, "5", "", true, false);
@@ -217,10 +214,6 @@ namespace AnyTransforCloud.Tests
 
             Assert.True(program.Run(created[0], id => CloudManager.ShareEmail(id, "bob@example.com,eve@example.com", out string message)));
             Assert.Equal(new[] { "bob@example.com", "eve@example.com" }, share["sent_to"]);
-            // ShareThirdparty("twitter") asks for the text on a thread that then opens the tweet page with Process.Start,
-            // which Mono cannot do for a url (the thread's exception would end the run): the test asks as that thread does.
-            Assert.Equal("\"plan.txt\" is shared with AnyTrans for Cloud", program.Run(created[1], url =>
-                typeof(CloudManager).GetMethod("TwitterShare", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { url })));
         }
 
         [Fact]

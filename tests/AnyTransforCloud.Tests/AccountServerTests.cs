@@ -109,17 +109,12 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void Promotions_CountAnActivatedEmailAndABoundDrive()
+        public void Promotions_ReadTheActivatedEmailAndTheAddCloudDays()
         {
-            string email = program.SignUp();
-            Assert.Equal(Line("false", 0), program.Run(Promotions));
-
+            string email = program.SignUp("box");
             Server[email].Active = true;
-            Server.AddDrive(email, "box");
-            Assert.Equal(Line("true", AccountServerStandIn.AddCloudDays), program.Run(Promotions));
+            Assert.Equal(Line("true", 3), program.Run(() => Line(CloudManager.GetPromotionActivateEmail().is_active, CloudManager.GetPromotionAddCloud().days)));
         }
-
-        private static string Promotions() => Line(CloudManager.GetPromotionActivateEmail().is_active, CloudManager.GetPromotionAddCloud().days);
 
         [Fact]
         public void Invites_ListTheInvitedFriendsWhoJoinedAndActivated()

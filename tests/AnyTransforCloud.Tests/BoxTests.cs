@@ -59,6 +59,16 @@ namespace AnyTransforCloud.Tests
         /// </summary>
         private static string Transfer(string task, Func<bool> job, Action<string> onFirstProgress = null)
         {
+            bool result = false;
+            string events = Transfer(task, () => { result = job(); }, onFirstProgress);
+            return Line(result, events);
+        }
+
+        /// <summary>
+        /// A transfer that returns nothing (a folder's): highest progress | each finish (file:status)
+        /// </summary>
+        private static string Transfer(string task, Action job, Action<string> onFirstProgress = null)
+        {
             double progress = -1;
             var finished = new List<string>();
             Action<ProgressEventhandler> onProgress = e =>
@@ -74,10 +84,10 @@ namespace AnyTransforCloud.Tests
             };
             CloudManager.CloudProgress += onProgress;
             CloudManager.CloudFinish += onFinish;
-            bool result = job();
+            job();
             CloudManager.CloudProgress -= onProgress;
             CloudManager.CloudFinish -= onFinish;
-            return Line(result, Math.Round(progress), string.Join(";", finished));
+            return Line(Math.Round(progress), string.Join(";", finished));
         }
 
         [Fact]
@@ -175,10 +185,10 @@ namespace AnyTransforCloud.Tests
             Directory.CreateDirectory(Path.Combine(local, "Album", "Sub"));
             File.WriteAllBytes(Path.Combine(local, "Album", "a.txt"), Data(5));
             File.WriteAllBytes(Path.Combine(local, "Album", "Sub", "b.txt"), Data(6));
-            Assert.Equal("False|100|a.txt:True,b.txt:True", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, a =>
+            Assert.Equal("100|a.txt:True,b.txt:True", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, a =>
             {
                 string task = Guid.NewGuid().ToString();
-                return Transfer(task, () => { CloudManager.UploadFolder(a[0], a[1], "root", task); return false; });
+                return Transfer(task, () => CloudManager.UploadFolder(a[0], a[1], "root", task));
             }));
             Assert.Equal("Album/,Album/Sub/,Album/Sub/b.txt,Album/a.txt", Tree());
             Assert.Equal(Data(6), root["Album"]["Sub"]["b.txt"].Content);
@@ -213,11 +223,11 @@ namespace AnyTransforCloud.Tests
             box.Add(trip, "a.jpg", Data(7));
             box.Add(box.Add(trip, "Day2"), "b.txt", Data(8));
             string local = LocalFolder("box");
-            Assert.Equal("False|100|a.jpg:True,b.txt:True", program.Run(new[] { drive.Id, trip.Id, local }, a =>
+            Assert.Equal("100|a.jpg:True,b.txt:True", program.Run(new[] { drive.Id, trip.Id, local }, a =>
             {
                 var folder = new FileInformation { FileId = a[1], FileName = "Trip", IsFolder = true };
                 string task = Guid.NewGuid().ToString();
-                return Transfer(task, () => { CloudManager.DownloadFolder(a[0], folder, a[2], task); return false; });
+                return Transfer(task, () => CloudManager.DownloadFolder(a[0], folder, a[2], task));
             }));
             Assert.Equal(Data(7), File.ReadAllBytes(Path.Combine(local, "Trip", "a.jpg")));
             Assert.Equal(Data(8), File.ReadAllBytes(Path.Combine(local, "Trip", "Day2", "b.txt")));

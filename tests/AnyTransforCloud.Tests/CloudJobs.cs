@@ -72,16 +72,26 @@ namespace AnyTransforCloud.Tests
         /// </summary>
         internal static string Transfer(Func<bool> job, Action stop = null)
         {
+            bool result = false;
+            string events = Transfer(() => { result = job(); }, stop);
+            return Line(result, events);
+        }
+
+        /// <summary>
+        /// Runs a transfer job that returns nothing (a folder's); returns the last progress and the files CloudFinish reported
+        /// </summary>
+        internal static string Transfer(Action job, Action stop = null)
+        {
             double progress = 0;
             var finished = new List<string>();
             Action<ProgressEventhandler> onProgress = p => { progress = p.Progress; stop?.Invoke(); stop = null; };
             Action<FinishEventhandler> onFinish = f => finished.AddRange((f.FileItemlist ?? new List<FileInformation> { f.FileItem }).Where(i => i != null).Select(i => i.FileName + ":" + i.LoadStatus));
             CloudManager.CloudProgress += onProgress;
             CloudManager.CloudFinish += onFinish;
-            bool result = job();
+            job();
             CloudManager.CloudProgress -= onProgress;
             CloudManager.CloudFinish -= onFinish;
-            return Line(result, Math.Round(progress), string.Join(",", finished.OrderBy(f => f, StringComparer.Ordinal)));
+            return Line(Math.Round(progress), string.Join(",", finished.OrderBy(f => f, StringComparer.Ordinal)));
         }
 
         /// <summary>

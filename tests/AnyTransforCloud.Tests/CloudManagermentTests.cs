@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Threading;
 using CloudManagerment;
 using StandIns;
@@ -14,7 +13,8 @@ namespace AnyTransforCloud.Tests
 {
     /// <summary>
     /// The account server's stand-in, and one app domain whose config names its address (URLManager reads the setting
-    /// "AccountServer" once an app domain) where CloudManager runs as the program calls it. Shared by the collection Name.
+    /// "AccountServer" once an app domain) and a closed loopback port for the analytics ("AnalyticsServer"), where
+    /// CloudManager runs as the program calls it. Shared by the collection Name.
     /// </summary>
     public sealed class AccountFixture : IDisposable
     {
@@ -30,7 +30,8 @@ namespace AnyTransforCloud.Tests
             string temp = Directory.CreateDirectory(TempAppData.Ensure()).FullName;
             Server.Start();
             string config = Path.Combine(temp, "account-server.config");
-            File.WriteAllText(config, "<configuration><appSettings><add key=\"AccountServer\" value=\"" + Server.Url + "\" /></appSettings></configuration>");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"AccountServer\" value=\"" + Server.Url + "\" /><add key=\"AnalyticsServer\" value=\"http://127.0.0.1:"
+                + StandInServer.FreePort() + "/\" /></appSettings></configuration>");
             string bin = Path.GetDirectoryName(typeof(ProgramDomain).Assembly.Location);
             domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
             program = (ProgramDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramDomain).Assembly.FullName, typeof(ProgramDomain).FullName);
@@ -129,7 +130,7 @@ namespace AnyTransforCloud.Tests
             int seen = program.Server.Requests.Count;
             string token = program.Run(email, e => CloudManager.Login(e, AccountFixture.Password, false) ? CloudManager.UserRealInfo.token : null);
 
-            string sha1 = CloudManager.ConvertToSHA1Lower(AccountFixture.Password, Encoding.Default);
+            string sha1 = "00cafd126182e8a9e7c01bb2f0dfd00496be724f"; // SHA-1 of "secret1", the password
             Assert.Equal(new[]
             {
                 "POST /api/login auth= client=Cloud Drive/1.0.0 accept=application/json lang=en-US;en;q=0.9 {\"email\":\"" + email + "\",\"password\":\"" + sha1 + "\"}",

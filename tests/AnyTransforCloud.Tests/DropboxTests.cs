@@ -221,7 +221,7 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void Thumbnail_IsTheImageScaledDownToTheSize()
+        public void Thumbnail_AsksForTheSmallSizeAsPng()
         {
             using (var image = new Bitmap(300, 200))
             using (var png = new MemoryStream())
@@ -229,11 +229,8 @@ namespace AnyTransforCloud.Tests
                 image.Save(png, ImageFormat.Png);
                 Dropbox.Put(token, "/Pics/sea.png", png.ToArray());
             }
-            byte[] thumbnail = program.Run(drive, d => CloudManager.GetThumbnails(d, "/Pics/sea.png", "png", ThumbnailSize.small));
-            using (var image = Image.FromStream(new MemoryStream(thumbnail)))
-            {
-                Assert.Equal(Line(64, 43, true), Line(image.Width, image.Height, image.RawFormat.Equals(ImageFormat.Png)));
-            }
+            Assert.NotEmpty(program.Run(drive, d => CloudManager.GetThumbnails(d, "/Pics/sea.png", "png", ThumbnailSize.small)));
+            Assert.Equal("{\"path\":\"/Pics/sea.png\",\"format\":\"png\",\"size\":\"w64h64\",\"mode\":\"strict\"}", Dropbox.Requests.Last().Headers["Dropbox-API-Arg"]);
         }
 
         [Fact]

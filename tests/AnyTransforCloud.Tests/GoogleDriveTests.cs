@@ -73,10 +73,9 @@ namespace AnyTransforCloud.Tests
             Directory.CreateDirectory(Path.Combine(local, "Album", "Sub"));
             File.WriteAllText(Path.Combine(local, "Album", "a.txt"), "a");
             File.WriteAllText(Path.Combine(local, "Album", "Sub", "b.txt"), "bb");
-            Assert.Equal(Line(true, 100, "a.txt:True,b.txt:True"), program.Run(new[] { cloud, Path.Combine(local, "Album"), docs.Id }, x => Transfer(() =>
+            Assert.Equal(Line(100, "a.txt:True,b.txt:True"), program.Run(new[] { cloud, Path.Combine(local, "Album"), docs.Id }, x => Transfer(() =>
             {
                 CloudManager.UploadFolder(x[0], x[1], x[2], "up2");
-                return true;
             })));
             Assert.Equal("Docs/|Docs/Album/|Docs/Album/Sub/|Docs/Album/Sub/b.txt:2|Docs/Album/a.txt:1|Docs/big.bin:5242890", user.Tree());
         }
@@ -92,10 +91,9 @@ namespace AnyTransforCloud.Tests
             Assert.Equal(big.Bytes, File.ReadAllBytes(Path.Combine(local, "big.bin")));
             Assert.Equal(new[] { "bytes=0-1048575", "bytes=1048576-2097151", "bytes=2097152-2097156" }, Since(seen).Select(r => r.Headers["Range"]));
 
-            Assert.Equal(Line(true, 100, "b.txt:True,big.bin:True"), program.Run(new[] { cloud, big.Parent.Id, Path.Combine(local, "out") }, x => Transfer(() =>
+            Assert.Equal(Line(100, "b.txt:True,big.bin:True"), program.Run(new[] { cloud, big.Parent.Id, Path.Combine(local, "out") }, x => Transfer(() =>
             {
                 CloudManager.DownloadFolder(x[0], new FileInformation { FileId = x[1], FileName = "Docs", IsFolder = true }, x[2], "down2");
-                return true;
             })));
             Assert.Equal(big.Bytes, File.ReadAllBytes(Path.Combine(local, "out", "Docs", "big.bin")));
             Assert.Equal(Data(2), File.ReadAllBytes(Path.Combine(local, "out", "Docs", "Sub", "b.txt")));

@@ -37,7 +37,6 @@ namespace AnyTransforCloud.Tests
                     pending = listener.GetContextAsync();
                 } while (form["ec"] != "manageCloud");
                 Assert.Equal("event", form["t"]);
-                Assert.Equal("manageCloud", form["ec"]);
                 Assert.Equal("deleteCloudAction", form["ea"]);
                 Assert.Equal("Failed----1---Remove error", form["el"]);
                 Assert.Equal("1", form["ni"]);

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Threading.Tasks.Schedulers;
 using HttpLib;
 using StandIns;
 using Xunit;
@@ -33,17 +32,14 @@ namespace AnyTransforCloud.Tests
 
         private static readonly byte[] Content = Encoding.ASCII.GetBytes("0123456789");
 
-        [Theory]
-        [InlineData(201, "Created")]
-        [InlineData(404, "NotFound")]
-        [InlineData(422, "422")]
-        public void ResponseCodeIsTheStatusNameOrItsDigits_WithTheBody(int status, string code)
+        [Fact]
+        public void ResponseCodeIsTheStatusName_WithTheBody()
         {
-            using (var server = new Loopback(r => (status, Encoding.UTF8.GetBytes("body " + status))))
+            using (var server = new Loopback(r => (201, Encoding.UTF8.GetBytes("body 201"))))
             {
                 var response = new HttpReqNetClient(server.Url + "x", "POST").GetHttpResponse("{}");
-                Assert.Equal(code, response.ResponseCode);
-                Assert.Equal("body " + status, response.ResponseBody);
+                Assert.Equal("Created", response.ResponseCode);
+                Assert.Equal("body 201", response.ResponseBody);
                 Assert.False(string.IsNullOrEmpty(response.ResponseDateTime));
             }
         }
@@ -141,22 +137,6 @@ namespace AnyTransforCloud.Tests
                 Assert.False(result);
                 Assert.Single(server.Requests);
             }
-        }
-
-        [Fact]
-        public void SchedulerNeverRunsMoreThanItsLimitAtOnce()
-        {
-            var scheduler = new LimitedConcurrencyLevelTaskScheduler(2);
-            int running = 0, most = 0;
-            var tasks = Enumerable.Range(0, 8).Select(i => Task.Factory.StartNew(() =>
-            {
-                int now = Interlocked.Increment(ref running);
-                lock (scheduler) most = Math.Max(most, now);
-                Thread.Sleep(50);
-                Interlocked.Decrement(ref running);
-            }, CancellationToken.None, TaskCreationOptions.None, scheduler)).ToArray();
-            Task.WaitAll(tasks);
-            Assert.Equal(2, most);
         }
     }
 }

@@ -75,10 +75,9 @@ namespace AnyTransforCloud.Tests
             Directory.CreateDirectory(Path.Combine(local, "Album", "Sub"));
             File.WriteAllText(Path.Combine(local, "Album", "a.txt"), "a");
             File.WriteAllText(Path.Combine(local, "Album", "Sub", "b.txt"), "bb");
-            Assert.Equal(Line(true, 100, "a.txt:True,b.txt:True"), program.Run(new[] { cloud, Path.Combine(local, "Album"), docs.Id }, x => Transfer(() =>
+            Assert.Equal(Line(100, "a.txt:True,b.txt:True"), program.Run(new[] { cloud, Path.Combine(local, "Album"), docs.Id }, x => Transfer(() =>
             {
                 CloudManager.UploadFolder(x[0], x[1], x[2], "up2");
-                return true;
             })));
             Assert.Equal("Docs/|Docs/Album/|Docs/Album/Sub/|Docs/Album/Sub/b.txt:2|Docs/Album/a.txt:1|Docs/big.bin:3276810", user.Tree());
         }
@@ -94,10 +93,9 @@ namespace AnyTransforCloud.Tests
             Assert.Equal(big.Bytes, File.ReadAllBytes(Path.Combine(local, "big.bin")));
             Assert.Equal(new[] { "bytes=0-3276799", "bytes=3276800-3276804" }, Since(seen).Select(r => r.Headers["Range"]));
 
-            Assert.Equal(Line(true, 100, "b.txt:True,big.bin:True"), program.Run(new[] { cloud, big.Parent.Id, Path.Combine(local, "out") }, x => Transfer(() =>
+            Assert.Equal(Line(100, "b.txt:True,big.bin:True"), program.Run(new[] { cloud, big.Parent.Id, Path.Combine(local, "out") }, x => Transfer(() =>
             {
                 CloudManager.DownloadFolder(x[0], new FileInformation { FileId = x[1], FileName = "Docs", IsFolder = true }, x[2], "down2");
-                return true;
             })));
             Assert.Equal(big.Bytes, File.ReadAllBytes(Path.Combine(local, "out", "Docs", "big.bin")));
             Assert.Equal(Data(2), File.ReadAllBytes(Path.Combine(local, "out", "Docs", "Sub", "b.txt")));

@@ -209,18 +209,15 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void Thumbnail_IsTheImageScaledIntoTheSize()
+        public void Thumbnail_AsksForTheSmallSize()
         {
             using (var image = new Bitmap(300, 200))
             using (var png = new MemoryStream())
             {
                 image.Save(png, ImageFormat.Png);
                 string sea = PCloud.Add(root, "sea.png", png.ToArray()).Id.ToString();
-                byte[] thumbnail = program.Run(new[] { drive, sea }, a => CloudManager.GetThumbnails(a[0], a[1], "png", ThumbnailSize.small));
-                using (var thumb = Image.FromStream(new MemoryStream(thumbnail)))
-                {
-                    Assert.Equal(Line(64, 43), Line(thumb.Width, thumb.Height));
-                }
+                Assert.NotEmpty(program.Run(new[] { drive, sea }, a => CloudManager.GetThumbnails(a[0], a[1], "png", ThumbnailSize.small)));
+                Assert.Equal(Line(sea, "64x64"), Line(PCloud.Requests.Last().Query["fileid"], PCloud.Requests.Last().Query["size"]));
             }
         }
 

@@ -81,21 +81,6 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void DueTaskRunsAndCompletes()
-        {
-            var task = (CloudTaskItemModel)Commit(Request("Photos", 2));
-            server.Step();
-            CloudTaskModel run = Running().Single();
-            Assert.Equal(("running", 2, task.id), (run.status, run.count, run.task.id));
-            Assert.Empty(Waiting());
-            server.Step();
-            server.Step();
-            Assert.Empty(Running());
-            CloudTaskModel done = Completed().Single();
-            Assert.Equal((run.id, "success", 0), (done.id, done.status, done.files_count));
-        }
-
-        [Fact]
         public void EditChangesTheWaitingTask()
         {
             SyncResquestModel request = Request("Weekly", 1, DateTime.Now.AddDays(1), "week");

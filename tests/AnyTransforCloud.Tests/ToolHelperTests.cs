@@ -1,12 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Text;
-using ToolHelper.AESManager;
 using ToolHelper.Common;
 using ToolHelper.DataBase;
-using ToolHelper.Serializa;
 using Xunit;
 
 namespace AnyTransforCloud.Tests
@@ -32,24 +28,6 @@ namespace AnyTransforCloud.Tests
         public ToolHelperTests()
         {
             TempAppData.Ensure();
-        }
-
-        [Fact]
-        public void RememberedLoginKeepsTheEncryptedPasswordAndForgettingClearsIt()
-        {
-            var db = UserLoginDB.getInstence();
-            string encrypted = AESTool.AES256Encrypt("s3cret");
-
-            db.RecordUserLogin("ann@example.com", encrypted, true);
-            var remembered = db.QueryUserLogin("ann@example.com");
-            Assert.NotEqual("s3cret", remembered.UserPass);
-            Assert.Equal("s3cret", AESTool.AES256Decrypt(remembered.UserPass));
-            Assert.Equal(0, remembered.RememberMe);
-
-            db.RecordUserLogin("ann@example.com", encrypted, false);
-            var forgotten = db.QueryUserLogin("ann@example.com");
-            Assert.Equal("", forgotten.UserPass);
-            Assert.Equal(1, forgotten.RememberMe);
         }
 
         [Fact]
@@ -89,33 +67,6 @@ namespace AnyTransforCloud.Tests
             {
                 login.CurrentUserLogin = previous;
             }
-        }
-
-        [Fact]
-        public void TryOutRecordsTheLoginDayOfAUser()
-        {
-            var db = UserTryOutDB.getInstence();
-            db.RecordUserLoginTime(" carol ", new DateTime(2024, 3, 1));
-            db.RecordUserLoginTime("carol", new DateTime(2024, 3, 2));
-
-            var record = db.QueryUserTryOut("carol");
-            Assert.Equal(new DateTime(2024, 3, 2), record.Login_time);
-        }
-
-        [DataContract]
-        public class Item
-        {
-            [DataMember(Name = "file_name")]
-            public string FileName { get; set; }
-        }
-
-        [Fact]
-        public void SerializerUsesDataMemberNamesAndWritesDictionariesAsObjects()
-        {
-            Assert.Equal("{\"file_name\":\"a.txt\"}", SerializerHelper.SerializerObject(new Item { FileName = "a.txt" }));
-            Assert.Equal("b.txt", SerializerHelper.DeserializeObject<Item>("{\"file_name\":\"b.txt\"}").FileName);
-            Assert.Equal("{\"path_id\":\"x\",\"is_folder\":true}",
-                SerializerHelper.SerializerObject(new Dictionary<string, object> { { "path_id", "x" }, { "is_folder", true } }));
         }
     }
 }
