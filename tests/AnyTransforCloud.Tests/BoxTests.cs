@@ -185,7 +185,7 @@ namespace AnyTransforCloud.Tests
             Directory.CreateDirectory(Path.Combine(local, "Album", "Sub"));
             File.WriteAllBytes(Path.Combine(local, "Album", "a.txt"), Data(5));
             File.WriteAllBytes(Path.Combine(local, "Album", "Sub", "b.txt"), Data(6));
-            Assert.Equal("100|a.txt:True,b.txt:True", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, a =>
+            Assert.Equal("True|100|a.txt:True,b.txt:True", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, a =>
             {
                 string task = Guid.NewGuid().ToString();
                 return Transfer(task, () => CloudManager.UploadFolder(a[0], a[1], "root", task));
@@ -223,7 +223,7 @@ namespace AnyTransforCloud.Tests
             box.Add(trip, "a.jpg", Data(7));
             box.Add(box.Add(trip, "Day2"), "b.txt", Data(8));
             string local = LocalFolder("box");
-            Assert.Equal("100|a.jpg:True,b.txt:True", program.Run(new[] { drive.Id, trip.Id, local }, a =>
+            Assert.Equal("True|100|a.jpg:True,b.txt:True", program.Run(new[] { drive.Id, trip.Id, local }, a =>
             {
                 var folder = new FileInformation { FileId = a[1], FileName = "Trip", IsFolder = true };
                 string task = Guid.NewGuid().ToString();

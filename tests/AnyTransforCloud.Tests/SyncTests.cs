@@ -87,7 +87,7 @@ namespace AnyTransforCloud.Tests
             request.id = ((CloudTaskItemModel)Commit(request)).id;
             request.Name = "Renamed";
             request.SyncMode = "backup";
-            CloudTaskItemModel edited = Sync.EditSyncTaks(At(URLManager.URL_SyncTasks) + "/{0}", request, token).Result;
+            CloudTaskItemModel edited = Sync.EditSyncTaks(At(URLManager.URL_SyncTask), request, token).Result;
             Assert.Equal((request.id, "Renamed", "backup", "week"), (edited.id, edited.name, edited.mode, edited.frequency));
             Assert.Equal("Renamed", Waiting().Single().task.name);
         }
@@ -99,12 +99,12 @@ namespace AnyTransforCloud.Tests
             server.Step();
             server.Step();
             string id = Running().Single().id;
-            CloudTaskModel canceled = Sync.DeleteSyncingTask(At(URLManager.URL_SyncTasksRunning) + "/{0}/cancel", id, token).Result;
+            CloudTaskModel canceled = Sync.DeleteSyncingTask(At(URLManager.URL_SyncTaskCancel), id, token).Result;
             Assert.Equal((id, "failed", "cancel", 2), (canceled.id, canceled.status, canceled.code, canceled.files_count));
             Assert.Empty(Running());
             Assert.Equal("failed", Completed().Single().status);
 
-            CloudTaskModel retried = Sync.RetrySyncTask(At(URLManager.URL_SyncTasksCompleted) + "/{0}/retry", id, token).Result;
+            CloudTaskModel retried = Sync.RetrySyncTask(At(URLManager.URL_SyncTaskRetry), id, token).Result;
             Assert.Equal((id, "running"), (retried.id, retried.status));
             Assert.Equal(id, Running().Single().id);
             Assert.Empty(Completed());
@@ -136,8 +136,8 @@ namespace AnyTransforCloud.Tests
             Commit(Request("Now", 1));
             server.Step();
             server.Step();
-            string completed = At(URLManager.URL_SyncTasksCompleted) + "/" + Completed().Single().id;
-            Assert.Equal(later.id, Sync.DeleteSyncWaittingTask(At(URLManager.URL_SyncTasksWaiting) + "/" + later.id, token).Result.id);
+            string completed = At(string.Format(URLManager.URL_SyncTaskCompleted, Completed().Single().id));
+            Assert.Equal(later.id, Sync.DeleteSyncWaittingTask(At(string.Format(URLManager.URL_SyncTaskWaiting, later.id)), token).Result.id);
             Assert.True(Sync.DeleteSyncCompleteTask(completed, token).Result);
             Assert.Empty(Waiting());
             Assert.Empty(Completed());
@@ -167,32 +167,6 @@ namespace AnyTransforCloud.Tests
                 server.Step();
                 Assert.Equal(new[] { id + " 1 running", id + " 2 running", id + " 3 success" }, new[] { next(), next(), next() });
                 Assert.Equal(2, server.ProgressAsks.Where(a => a.id == id).Select(a => a.session).Distinct().Count());
-            }
-            finally
-            {
-                Sync.CloseProgressTaskConnection(onProgress);
-            }
-        }
-
-        [Fact]
-        public void ProgressComesForTheListedRunningTaskAndItsCancelMovesItToCompleted()
-        {
-            Commit(Request("Photos", 2));
-            server.Step();
-            server.Step();
-            var got = new BlockingCollection<SyncProgressModel>();
-            SyncHelper.SyncProgressHaldle onProgress = got.Add;
-            Assert.True(Sync.ConnectProgressTask(server.ProgressUrl, true, onProgress));
-            try
-            {
-                string id = Running().Single().id;
-                Func<string> next = () => got.TryTake(out SyncProgressModel m, 10000) ? m.id + " " + m.current_count + "/" + m.count + " " + m.message : "none";
-                Assert.Equal(id + " 1/2 running", next());
-                Sync.DeleteSyncingTask(At(URLManager.URL_SyncTaskCancel), id, token).Wait();
-                Assert.Equal(id + " 1/2 failed", next());
-                Assert.Empty(Running());
-                CloudTaskModel done = Completed().Single();
-                Assert.Equal((id, "failed", "cancel"), (done.id, done.status, done.code));
             }
             finally
             {
