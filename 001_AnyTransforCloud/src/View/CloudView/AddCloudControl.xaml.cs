@@ -6,7 +6,7 @@ using AnyTrans_for_Cloud.ViewModel.CloudViewModel;
 namespace AnyTrans_for_Cloud.View.CloudView
 {
     /// <summary>
-    /// The add-drive page: the account's drives and the services to add, by category; bound to AddControlViewModel
+    /// The add-drive page: the account's drives above the tiles of the services to add (a category shows its own); bound to AddControlViewModel
     /// </summary>
     public partial class AddCloudControl : UserControl
     {
@@ -28,9 +28,7 @@ namespace AnyTrans_for_Cloud.View.CloudView
                 item.IsSelected = item == classify;
             }
             viewModel.SwitchClassifyCloud(classify);
-            bool isMyCloud = classify.CategoryEnum == CloudCategoryEnum.mycloud;
-            myCloudPanel.Visibility = isMyCloud ? Visibility.Visible : Visibility.Collapsed;
-            cloudPanel.Visibility = isMyCloud ? Visibility.Collapsed : Visibility.Visible;
+            myCloudPanel.Visibility = classify.CategoryEnum == CloudCategoryEnum.mycloud ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }

@@ -17,6 +17,8 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
             _cloudData = cloudData;
             _addControlViewModel = addControlViewModel;
             UnAuthorizedCommand = new RelayCommand(p => OnUnAuthorizedCommandMethod());
+            // The window opens with the authorization started in the browser
+            OnUnAuthorizedCommandMethod();
         }
 
         public ICommand UnAuthorizedCommand { get; private set; }

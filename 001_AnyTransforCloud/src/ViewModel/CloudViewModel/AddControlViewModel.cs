@@ -285,7 +285,8 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
             }
             CategoryCloudData categoryCloud = program.MenuControlVM.CategoryCloud;
 
-            if (categoryCloud != null && (CloudDataList == null || CloudDataList.Count == 0))
+            //服务器无分类数据时使用默认分类
+            if (CheckIsCreateDefaultClassify(categoryCloud) && (CloudDataList == null || CloudDataList.Count == 0))
             {
                 //流行、个人、应用、商业、其他
                 CreateCloudCategory(categoryCloud.popular, CloudCategoryEnum.popular);

@@ -150,15 +150,20 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
         #region Drive list
 
         /// <summary>
-        /// Builds the drive lists from CloudManager.Clouds and the iCloud accounts saved for this user, and the
-        /// add-drive categories
+        /// Builds the drive lists from CloudManager.Clouds (each with its quota) and the iCloud accounts saved for this
+        /// user, and the add-drive categories
         /// </summary>
         public void InitCloudBindingList()
         {
             CategoryCloud = CloudManager.GetCategoryCloudList();
             List<MenuCloudDataMode> clouds = CloudManager.Clouds.ToList()
                 .OrderByDescending(c => ParseTime(c.Cloud?.CloudSortedAt))
-                .Select(c => new MenuCloudDataMode(c)).ToList();
+                .Select(c =>
+                {
+                    // The drive's quota (DriverInfo) for its entry
+                    CloudManager.GetUserInfo(c.CloudId);
+                    return new MenuCloudDataMode(c);
+                }).ToList();
             List<iCloudModel> iCloudAccounts = iCloudDB.getInstence().QueryiCloudData(CloudManager.UserRealInfo.loginName) ?? new List<iCloudModel>();
             foreach (iCloudModel account in iCloudAccounts)
             {

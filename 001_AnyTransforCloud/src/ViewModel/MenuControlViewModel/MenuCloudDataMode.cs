@@ -37,7 +37,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             CloudGuid = webModel.CloudId;
             if (webModel.DriverInfo != null)
             {
-                CloudTotalSize = webModel.DriverInfo.quotaTotal.Value;
+                CloudTotalSize = Convert.ToInt64(webModel.DriverInfo.quotaTotal);
                 CloudFreeSize = Convert.ToInt64(webModel.DriverInfo.quotaTotal) - Convert.ToInt64(webModel.DriverInfo.quotaUsed);
             }
             if (webModel.Cloud != null)
