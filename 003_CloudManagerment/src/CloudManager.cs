@@ -1389,6 +1389,7 @@ namespace CloudManagerment
                         if (createresponse.ResponseCode == "OK")
                         {
                             result = true;
+                            Clouds.Remove(cloudModel);
                         }
                         else if (createresponse.ResponseCode == "401" || createresponse.ResponseCode == "462")
                         {
@@ -1557,7 +1558,7 @@ namespace CloudManagerment
         /// <param name="allCoudList"></param>
         private static void GetClouds(List<DriveList> allCoudList)
         {
-            if (allCoudList != null && allCoudList.Count > 0)
+            if (allCoudList != null)
             {
                 if (Clouds != null && Clouds.Count > 0)
                 {

@@ -1,6 +1,7 @@
 // Stand-in for the product's account server (the address is the program's appSettings "AccountServer"; the paths are
 // in 003_CloudManagerment/src/Utility/URLManager.cs): sign-up, sign-in with the two-factor step, account state,
-// promotions, invites, feedback uploads, the drives and their tokens, history, favorites and shares, kept in memory.
+// promotions, invites, feedback uploads, the drives (their tokens, order and the services to add), history, favorites and
+// shares, kept in memory.
 // Every account is unpaid (vip_days 0) unless a test sets its VipDays. It does not reach the clouds: a file is named
 // by the last part of its path id.
 using System;
@@ -23,6 +24,16 @@ namespace StandIns
         public const int AddCloudDays = 3;
 
         private const string VipOnly = "Share settings are for VIP accounts.";
+
+        /// <summary>
+        /// The services it binds, by the add-drive page's categories (those of CategoryCloudData), with their names
+        /// </summary>
+        private static readonly (string category, string service, string name)[] Services =
+        {
+            ("personal", "google", "Google Drive"), ("personal", "dropbox", "Dropbox"), ("personal", "onedrive", "OneDrive"), ("personal", "box", "Box"),
+            ("personal", "pcloud", "pCloud"), ("personal", "icloud", "iCloud"), ("application", "facebook", "Facebook"), ("application", "instagram", "Instagram"),
+            ("application", "googlephoto", "Google Photo"),
+        };
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
         private readonly Dictionary<string, (Account account, string service)> binds = new Dictionary<string, (Account, string)>();
@@ -66,6 +77,8 @@ namespace StandIns
                 case "GET /api/user": return (200, Detail(a));
                 case "GET /api/user/traffic": return (200, Obj("total", a.TrafficTotal, "used", a.TrafficUsed));
                 case "GET /api/user/vip": return (200, Obj("days", a.VipDays, "expires_at", VipExpiry(a)));
+                case "GET /api/user/status": return (200, Obj("active", a.Active ? "true" : "false"));
+                case "POST /api/user/verify": a.VerifyMails++; return (200, Obj());
                 case "GET /api/invite/users": return (200, Page(accounts.Values.Where(i => i.InvitedBy == a && (r.Query["status"] != "active" || i.Active)).Select(Invitee), r));
                 case "POST /api/invite/email": return Invite(a, json);
                 case "GET /api/promotion/activate-email": return (200, Obj("is_active", a.Active ? "true" : "false"));
@@ -73,9 +86,13 @@ namespace StandIns
                 case "POST /api/feedback/upload": return Upload(a, r);
                 case "POST /api/feedback": return Feedback(a, json);
                 case "GET /api/drives": return (200, a.Drives.Select(d => d.Json()).ToList());
+                case "GET /api/drives/categories": return (200, new[] { "popular", "personal", "application", "business", "other" }.ToDictionary(c => c, c => Services.Where(s => s.category == c)
+                    .Select(s => Obj("name", s.name, "service", s.service, "users", accounts.Values.Count(u => u.Drives.Any(d => d.Service == s.service)))).ToList()));
                 case "POST /api/drives/auto-login": return (200, Obj("url", Str(json, "url")));
                 case "DELETE /api/drives/{id}": return Remove(a.Drives, drive);
                 case "POST /api/drives/{id}/token": return drive == null ? NotFound() : (200, drive.NewToken(3600));
+                case "PATCH /api/drives/{id}/top": return drive == null ? NotFound() : (200, drive.Top(Now()));
+                case "POST /api/drives/{id}/sync": return drive == null ? NotFound() : Sync(a, drive, Str(json, "path_id"));
                 case "GET /api/histories": return (200, Page(a.Histories, r));
                 case "DELETE /api/histories/{id}": return Remove(a.Histories, Find(a.Histories, id));
                 case "GET /api/favorites": return (200, Page(a.Favorites, r));
@@ -99,6 +116,18 @@ namespace StandIns
                 return (200, Obj("url", a.BindPage));
             }
             return NotFound();
+        }
+
+        /// <summary>
+        /// A file gone from the drive (deleted, or not found to rename): its histories, favorites and shares go too
+        /// </summary>
+        private static (int, object) Sync(Account a, Drive drive, string path)
+        {
+            foreach (var list in new[] { a.Histories, a.Favorites, a.Shares })
+            {
+                list.RemoveAll(e => (string)e["drive_id"] == drive.Id && (string)e["path_id"] == path);
+            }
+            return (200, Obj());
         }
 
         private (int, object) Register(Dictionary<string, object> json)
@@ -360,6 +389,11 @@ namespace StandIns
         public int Logins;
 
         /// <summary>
+        /// Activation mails sent
+        /// </summary>
+        public int VerifyMails;
+
+        /// <summary>
         /// The authorization page last handed out for binding a drive
         /// </summary>
         public string BindPage;
@@ -374,7 +408,7 @@ namespace StandIns
 
     public sealed class Drive
     {
-        public string Id, Service, Email, Name, Token, CreatedAt;
+        public string Id, Service, Email, Name, Token, CreatedAt, SortedAt;
         public long ExpiresTimestamp;
 
         private long ExpiresIn => ExpiresTimestamp - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -390,7 +424,16 @@ namespace StandIns
         internal Dictionary<string, object> Json()
         {
             return StandInServer.Obj("id", Id, "email", Email, "name", Name, "service", Service, "token", Token, "expires_in", ExpiresIn,
-                "expires_timestamp", ExpiresTimestamp, "created_at", CreatedAt);
+                "expires_timestamp", ExpiresTimestamp, "created_at", CreatedAt, "sorted_at", SortedAt);
+        }
+
+        /// <summary>
+        /// Opened now: the drive goes on top of the list
+        /// </summary>
+        internal Dictionary<string, object> Top(string now)
+        {
+            SortedAt = now;
+            return Json();
         }
 
         internal Dictionary<string, object> Brief()

@@ -122,6 +122,26 @@ namespace AnyTransforCloud.Tests
         private static string Promotions() => Line(CloudManager.GetPromotionActivateEmail().is_active, CloudManager.GetPromotionAddCloud().days);
 
         [Fact]
+        public void Activation_SendsTheMail_TheStatusFollowsTheAccount()
+        {
+            string email = program.SignUp();
+            Assert.Equal(Line(true, "false"), program.Run(() =>
+            {
+                bool sent = CloudManager.VerifyAccount();
+                CloudManager.RefreshUserInfo();
+                return Line(sent, CloudManager.UserRealInfo.active);
+            }));
+            Assert.Equal(1, Server[email].VerifyMails);
+
+            Server[email].Active = true;
+            Assert.Equal("true", program.Run(() =>
+            {
+                CloudManager.RefreshUserInfo();
+                return CloudManager.UserRealInfo.active;
+            }));
+        }
+
+        [Fact]
         public void Invites_ListTheInvitedFriendsWhoJoinedAndActivated()
         {
             string inviter = program.SignUp(), friend = program.NewEmail(), idle = program.NewEmail();
