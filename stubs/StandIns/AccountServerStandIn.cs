@@ -24,7 +24,7 @@ namespace StandIns
         public const int AddCloudDays = 3;
 
         /// <summary>
-        /// The services it binds, by the add-drive page's categories (those of CategoryCloudData), with their names
+        /// The services it binds, by the add-drive page's categories (those of CategoryCloudData), with their names (a drive's name)
         /// </summary>
         private static readonly (string category, string service, string name)[] Services =
         {
@@ -47,7 +47,7 @@ namespace StandIns
         {
             lock (Gate)
             {
-                var drive = new Drive { Id = NextId(), Service = service, Email = cloudEmail ?? email, Name = service == "googlephoto" ? "Google Photo" : char.ToUpper(service[0]) + service.Substring(1), CreatedAt = Now() };
+                var drive = new Drive { Id = NextId(), Service = service, Email = cloudEmail ?? email, Name = Services.Where(s => s.service == service).Select(s => s.name).FirstOrDefault() ?? char.ToUpper(service[0]) + service.Substring(1), CreatedAt = Now() };
                 drive.NewToken(expiresIn);
                 accounts[email].Drives.Add(drive);
                 return drive;
@@ -97,7 +97,7 @@ namespace StandIns
                 case "GET /api/favorites": return (200, Page(a.Favorites, r));
                 case "DELETE /api/favorites/{id}": return Remove(a.Favorites, Find(a.Favorites, id));
                 case "GET /api/shares": return (200, Page(a.Shares, r));
-                case "PATCH /api/shares/{id}": return Modify(a, Find(a.Shares, id), json);
+                case "PATCH /api/shares/{id}": return Modify(Find(a.Shares, id), json);
                 case "DELETE /api/shares/{id}": return Remove(a.Shares, Find(a.Shares, id));
                 case "POST /api/shares/{id}/email": return ShareEmail(Find(a.Shares, id), json);
                 case "POST /api/favorite-shares/{id}": return StarShare(a, accounts.Values.SelectMany(o => o.Shares).FirstOrDefault(s => (string)s["id"] == id));
@@ -251,7 +251,7 @@ namespace StandIns
             return Settings(share, json);
         }
 
-        private static (int, object) Modify(Account a, Dictionary<string, object> share, Dictionary<string, object> json)
+        private static (int, object) Modify(Dictionary<string, object> share, Dictionary<string, object> json)
         {
             if (share == null)
             {
