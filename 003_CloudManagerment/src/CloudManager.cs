@@ -3025,13 +3025,13 @@ namespace CloudManagerment
                             }
                             else
                             {
-                                OnSearchCallback(new SearchEventHandler(false, null, searchDrive, true));
+                                OnSearchCallback(new SearchEventHandler(cloudId, false, null, searchDrive, true) { IsError = true });
                             }
                         }
                         catch (Exception ex)
                         {
                             LogMessager.WriteInfo(string.Format("SearchText Cloud {0} Search error : {1}", cloudId, ex.Message));
-                            OnSearchCallback(new SearchEventHandler(false, null, searchDrive, true));
+                            OnSearchCallback(new SearchEventHandler(cloudId, false, null, searchDrive, true) { IsError = true });
                             TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.Crash, "Method Name: SearchText(); Exception:" + ex.Message);
                         }
                     })
@@ -3070,13 +3070,13 @@ namespace CloudManagerment
                     }
                     else
                     {
-                        OnSearchCallback(new SearchEventHandler(false, null, searchCloudDrive, true));
+                        OnSearchCallback(new SearchEventHandler(cloudId, false, null, searchCloudDrive, true) { IsError = true });
                     }
                 }
                 catch (Exception ex)
                 {
                     LogMessager.WriteInfo(string.Format("SearchCloudText Cloud {0} Search error : {1}", cloudId, ex.Message));
-                    OnSearchCallback(new SearchEventHandler(false, null, searchCloudDrive, true));
+                    OnSearchCallback(new SearchEventHandler(cloudId, false, null, searchCloudDrive, true) { IsError = true });
                     TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.Crash, "Method Name: SearchCloudText(); Exception:" + ex.Message);
                 }
             })
@@ -3898,6 +3898,7 @@ namespace CloudManagerment
                         srcCloudObj.Exception -= CloudOnException;
                         srcCloudObj.FinishEvent -= CloudOnFinishEvent;
                         srcCloudObj.Progress -= CloudOnProgress;
+                        eventCloudObj = null;
 
                         var ps = tmpFile + "/" + sourceFile.FileName;
                         FileInfo fi = new FileInfo(ps);

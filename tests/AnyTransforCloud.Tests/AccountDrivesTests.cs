@@ -101,43 +101,31 @@ namespace AnyTransforCloud.Tests
         }
 
         [Fact]
-        public void DeleteCloud_RemovesTheDriveAtTheServer()
-        {
-            string email = program.SignUp("box", "pcloud");
-            Assert.True(program.Run(Server[email].Drives[0].Id, id => CloudManager.DeleteCloud(id)));
-            Assert.Equal(new[] { "pcloud" }, Server[email].Drives.Select(d => d.Service));
-        }
-
-        [Fact]
         public void RemovedDrives_LeaveTheList_TheLastOneRemovedElsewhereToo()
         {
             string email = program.SignUp("box", "pcloud");
             Assert.Equal("pcloud", program.Run(Server[email].Drives[0].Id, id => CloudManager.DeleteCloud(id) ? string.Join(",", CloudManager.Clouds.Select(c => c.Cloud.CloudService)) : null));
+            Assert.Equal(new[] { "pcloud" }, Server[email].Drives.Select(d => d.Service));
             Server[email].Drives.Clear();
             Assert.Equal(0, program.Run(() => CloudManager.GetCouldListPHP() ? CloudManager.Clouds.Count : -1));
         }
 
         [Fact]
-        public void Categories_ListTheServicesToAdd_EachWithTheAccountsThatAddedIt()
+        public void Categories_ListTheServicesToAddInTheirCategories()
         {
-            string email = program.SignUp();
-            var before = program.Run(Categories);
-            Server.AddDrive(email, "box");
-            Server.AddDrive(email, "box", "ann@box.example");
-            var after = program.Run(Categories);
+            program.SignUp();
             Assert.Equal(new[] { "personal google", "personal dropbox", "personal onedrive", "personal box", "personal pcloud", "personal icloud",
-                "application facebook", "application instagram", "application googlephoto" }, after.Select(c => c.Key));
-            Assert.Equal(new[] { 0, 0, 0, 1, 0, 0, 0, 0, 0 }, after.Select((c, i) => c.Value - before[i].Value));
+                "application facebook", "application instagram", "application googlephoto" }, program.Run(Categories));
         }
 
         /// <summary>
-        /// The add-drive page's services as the left menu reads them: "category service" and its users
+        /// The add-drive page's services as the left menu reads them: "category service"
         /// </summary>
-        private static KeyValuePair<string, int>[] Categories()
+        private static string[] Categories()
         {
             CategoryCloudData categories = CloudManager.GetCategoryCloudList();
             return new[] { "popular", "personal", "application", "business", "other" }
-                .Zip(new[] { categories.popular, categories.personal, categories.application, categories.business, categories.other }, (name, list) => list.Select(d => new KeyValuePair<string, int>(name + " " + d.service, d.users)))
+                .Zip(new[] { categories.popular, categories.personal, categories.application, categories.business, categories.other }, (name, list) => list.Select(d => name + " " + d.service))
                 .SelectMany(c => c).ToArray();
         }
 

@@ -233,22 +233,28 @@ namespace AnyTransforCloud.Tests
             Assert.Equal(Data(8), File.ReadAllBytes(Path.Combine(local, "Trip", "Day2", "b.txt")));
         }
 
+        /// <summary>
+        /// Sync2Cloud: a missing file (4), a folder (0), then a file whose name the download saved otherwise ("/" becomes
+        /// "_", 5); an upload to the target and a download from the source still finish once each
+        /// </summary>
         [Fact]
-        public void PasteAFolderToOneDrive_ArrivesWhole_AndAnUploadThereStillFinishesOnce()
+        public void PasteAFolderToOneDrive_ArrivesWhole_AndBothDrivesStillFinishTheirTransfersOnce()
         {
             string email = program.SignUp("box", "onedrive");
             Drive source = program.Server[email].Drives[0], target = program.Server[email].Drives[1];
             BoxItem trip = box.Add(box.Root(source), "Trip");
-            box.Add(trip, "a.jpg", Data(7));
+            BoxItem photo = box.Add(trip, "a.jpg", Data(7));
             box.Add(box.Add(trip, "Day2"), "b.txt", Data(8));
             program.Redirect("graph.microsoft.com", OneDriveTests.onedrive.Value.Url);
             program.Redirect("api.onedrive.com", OneDriveTests.onedrive.Value.Url);
             OneDriveStandIn.User user = OneDriveTests.onedrive.Value.AddUser(target.Token, "paste", 5L << 30);
-            Assert.Equal(new[] { "4", "0", "True|100|c.txt:True" }, program.Run(new[] { source.Id, target.Id, trip.Id, LocalFile("box", "c.txt", Data(9)) }, a => new[]
+            Assert.Equal(new[] { "4", "0", "5", "True|100|c.txt:True", "True|100|Day/a.jpg:True" }, program.Run(new[] { source.Id, target.Id, trip.Id, LocalFile("box", "c.txt", Data(9)), photo.Id, LocalFolder("box") }, a => new[]
             {
                 CloudManager.Sync2Cloud(a[0], a[1], new FileInformation { FileId = "404", FileName = "gone.txt", FileSize = 1 }, "root", "p1").ToString(),
                 CloudManager.Sync2Cloud(a[0], a[1], new FileInformation { FileId = a[2], FileName = "Trip", IsFolder = true }, "root", "p2").ToString(),
+                CloudManager.Sync2Cloud(a[0], a[1], new FileInformation { FileId = a[4], FileName = "Day/a.jpg", FileSize = 7 }, "root", "p3").ToString(),
                 Upload(a[1], a[3], "root"),
+                Download(a[0], a[4], "Day/a.jpg", 7, a[5]),
             }));
             Assert.Equal("Trip/|Trip/Day2/|Trip/Day2/b.txt:8|Trip/a.jpg:7|c.txt:9", user.Tree());
             Assert.Equal(Data(8), user.Find("Trip/Day2/b.txt").Bytes);

@@ -14,15 +14,16 @@ using Xunit;
 namespace AnyTransforCloud.Tests
 {
     /// <summary>
-    /// The account server's stand-in, and one app domain whose config names its address (URLManager reads the setting
-    /// "AccountServer" once an app domain) and a closed loopback port for the analytics ("AnalyticsServer"), where
-    /// CloudManager runs as the program calls it. Shared by the collection Name.
+    /// The account server's and the sync server's stand-ins, and one app domain whose config names their addresses (URLManager
+    /// reads the settings "AccountServer" and "SyncProgressServer" once an app domain) and a closed loopback port for the
+    /// analytics ("AnalyticsServer"), where CloudManager runs as the program calls it. Shared by the collection Name.
     /// </summary>
     public sealed class AccountFixture : IDisposable
     {
         public const string Name = "Account server";
         public const string Password = "secret1";
         public readonly AccountServerStandIn Server = new AccountServerStandIn();
+        public readonly SyncServerStandIn SyncServer = new SyncServerStandIn();
         private readonly AppDomain domain;
         private readonly ProgramDomain program;
         private int accounts;
@@ -31,9 +32,10 @@ namespace AnyTransforCloud.Tests
         {
             string temp = Directory.CreateDirectory(TempAppData.Ensure()).FullName;
             Server.Start();
+            SyncServer.Start();
             string config = Path.Combine(temp, "account-server.config");
-            File.WriteAllText(config, "<configuration><appSettings><add key=\"AccountServer\" value=\"" + Server.Url + "\" /><add key=\"AnalyticsServer\" value=\"http://127.0.0.1:"
-                + StandInServer.FreePort() + "/\" /></appSettings></configuration>");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"AccountServer\" value=\"" + Server.Url + "\" /><add key=\"SyncProgressServer\" value=\"" + SyncServer.ProgressUrl
+                + "\" /><add key=\"AnalyticsServer\" value=\"http://127.0.0.1:" + StandInServer.FreePort() + "/\" /></appSettings></configuration>");
             string bin = Path.GetDirectoryName(typeof(ProgramDomain).Assembly.Location);
             domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
             program = (ProgramDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramDomain).Assembly.FullName, typeof(ProgramDomain).FullName);
@@ -78,6 +80,7 @@ namespace AnyTransforCloud.Tests
         {
             AppDomain.Unload(domain);
             Server.Dispose();
+            SyncServer.Dispose();
         }
     }
 
@@ -157,19 +160,30 @@ namespace AnyTransforCloud.Tests
             }));
         }
 
+        /// <summary>
+        /// A folder listing (Search) and a keyword search's first and next pages (SearchText, SearchCloudText, each on its
+        /// own thread) answer the search page with the drive's id and an error: drive | error | next page | the waiting folder
+        /// (listing) or from a keyword search
+        /// </summary>
         [Fact]
-        public void FolderListing_OfADriveNotInTheAccount_AnswersTheWaitingFolderWithAnError()
+        public void FolderListingAndKeywordSearch_OfADriveNotInTheAccount_AnswerTheDriveWithAnError()
         {
             program.SignUp("pcloud");
-            Assert.Equal("gone|True|False|True", program.Run("gone", drive =>
+            Assert.Equal("gone|True|False|True;gone|True|False|True;gone|True|False|True", program.Run("gone", drive =>
             {
-                var search = new SearchCloudDrive { CloudId = drive, SearchText = "root", Limit = 100, SearchFolder = new object() };
+                var search = new SearchCloudDrive { CloudId = drive, SearchText = "root", Limit = 100, SearchFolder = new object(), IsNextPage = true };
                 var answers = new List<string>();
-                Action<SearchEventHandler> callback = e => answers.Add(AccountServerTests.Line(e.CouldId, e.IsError, e.IsNextPage, e.SearchFolder == search.SearchFolder));
+                Action<SearchEventHandler> callback = e =>
+                {
+                    lock (answers) answers.Add(AccountServerTests.Line(e.CouldId, e.IsError, e.IsNextPage, e.FromSearchText || e.SearchFolder == search.SearchFolder));
+                };
                 CloudManager.SearchCallback += callback;
                 CloudManager.Search(search);
+                CloudManager.SearchText(new SearchCloudModel { SearchClouds = new List<SearchCloudDrive> { search } });
+                CloudManager.SearchCloudText(search);
+                for (int i = 0; i < 100 && answers.Count < 3; i++) Thread.Sleep(100);
                 CloudManager.SearchCallback -= callback;
-                return string.Join(";", answers);
+                lock (answers) return string.Join(";", answers);
             }));
         }
     }

@@ -13,20 +13,22 @@ namespace AnyTransforCloud.Tests
 {
     /// <summary>
     /// The sync-task jobs through SyncCloudLib's SyncHelper as the program's sync view models call it (paths of URLManager),
-    /// against the sync-server stand-in; the request is filled as SyncFileTaskViewModel fills it for the sync server.
+    /// against AccountFixture's sync-server stand-in; the request is filled as SyncFileTaskViewModel fills it for the sync server.
     /// </summary>
-    public class SyncTests : IDisposable
+    [Collection(AccountFixture.Name)]
+    public class SyncTests
     {
-        private readonly SyncServerStandIn server = new SyncServerStandIn();
+        private static readonly BlockingCollection<string> progress = new BlockingCollection<string>();
+        private static int calls;
+        private readonly AccountFixture program;
+        private readonly SyncServerStandIn server;
         private readonly string token = Guid.NewGuid().ToString("N");
 
-        public SyncTests()
+        public SyncTests(AccountFixture program)
         {
-            TempAppData.Ensure();
-            server.Start();
+            this.program = program;
+            server = program.SyncServer;
         }
-
-        public void Dispose() => server.Dispose();
 
         private static SyncHelper Sync => SyncHelper.GetInstance();
 
@@ -144,23 +146,30 @@ namespace AnyTransforCloud.Tests
             Assert.False(Sync.DeleteSyncCompleteTask(completed, token).Result);
         }
 
+        /// <summary>
+        /// SyncViewModel's progress handler, in the program's app domain; its first call fails as a view's might
+        /// </summary>
+        private static void OnProgress(SyncProgressModel model)
+        {
+            progress.Add(model.id + " " + model.current_count + " " + model.message);
+            if (Interlocked.Increment(ref calls) == 1) throw new InvalidOperationException("the view failed");
+        }
+
         [Fact]
-        public void ProgressArrivesThroughProcessClientAlsoAfterItReconnects()
+        public void ProgressArrivesAtTheProgramsAddressThroughProcessClientAlsoAfterItReconnects()
         {
             Commit(Request("Photos", 3));
             server.Step();
-            var got = new BlockingCollection<SyncProgressModel>();
-            int calls = 0;
-            SyncHelper.SyncProgressHaldle onProgress = model =>
-            {
-                got.Add(model);
-                if (Interlocked.Increment(ref calls) == 1) throw new InvalidOperationException("the view failed");
-            };
-            Assert.True(Sync.ConnectProgressTask(server.ProgressUrl, true, onProgress));
+            Assert.True(program.Run(() => Sync.ConnectProgressTask(URLManager.URL_SyncProgress, true, OnProgress)));
             try
             {
-                string id = Running().Single().id;
-                Func<string> next = () => got.TryTake(out SyncProgressModel m, 10000) ? m.id + " " + m.current_count + " " + m.message : "none";
+                string id = program.Run(new[] { At(URLManager.URL_SyncTasksRunning), token }, a =>
+                {
+                    string listed = null;
+                    Sync.GetSyncingTask(a[0], a[1], (tasks, last) => listed = tasks.Single().id).Wait();
+                    return listed;
+                });
+                Func<string> next = () => program.Run(() => progress.TryTake(out string m, 10000) ? m : "none");
                 Assert.Equal(new[] { id + " 0 running", id + " 0 running" }, new[] { next(), next() });
                 server.Step();
                 server.Step();
@@ -170,7 +179,11 @@ namespace AnyTransforCloud.Tests
             }
             finally
             {
-                Sync.CloseProgressTaskConnection(onProgress);
+                program.Run(() =>
+                {
+                    Sync.CloseProgressTaskConnection(OnProgress);
+                    return true;
+                });
             }
         }
     }

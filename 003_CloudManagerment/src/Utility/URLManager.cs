@@ -71,9 +71,9 @@ namespace CloudManagerment.Utility
         public static readonly string URL_SyncTaskCompleted = Host + "/api/sync-tasks/completed/{0}";
         public static readonly string URL_SyncTaskRetry = Host + "/api/sync-tasks/completed/{0}/retry";
         /// <summary>
-        /// 同步进度 websocket（账户服务器的主机，ws 或 wss）
+        /// 同步进度 websocket：地址取自配置 appSettings "SyncProgressServer"（ws 或 wss）
         /// </summary>
-        public static readonly string URL_SyncProgress = Host.Replace("http", "ws") + "/progress";
+        public static readonly string URL_SyncProgress = ConfigurationManager.AppSettings["SyncProgressServer"] ?? "";
         #endregion
 
         #region 反馈

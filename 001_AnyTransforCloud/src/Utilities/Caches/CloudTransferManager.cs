@@ -397,7 +397,10 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
             TracingUserAction.getInstence().CreateActionToAnayticsLibrary(CategoryEnum.D, EventAction.C_ALL, LableParameters.SuccessLable);
         }
 
-        public void OnStopAllDownloadData()
+        /// <summary>
+        /// Pauses every running download on the thread pool, then calls stopped (sign-out clears the drives there)
+        /// </summary>
+        public void OnStopAllDownloadData(Action stopped = null)
         {
             ThreadPool.QueueUserWorkItem((c) =>
             {
@@ -424,6 +427,7 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                 CloudManager.SetStopAllStatus();
                 LogMessager.WriteInfo("Stopall download transfer list data end.");
                 TracingUserAction.getInstence().CreateActionToAnayticsLibrary(CategoryEnum.D, EventAction.PA_ALL, LableParameters.SuccessLable);
+                stopped?.Invoke();
             });
         }
 

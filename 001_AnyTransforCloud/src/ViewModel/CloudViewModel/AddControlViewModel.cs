@@ -583,6 +583,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
             ThreadPool.QueueUserWorkItem((para) =>
             {
                 //添加相关事件
+                LocalServerListener.Instence().callBackTaskEvent -= AddControlViewModel_callBackTaskEvent;
                 LocalServerListener.Instence().callBackTaskEvent += AddControlViewModel_callBackTaskEvent;
                 CloudManager.BindCloud(authName);
             });

@@ -316,7 +316,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
                                 {
                                     CloudDataMode newAddCloud = new CloudDataMode();
                                     newAddCloud.CloudType = model.CloudType;
-                                    newAddCloud.AuthorizationName = model.CloudType.ToString();
+                                    newAddCloud.AuthorizationName = cloudService;
                                     addControlVm.OpenAuthorizedComfirmWindow(newAddCloud);
                                 }
                             }

@@ -509,7 +509,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
                 return;
             }
             LogMessager.WriteInfo("Sign out.");
-            CloudTransferManager.getInstence().OnStopAllDownloadData();
+            CloudTransferManager.getInstence().OnStopAllDownloadData(() => CloudManager.Clouds.Clear());
             RadioNotification.GetInstence().UserInfoUpdatedEvent -= LeftMenuControlViewModel_UserInfoUpdatedEvent;
             foreach (MenuCloudDataMode cloud in MyCloudList)
             {
@@ -522,7 +522,6 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             caches.FavoriteVM = null;
             caches.InviteFriendsVM = null;
             caches.MenuControlVM = null;
-            CloudManager.Clouds.Clear();
             SyncViewModel.GetInstance().CloseProgressConnection();
             if (Application.Current == null)
             {
@@ -530,6 +529,7 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
             }
             Application.Current.Dispatcher.Invoke(() =>
             {
+                CloudTransferManager.getInstence().HistoryDataList.Clear();
                 App.ShowSigninView();
                 caches.MainCloudView = null;
             });
