@@ -24,6 +24,12 @@ namespace AnyTrans_for_Cloud.LoadingWinControl
 
         private bool isFromStop = false;
 
+        private FrameworkElement borderElement;
+
+        private EventHandler ownerLocationHandler;
+
+        private SizeChangedEventHandler borderSizeHandler;
+
         public LoadingOverlay(FrameworkElement placementTarget)
         {
             InitializeComponent();
@@ -37,13 +43,16 @@ namespace AnyTrans_for_Cloud.LoadingWinControl
             {
                 return;
             }
-            owner.LocationChanged += new EventHandler((b,c) => {
+            ownerLocationHandler = new EventHandler((b,c) => {
                 OnSizeLocationChanged(parent.rightBorder.ActualWidth, parent.rightBorder.ActualHeight);
             });
-            parent.rightBorder.SizeChanged += new SizeChangedEventHandler((object sender, SizeChangedEventArgs e) =>
+            owner.LocationChanged += ownerLocationHandler;
+            borderElement = parent.rightBorder;
+            borderSizeHandler = new SizeChangedEventHandler((object sender, SizeChangedEventArgs e) =>
             {
                 OnSizeLocationChanged(e.NewSize.Width, e.NewSize.Height);
             });
+            parent.rightBorder.SizeChanged += borderSizeHandler;
             if (owner.IsVisible)
             {
                 this.Owner = owner;
@@ -135,8 +144,8 @@ namespace AnyTrans_for_Cloud.LoadingWinControl
                     HwndSource wpfHandle = (HwndSource)HwndSource.FromVisual(Owner);//PresentationSource能获取当前的PresentedSource
                     HwndTarget windowTarget = wpfHandle.CompositionTarget;
 
+                    loaction = (parentPanel ?? ParentControl.rightBorder).TranslatePoint(loaction, Owner);
                     loaction = windowTarget.TransformToDevice.Transform(loaction);
-                    loaction = parentPanel.TranslatePoint(loaction, Owner);
                     size = windowTarget.TransformToDevice.Transform(size);
 
                     Win32.POINT newPoint = new Win32.POINT(loaction);
@@ -187,6 +196,11 @@ namespace AnyTrans_for_Cloud.LoadingWinControl
             if (parentPanel != null)
             {
                 parentPanel.SizeChanged -= new SizeChangedEventHandler(Panel_SizeChanged);
+            }
+            if (borderElement != null)
+            {
+                owner.LocationChanged -= ownerLocationHandler;
+                borderElement.SizeChanged -= borderSizeHandler;
             }
         }
 
