@@ -1239,7 +1239,7 @@ namespace AnyTrans_for_Cloud.Model.CloudDetail
             }
             set
             {
-                if (value > _transferProgress + 0.06)
+                if (value > _transferProgress + 0.06 || value == 0)
                 {
                     _transferProgress = value;
                     TransferingTextTips = string.Format(LanguageResManager.GetResourceValue("TransferControl_TransferingProgressTips"), _transferProgress.ToString("0.00"));
