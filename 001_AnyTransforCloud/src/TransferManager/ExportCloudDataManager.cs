@@ -96,6 +96,9 @@ namespace AnyTrans_for_Cloud.TransferManager
                                 }));
                     }
                     ProgramCaches.getInstence().MainCloudView?.MainTopControl?.OpenTransferTips(ListViewSourceTypeEnum.downloadComplete, cloudTransferM.DownLoadDataList.Count);
+                    CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
+                    CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
+                    CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
                     CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
                     CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
                     CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
@@ -148,6 +151,8 @@ namespace AnyTrans_for_Cloud.TransferManager
                                         }
                                     }
                                 }
+                                RemoveDownloadTask(item.CloudType.ToString(), item.TransferID, false);
+                                DownloadThreadManager(item.CloudType.ToString());
                             }
                             else
                             {
@@ -197,7 +202,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                                 });
                             _transferData.CommandPauseTransfer = new RelayCommand(p =>
                             {
-                                this.PauseTransfer(_transferData);
+                                PauseTransfer(_transferData);
                             });
                             _transferData.CommandReStartTransfer = new RelayCommand(p =>
                             {
@@ -205,6 +210,9 @@ namespace AnyTrans_for_Cloud.TransferManager
                             });
                             cloudTransferM.DownLoadDataList.Add(_transferData);
                         }));
+                CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
+                CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
+                CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
                 CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
                 CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
                 CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
@@ -242,7 +250,7 @@ namespace AnyTrans_for_Cloud.TransferManager
 
         #region Cloud Transfer Progress events
 
-        private void CloudManager_DownLoadCloudCloudException(ExceptionEventHandler obj)
+        private static void CloudManager_DownLoadCloudCloudException(ExceptionEventHandler obj)
         {
             var transferItem_ = CloudTransferManager.getInstence().DownLoadDataList.ToList().FirstOrDefault(t => t.TransferID == obj.TaskId);
             if (transferItem_ != null)
@@ -253,7 +261,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             }
         }
 
-        private void CloudManager_DownLoadCloudFinish(FinishEventhandler obj)
+        private static void CloudManager_DownLoadCloudFinish(FinishEventhandler obj)
         {
             var transferItem = CloudTransferManager.getInstence().DownLoadDataList.ToList().FirstOrDefault(t => t.TransferID == obj.TaskId);
             if (transferItem != null)
@@ -400,11 +408,11 @@ namespace AnyTrans_for_Cloud.TransferManager
             }
         }
 
-        private void CloudManager_DownLoadCloudProgress(ProgressEventhandler obj)
+        private static void CloudManager_DownLoadCloudProgress(ProgressEventhandler obj)
         {
             CloudTransferManager cloudTransfer = CloudTransferManager.getInstence();
             var transferData =
-                cloudTransfer.DownLoadDataList.Where(t => t.TransferID == obj.TaskId);
+                cloudTransfer.DownLoadDataList.ToList().Where(t => t.TransferID == obj.TaskId);
             if (transferData != null && transferData.Count() > 0)
             {
                 var model = transferData.First();
@@ -446,7 +454,7 @@ namespace AnyTrans_for_Cloud.TransferManager
         /// <param name="uploadFileModel"></param>
         /// <param name="eventAction"></param>
         /// <param name="totalCount"></param>
-        private void CreateMessageSendToGA(CloudDetailEntityModel uploadFileModel, EventAction eventAction, int totalCount,
+        private static void CreateMessageSendToGA(CloudDetailEntityModel uploadFileModel, EventAction eventAction, int totalCount,
                                            int successCount)
         {
             try
@@ -498,7 +506,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             };
         }
 
-        private void RecordDownloadHistory(CloudDetailEntityModel cloudEntity)
+        private static void RecordDownloadHistory(CloudDetailEntityModel cloudEntity)
         {
             Cloudbase cloudBase = CloudManager.Clouds != null
                                       ? CloudManager.Clouds.FirstOrDefault(
@@ -529,7 +537,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             HistorySyncHelp.GetInstence().AddHistoryToWeb(historyItem);
         }
 
-        private void PauseTransfer(CloudDetailEntityModel transferData)
+        private static void PauseTransfer(CloudDetailEntityModel transferData)
         {
             transferData.TransferEnumType = ListViewSourceTypeEnum.transferStop;
             CloudManager.Pause(transferData.CloudIdentifyId, transferData.TransferID, OperaType.download);
@@ -575,7 +583,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             return uploadFile;
         }
 
-        private CloudDetailEntityModel CreateFailEntityModel(CloudDetailEntityModel folderEntity, FileInformation failedInfo)
+        private static CloudDetailEntityModel CreateFailEntityModel(CloudDetailEntityModel folderEntity, FileInformation failedInfo)
         {
             CloudTransferManager cloudTransferM = CloudTransferManager.getInstence();
             CloudDetailEntityModel failModel = new CloudDetailEntityModel();
@@ -620,12 +628,14 @@ namespace AnyTrans_for_Cloud.TransferManager
         private static int MAXTASK = 5;
         private static Dictionary<string, List<TransferTaskModel>> WaitDownloadTask = new Dictionary<string, List<TransferTaskModel>>();
         private static Dictionary<string, List<TransferTaskModel>> DownloadTask = new Dictionary<string, List<TransferTaskModel>>();
+        private static readonly object taskLock = new object();
 
         static public void DownloadThreadManager(string waitTaskCloud)
         {
             List<string> removeKeys = new List<string>();
             List<string> removeWaitKeys = new List<string>();
             List<TransferTaskModel> removeTasks = new List<TransferTaskModel>();
+            lock (taskLock)
             if (DownloadTask.ContainsKey(waitTaskCloud))
             {
                 if (DownloadTask.Count > 0)
@@ -777,6 +787,7 @@ namespace AnyTrans_for_Cloud.TransferManager
 
         private static void RemoveDownloadTask(string key, string taskId, bool isCancel = false)
         {
+            lock (taskLock)
             try
             {
                 if (DownloadTask.Count > 0 && DownloadTask.ContainsKey(key))
@@ -815,6 +826,7 @@ namespace AnyTrans_for_Cloud.TransferManager
 
         private static void RemoveWaitTask(string key, string taskId, bool isCancel = false)
         {
+            lock (taskLock)
             try
             {
                 if (WaitDownloadTask.Count > 0 && WaitDownloadTask.ContainsKey(key))
@@ -853,7 +865,7 @@ namespace AnyTrans_for_Cloud.TransferManager
 
         private void AddWaitTask(string key, TransferTaskModel taskModel)
         {
-            lock (lockObj)
+            lock (taskLock)
             {
                 try
                 {
