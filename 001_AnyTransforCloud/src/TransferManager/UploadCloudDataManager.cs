@@ -297,8 +297,11 @@ namespace AnyTrans_for_Cloud.TransferManager
                                             continue;
                                         }
                                     }
-                                    folderSize += file.FileSize;
-                                    ++transferFileCount;
+                                    if (file != null)
+                                    {
+                                        folderSize += file.FileSize;
+                                        ++transferFileCount;
+                                    }
                                 }
 
                                 if (transferFileCount > 0)
@@ -677,6 +680,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             failModel.TransferType = TransferTypeEnum.UploadType;
             failModel.TransferTotalSize = failModel.FileSize;
             failModel.TargetToPCPath = failedInfo.FilePath;
+            failModel.TransferSourcePath = failedInfo.FilePath;
             failModel.IsTransfering = true;
             failModel.ParentEntityNode = folderEntity.ParentEntityNode;
             failModel.CommandStopTransfer = new RelayCommand((p) =>
@@ -738,8 +742,15 @@ namespace AnyTrans_for_Cloud.TransferManager
                 transferData.TransferEnumType = ListViewSourceTypeEnum.TransferIng;
                 transferData.TransferingTextTips = string.Format(LanguageResManager.GetResourceValue("TransferControl_TransferingProgressTips"), 0);
                 ThreadPool.QueueUserWorkItem(new WaitCallback((d) => {
-                    FileInformation transferFile = CreateUploadTransferModel(transferData);
-                    CloudManager.Start(transferData.CloudIdentifyId, transferFile, transferData.ParentEntityNode?.FileId, OperaType.Upload, transferData.TransferID);
+                    if (transferData.IsFolder)
+                    {
+                        CloudManager.UploadFolder(transferData.CloudIdentifyId, transferData.TransferSourcePath, transferData.ParentEntityNode?.FileId, transferData.TransferID);
+                    }
+                    else
+                    {
+                        FileInformation transferFile = CreateUploadTransferModel(transferData);
+                        CloudManager.Start(transferData.CloudIdentifyId, transferFile, transferData.ParentEntityNode?.FileId, OperaType.Upload, transferData.TransferID);
+                    }
                 }));
                 TracingUserAction.getInstence().CreateActionToAnayticsLibrary(CategoryEnum.AnytransCloud, EventAction.ReStarTransfer, LableParameters.SuccessLable);
             }
@@ -775,6 +786,8 @@ namespace AnyTrans_for_Cloud.TransferManager
         private static Dictionary<string, List<TransferTaskModel>> UploadTask = new Dictionary<string, List<TransferTaskModel>>();
         public static void UploadThreadManager(string waitTaskCloud)
         {
+          lock (UploadTask)
+          {
             List<string> removeKeys = new List<string>();
             List<string> removeWaitKeys = new List<string>();
             List<TransferTaskModel> removeuploadTasks = new List<TransferTaskModel>();
@@ -853,6 +866,7 @@ namespace AnyTrans_for_Cloud.TransferManager
             {
                 AddUploadTaskFromWaitTask(waitTaskCloud);
             }
+          }
         }
 
         /// <summary>
@@ -1032,6 +1046,8 @@ namespace AnyTrans_for_Cloud.TransferManager
         {
             try
             {
+              lock (UploadTask)
+              {
                 List<TransferTaskModel> tasklist = null;
                 if (!WaitUploadTask.ContainsKey(key))
                 {
@@ -1052,6 +1068,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                 WaitUploadTask?.Add(key, tasklist);
 
                 UploadThreadManager(key);
+              }
             }
             catch (Exception ex)
             {
@@ -1068,8 +1085,11 @@ namespace AnyTrans_for_Cloud.TransferManager
         public static void CancelTaskCommand(string key, string taskId)
         {
             //检查在执行的任务队列
-            RemoveWaitTask(key, taskId, true);
-            RemoveUploadTask(key, taskId, true);
+            lock (UploadTask)
+            {
+                RemoveWaitTask(key, taskId, true);
+                RemoveUploadTask(key, taskId, true);
+            }
         }
         #endregion
     }
