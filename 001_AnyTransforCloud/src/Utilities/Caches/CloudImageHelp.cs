@@ -25,6 +25,7 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
         private static Object lockObject = new Object();
         private static CloudImageHelp _instence = null;
         private string _accountName = "";
+        private int _pendingThumbnailCount = 0;
 
         public CloudImageHelp()
         {
@@ -141,7 +142,7 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                     ImageHelper.WriterImgByteToLocal(thumbnialData, fileFullName);
                     if (tempCacheImage == null)
                     {
-                        string _queryFileID = GetQueryFileID(cloudID, fileID);
+                        string _queryFileID = GetQueryFileID(cloudID, cloudDetail.FileId);
                         CacheImageDB.getInstence().InsertCacheImage(fileName, _queryFileID, "JPEG", cloudAccountName, cloudID);
                     }
                     return 0;
@@ -264,7 +265,13 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                         fileInfor.FileId = cloudDetail.FileId;
                         fileInfor.CloudUserName = cloudDetail.CloudIdentifyId;
                         fileInfor.CloudEntity = cloudDetail;
-                        CloudManager.CloudFinish += CloudManager_DownLoadCloudFinish;
+                        lock (lockObject)
+                        {
+                            if (_pendingThumbnailCount++ == 0)
+                            {
+                                CloudManager.CloudFinish += CloudManager_DownLoadCloudFinish;
+                            }
+                        }
                         CloudManager.Start(cloudDetail.CloudIdentifyId,
                                                             fileInfor,
                                                             cachePath,
@@ -413,13 +420,13 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
         {
             if (obj == null || obj.FileItem == null)
             {
-                CloudManager.CloudFinish -= CloudManager_DownLoadCloudFinish;
+                ReleaseThumbnailFinish();
                 return;
             }
             FileInformation fInfor = obj.FileItem;
             if (!(fInfor.CloudEntity is CloudDetailEntityModel))
             {
-                CloudManager.CloudFinish -= CloudManager_DownLoadCloudFinish;
+                ReleaseThumbnailFinish();
                 return;
             }
             CloudDetailEntityModel cloudEntity = fInfor.CloudEntity as CloudDetailEntityModel;
@@ -440,7 +447,22 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                     }
                 }
             }
-            CloudManager.CloudFinish -= CloudManager_DownLoadCloudFinish;
+            ReleaseThumbnailFinish();
+        }
+
+        private void ReleaseThumbnailFinish()
+        {
+            lock (lockObject)
+            {
+                if (_pendingThumbnailCount > 0)
+                {
+                    _pendingThumbnailCount--;
+                }
+                if (_pendingThumbnailCount == 0)
+                {
+                    CloudManager.CloudFinish -= CloudManager_DownLoadCloudFinish;
+                }
+            }
         }
 
         /// <summary>
