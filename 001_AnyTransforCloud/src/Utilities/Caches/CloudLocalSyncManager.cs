@@ -355,6 +355,7 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                             info.FileId = selectTargetFolder.Docwsid;
                             info.syncParentid = selectTargetFolder.FileId;
                             this.CreateiCloudFolder(info);
+                            this.targetFile = info;
                         }
                         else
                         {
@@ -1177,7 +1178,7 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
                 this.currCount = this.totalCount;
             }
             //上传过程中假设每一个已经下载完毕的文件的进度都是100%
-            double progress = (this.currCount + (double)totalByte / transferedByte) / this.totalCount / 2 + 0.5;
+            double progress = (this.currCount + (double)transferedByte / totalByte) / this.totalCount / 2 + 0.5;
             this.localSyncModel.TaskModel.Progress = progress * 100;
             if (Application.Current != null)
             {
