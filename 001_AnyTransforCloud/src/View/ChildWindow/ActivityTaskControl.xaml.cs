@@ -19,6 +19,12 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
         {
             InitializeComponent();
             RadioNotification.GetInstence().ChildWindowKeyDownEvent += ActivityTaskControl_ChildWindowKeyDownEvent;
+            this.Loaded += (s, args) =>
+            {
+                RadioNotification.GetInstence().ChildWindowKeyDownEvent -= ActivityTaskControl_ChildWindowKeyDownEvent;
+                RadioNotification.GetInstence().ChildWindowKeyDownEvent += ActivityTaskControl_ChildWindowKeyDownEvent;
+            };
+            this.Unloaded += (s, args) => RadioNotification.GetInstence().ChildWindowKeyDownEvent -= ActivityTaskControl_ChildWindowKeyDownEvent;
         }
 
         private void ActivityTaskControl_ChildWindowKeyDownEvent(KeyEventArgs e)
