@@ -20,6 +20,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow.FeedBackView
         public SendFeedBackControl()
         {
             InitializeComponent();
+            Unloaded += (s, args) => RadioNotification.GetInstence().ChildWindowKeyDownEvent -= new RadioNotification.ChildWindowKeyDownHandler(SettingControl_ChildWindowKeyDownEvent);
         }
 
         private void Grid_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -49,6 +50,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow.FeedBackView
             themeTBox.Focus();
             themeTBox.Select(themeTBox.Text.Length, 0);//保证输入时，光标在文字末尾
             this.FontFamily = ProgramCaches.getInstence().GlobalFont;
+            RadioNotification.GetInstence().ChildWindowKeyDownEvent -= new RadioNotification.ChildWindowKeyDownHandler(SettingControl_ChildWindowKeyDownEvent);
             RadioNotification.GetInstence().ChildWindowKeyDownEvent += new RadioNotification.ChildWindowKeyDownHandler(SettingControl_ChildWindowKeyDownEvent);
         }
         private void SettingControl_ChildWindowKeyDownEvent(System.Windows.Input.KeyEventArgs e)
