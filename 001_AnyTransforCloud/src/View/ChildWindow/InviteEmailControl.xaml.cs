@@ -340,7 +340,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
 
         private void Continue_Click(object sender, RoutedEventArgs e)
         {
-            for (int i = 0; i < BoxPanel.Children.Count; i++)
+            for (int i = BoxPanel.Children.Count - 1; i >= 0; i--)
             {
                 var item = BoxPanel.Children[i] as TextBox;
                 if (item != null)
@@ -350,6 +350,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
                 }
                 BoxPanel.Children.RemoveAt(i);
             }
+            txtInput.IsEnabled = true;
             txtTips.Visibility = Visibility.Visible;
             AnimationWrapPanel(false);
         }
