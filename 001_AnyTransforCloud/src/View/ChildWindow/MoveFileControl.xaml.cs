@@ -24,6 +24,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
         {
             _childWindow = childWindow;
             RadioNotification.GetInstence().ChildWindowKeyDownEvent += new RadioNotification.ChildWindowKeyDownHandler(RadioNotification_ChildWindowKeyDownEvent);
+            this.Unloaded += (s, args) => RadioNotification.GetInstence().ChildWindowKeyDownEvent -= new RadioNotification.ChildWindowKeyDownHandler(RadioNotification_ChildWindowKeyDownEvent);
             InitializeComponent();
             this.FontFamily = ProgramCaches.getInstence().GlobalFont;
         }
@@ -59,6 +60,8 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            RadioNotification.GetInstence().ChildWindowKeyDownEvent -= new RadioNotification.ChildWindowKeyDownHandler(RadioNotification_ChildWindowKeyDownEvent);
+            RadioNotification.GetInstence().ChildWindowKeyDownEvent += new RadioNotification.ChildWindowKeyDownHandler(RadioNotification_ChildWindowKeyDownEvent);
             FolderListView.Focus();
         }
 
