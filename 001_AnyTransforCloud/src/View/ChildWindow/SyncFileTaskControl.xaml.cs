@@ -529,7 +529,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
                             {
                                 day = DateTime.Now.Day;
                             }
-                            viewModel.SelectedTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, day);
+                            viewModel.SelectedTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, Math.Min(day, DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)));
                             model.TimeTitle = day.ToString();
                         }
                         else
