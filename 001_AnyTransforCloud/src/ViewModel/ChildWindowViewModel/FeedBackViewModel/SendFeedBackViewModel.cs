@@ -509,6 +509,7 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel.FeedBackViewModel
                     }
                 }
                 //上传结果GUID
+                uploadURLList.Clear();
                 for (int i = 0; i < this.UploadFileItemList.Count; i++)
                 {
                     if (!string.IsNullOrEmpty(UploadFileItemList[i].FeedBackPath))
@@ -544,6 +545,12 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel.FeedBackViewModel
                         else
                         {
                             this.ControlErrorTipVisualMethod(true, LanguageResManager.GetResourceValue("FeedBackControl_ErrorTip"));
+                            if (this.SendFeedBackView != null)
+                            {
+                                this.SendFeedBackView.sumitBtn.IsEnabled = true;
+                            }
+                            this.TitleIsEnabled = true;
+                            this.ContentIsEnabled = true;
                         }
                     });
                 }
