@@ -219,7 +219,7 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
                     cloudName = searchCloud.SearchClouds[0].CloudId;
                     MenuCloudDataMode cloudModel = GetCloudInfo(cloudName);
                     CreateSearchResultTips(cloudModel == null ? "" : cloudModel.CloudDisplayName);
-                    if (!_cloudDict.ContainsKey(cloudName))
+                    if (cloudModel != null && !_cloudDict.ContainsKey(cloudName))
                     {
                         _cloudDict.Add(cloudName, cloudModel);
                     }
@@ -462,7 +462,7 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
                 }
                 else if (_searchTime == SearchTimeEnum.Yestday)
                 {
-                    if (datediff > 0 && datediff <= 1)
+                    if (time.Date == now.Date.AddDays(-1))
                     {
                         result.Add(item);
                     }
