@@ -152,9 +152,7 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel {
                     }
                 }
                 if (selectedSource != null) {
-                    if (selectedSource.CloudType == CloudEnum.iCloud) {
-                        IsSelectSourceCloud = true;
-                    }
+                    IsSelectSourceCloud = selectedSource.CloudType == CloudEnum.iCloud;
                     if (TargetCloudList != null && selectedTarget != null) {
                         isCanCreate = true;
                     }
