@@ -184,7 +184,7 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
             get { return effectColor; }
             set { 
                 effectColor = value;
-                 OnPropertyChanged("SelectedImage");
+                 OnPropertyChanged("EffectColor");
             }
         }
 
