@@ -391,8 +391,11 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
                 LoadingVisibility = historyViewModel.isLoadingData == true ? Visibility.Visible : Visibility.Collapsed;
             }
             UserName = CloudManager.UserRealInfo.nickname;
-            leftViewModel.AccountName = UserName;
-            leftViewModel.TrafficTips = CloudManager.UserRealInfo.loginName;
+            if (leftViewModel != null)
+            {
+                leftViewModel.AccountName = UserName;
+                leftViewModel.TrafficTips = CloudManager.UserRealInfo.loginName;
+            }
             AccountInfoPanel = new View.ActivityBuy.ActivityProgressControl();
             AccountInfoPanel.DataContext = new ActivityBuyViewModel.ActivityProgressViewModel();
         }
