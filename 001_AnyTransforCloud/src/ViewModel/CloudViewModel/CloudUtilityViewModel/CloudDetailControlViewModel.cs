@@ -122,6 +122,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
                 Limit = PageLimit,
                 SearchFolder = folder
             };
+            Application.Current?.Dispatcher.Invoke(() => folder.ChildFileList.Clear());
             lock (searching)
             {
                 searching[folder] = pending;
