@@ -195,7 +195,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
                     FileSize = iFile.Size,
                     FileId = iFile.Docwsid,
                     currentdriveid = iFile.Drivewsid,
-                    ParentDriveId = iFile.Drivewsid,
+                    ParentDriveId = drivewsid,
                     parentdocwsid = docwsid,
                     FilePath = folderPath,
                     share_id = iFile.Docwsid
