@@ -306,7 +306,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel.CloudUtilityViewModel
                 iCloudDriveContent driverRoot = SerializerHelper.DeserializeObject<iCloudDriveContent>(jsonStr);
                 if (driverRoot != null)
                 {
-                    if (driverRoot.Items != null)
+                    if (driverRoot.Items != null && driverRoot.Items.Any())
                     {
                         migrateFolder = new IMBiCloudDriveFolderEntity();
                         migrateFolder.Drivewsid = driverRoot.Items[0].Drivewsid;
