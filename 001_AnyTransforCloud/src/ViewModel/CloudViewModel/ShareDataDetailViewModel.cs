@@ -421,8 +421,8 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
                         }
                         else
                         {
-                            searchShareCloudDrive.CloudId = currentEntityModel.CloudIdentifyId;
-                            CloudManagerment.CloudManager.Search(searchShareCloudDrive);
+                            searchFavoriteShareCloudDrive.CloudId = currentEntityModel.CloudIdentifyId;
+                            CloudManagerment.CloudManager.Search(searchFavoriteShareCloudDrive);
                         }
                     }
                     autoResetEvent.WaitOne();
@@ -589,7 +589,7 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
 
             if (model.IsNextPage && !model.IsError)
             {
-                if (this.searchShareCloudDrive != null)
+                if ((this.CurrentShareType.ShareType == ShareDataType.ShareData ? this.searchShareCloudDrive : this.searchFavoriteShareCloudDrive) != null)
                 {
                     if (this.CurrentShareType.ShareType == ShareDataType.ShareData)
                     {
@@ -597,11 +597,11 @@ namespace AnyTrans_for_Cloud.ViewModel.CloudViewModel
                     }
                     else if (entityModel.IsRootNode)
                     {
-                        CloudManagerment.CloudManager.FavoriteShareList(searchShareCloudDrive);
+                        CloudManagerment.CloudManager.FavoriteShareList(searchFavoriteShareCloudDrive);
                     }
                     else
                     {
-                        CloudManagerment.CloudManager.Search(searchShareCloudDrive);
+                        CloudManagerment.CloudManager.Search(searchFavoriteShareCloudDrive);
                     }
                 }
                 else
