@@ -33,7 +33,10 @@ namespace AnyTrans_for_Cloud.ViewModel.MenuControlViewModel
         public MenuCloudDataMode(Cloudbase webModel)
         {
             WebCloudBaseModel = webModel;
-            CloudRealName = webModel.Cloud.CloudName;
+            if (webModel.Cloud != null)
+            {
+                CloudRealName = webModel.Cloud.CloudName;
+            }
             CloudGuid = webModel.CloudId;
             if (webModel.DriverInfo != null)
             {
