@@ -24,7 +24,7 @@ namespace AnyTrans_for_Cloud.iCloud.Operation
             strBld.Append("\"folders\":[{\"clientId\":");
             strBld.Append(String.Format("\"{0}\",", client_Id));
             strBld.Append("\"name\":");
-            strBld.Append(string.Format("\"{0}\"", folderName));
+            strBld.Append(SerializerHelper.SerializerObject(folderName));
             strBld.Append("}]}");
 
             string requestContent = strBld.ToString();
