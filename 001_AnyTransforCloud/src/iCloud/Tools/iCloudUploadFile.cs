@@ -180,9 +180,8 @@ namespace AnyTrans_for_Cloud.iCloud.Tools
                     }
                     if (netupdateClient != null)
                     {
-                        iCloud.Operation.iCloudUploadManager.UpdateUploadFileStatus(uploadComplete, docWsId, syncInfo.syncParentid, syncInfo.FileName, _icloudClient.timeZone, _icloudClient.webservicesdocwsurl, netupdateClient);
+                        isCompelete = iCloud.Operation.iCloudUploadManager.UpdateUploadFileStatus(uploadComplete, docWsId, syncInfo.syncParentid, syncInfo.FileName, _icloudClient.timeZone, _icloudClient.webservicesdocwsurl, netupdateClient) != null;
                     }
-                    isCompelete = true;
 
                 }
             }
@@ -222,7 +221,7 @@ namespace AnyTrans_for_Cloud.iCloud.Tools
                     StartUpload(model, uploadFolder);
                 }
                 uploadFolder.FileSize = uploadFolder.TransferSize;
-                uploadFolder.IsCompelete = true;
+                uploadFolder.IsCompelete = uploadFolder.TransferCount > 0 || uploadFolder.TransferTotalCount == 0;
                 if (!isCopyToiCloud)
                 {
                     uploadFolder.Docwsid = docwsId;
