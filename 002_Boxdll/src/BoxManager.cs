@@ -227,7 +227,7 @@ namespace Boxdll
             if (response != null && response.ResponseCode == "OK")
             {
                 var searchResult = SerializerHelper.DeserializeObject<SearchList>(response.ResponseBody);
-                if (searchResult.entries != null && searchResult.entries.Count > 0)
+                if (searchResult.entries != null)
                 {
                     var fileList = new List<FileInformation>();
                     foreach (var item in searchResult.entries)
@@ -616,6 +616,10 @@ namespace Boxdll
                             {
                                 WaitUploadTask.Add(taskId, uploadtask);
                             }
+                            else
+                            {
+                                return false;
+                            }
 
                         }
                         StartTask(OperaType.Upload);
@@ -638,6 +642,10 @@ namespace Boxdll
                             if (!WaitDownloadTask.ContainsKey(taskId))
                             {
                                 WaitDownloadTask.Add(taskId, downlaodTask);
+                            }
+                            else
+                            {
+                                return false;
                             }
 
                         }
@@ -676,6 +684,10 @@ namespace Boxdll
                 {
                     WaitUploadTask.Add(taskId, uploadtask);
                 }
+                else
+                {
+                    return false;
+                }
 
             }
             StartTask(OperaType.Upload);
@@ -708,6 +720,10 @@ namespace Boxdll
                 if (!WaitDownloadTask.ContainsKey(taskId))
                 {
                     WaitDownloadTask.Add(taskId, downlaodTask);
+                }
+                else
+                {
+                    return false;
                 }
 
             }
@@ -845,9 +861,13 @@ namespace Boxdll
 
         public override bool Cancel(string taskid, OperaType operaType)
         {
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
             }
             switch (operaType)
             {
@@ -878,6 +898,7 @@ namespace Boxdll
                         {
                             if (WaitDownloadTask.ContainsKey(taskid))
                             {
+                                WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
                                 WaitDownloadTask.Remove(taskid);
                             }
                             if (DownloadTask.ContainsKey(taskid))//Does the task exist
@@ -906,9 +927,13 @@ namespace Boxdll
         /// <returns></returns>
         public override bool Pause(string taskid, OperaType operaType)
         {
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
             }
             switch (operaType)
             {
@@ -933,6 +958,14 @@ namespace Boxdll
                     StartTask(OperaType.Upload);
                     break;
                 case OperaType.Download:
+                    lock (this)
+                    {
+                        if (WaitDownloadTask.ContainsKey(taskid))
+                        {
+                            WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                            WaitDownloadTask.Remove(taskid);
+                        }
+                    }
                     if (DownloadTask.Count > 0)//Task count greater than 0
                     {
                         lock (this)
