@@ -88,7 +88,7 @@ namespace Boxdll.BoxOperation
             var bu = new BoxUtilities();
             var url = bu.SearchTextUrl();
             Dictionary<string, string> param = new Dictionary<string, string>();
-            param.Add("query", text);
+            param.Add("query", System.Uri.EscapeDataString(text ?? ""));
             param.Add("limit", limit.ToString());
             param.Add("offset", next_page_token);
             param.Add("fields", "size,id,name,type,parent,created_at,modified_at");
