@@ -7,6 +7,7 @@ namespace Boxdll.BoxOperation
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
+    using System.Globalization;
     using System.IO;
     using System.Security.Cryptography;
     using System.Text;
@@ -76,7 +77,7 @@ namespace Boxdll.BoxOperation
                             {
                                 speed = readsize / 1024 / spandtime;
                             }
-                            this.ProgressEvent.Invoke(100, source.FileSize, speed, taskId);
+                            this.ProgressEvent?.Invoke(100, source.FileSize, speed, taskId);
                             source.LoadStatus = true;
                             this.FinishedEvent?.Invoke(taskId, "Upload", source, null);
                             return true;
@@ -169,7 +170,7 @@ namespace Boxdll.BoxOperation
                             {
                                 Dictionary<string, object> dic = new Dictionary<string, object>();
                                 dic.Add("parts", uploadPartlist);
-                                dic.Add("content_modified_at", sessionroot.session_expires_at);
+                                dic.Add("content_modified_at", File.GetLastWriteTime(source.FilePath).ToString("yyyy-MM-dd'T'HH:mm:sszzz", CultureInfo.InvariantCulture));
                                 string uploaddata = SerializerHelper.SerializerObject(dic);
                                 string digest = Sha1Util.ComputeFileSha1Md5(source.FilePath);
                                 HttpLib.HttpResponse uploadresponse = this.UploadlargefileCommit(uploaddata, token, sessionroot.session_endpoints.commit, digest);
@@ -311,7 +312,7 @@ namespace Boxdll.BoxOperation
                                 speed = readsize / 1024 / spandtime;
                             }
                             double progress = (double)(loadsize + source.FileSize) / totalsize * 100;
-                            this.ProgressEvent.Invoke(progress, totalsize, speed, taskId);
+                            this.ProgressEvent?.Invoke(progress, totalsize, speed, taskId);
                             source.LoadStatus = true;
                             uploadList.Add(source);
                             if (source.LastFile) this.FinishedEvent?.Invoke(taskId, "Upload", null, uploadList);
@@ -411,7 +412,7 @@ namespace Boxdll.BoxOperation
                             {
                                 Dictionary<string, object> dic = new Dictionary<string, object>();
                                 dic.Add("parts", uploadPartlist);
-                                dic.Add("content_modified_at", sessionroot.session_expires_at);
+                                dic.Add("content_modified_at", File.GetLastWriteTime(source.FilePath).ToString("yyyy-MM-dd'T'HH:mm:sszzz", CultureInfo.InvariantCulture));
                                 string uploaddata = SerializerHelper.SerializerObject(dic);
                                 string digest = Sha1Util.ComputeFileSha1Md5(source.FilePath);
                                 HttpLib.HttpResponse uploadresponse = this.UploadlargefileCommit(uploaddata, token, sessionroot.session_endpoints.commit, digest);
