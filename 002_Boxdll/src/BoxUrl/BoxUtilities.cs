@@ -95,11 +95,11 @@ namespace Boxdll.BoxUrl
         /// <returns></returns>
         public string RenameFolderUrl(string fileId)
         {
-            return string.Format("{0}{1}/folders/{2}", HOST, PATH, fileId);
+            return string.Format("https://{0}{1}/folders/{2}", HOST, PATH, fileId);
         }
         public string RenameFileUrl(string fileId)
         {
-            return string.Format("{0}{1}/files/{2}", HOST, PATH, fileId);
+            return string.Format("https://{0}{1}/files/{2}", HOST, PATH, fileId);
         }
         public string UpsmallFile()
         {
