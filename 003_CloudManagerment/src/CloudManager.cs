@@ -2529,6 +2529,10 @@ namespace CloudManagerment
                 paramDic.Add("expire_at", expire_at);
             }
             paramDic.Add("public", _public ? 1 : 0);
+            if (reset_password)
+            {
+                paramDic.Add("reset_password", 1);
+            }
             var paramJsonData = SerializerHelper.SerializerObject(paramDic);
             try
             {
@@ -3541,6 +3545,11 @@ namespace CloudManagerment
                 long total = 0;
                 CancellationTokenSource cts = new CancellationTokenSource();
                 var targetAddr = TraverseDir(cloudid, folder, target, total, UpfileList, cts, true);
+                if (string.IsNullOrEmpty(targetAddr))
+                {
+                    OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, null, false));
+                    return false;
+                }
                 if (UpfileList.Count <= 0)
                 {
                     OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, null, true));
@@ -3665,6 +3674,12 @@ namespace CloudManagerment
                 CancellationTokenSource cts = new CancellationTokenSource();
                 TraverseFolder(cloudid, source, target, total, DownloadList, cts);
                 if (isStopAll) return false;
+                if (DownloadList.Count <= 0 && source.Childrens == null)
+                {
+                    cloudclass.Progress -= CloudOnProgress;
+                    OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, null, false));
+                    return false;
+                }
                 if (DownloadList.Count <= 0)
                 {
                     OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, null, true));
