@@ -97,17 +97,25 @@ namespace CloudManagerment.Feedback
             bool re = await Task.FromResult(success);
             if (re && request != null)
             {
-                var result = await request.GetResponseAsync();
-                using (Stream reader = result.GetResponseStream())
+                try
                 {
-
-                    byte[] bytes = new byte[1024 * 1024 * 16];
-                    int read = await reader.ReadAsync(bytes, 0, bytes.Length);
-                    string rs = Encoding.Default.GetString(bytes, 0, read);
-                    if (response != null)
+                    var result = await request.GetResponseAsync();
+                    using (Stream reader = result.GetResponseStream())
                     {
-                        response(rs);
+
+                        byte[] bytes = new byte[1024 * 1024 * 16];
+                        int read = await reader.ReadAsync(bytes, 0, bytes.Length);
+                        string rs = Encoding.Default.GetString(bytes, 0, read);
+                        if (response != null)
+                        {
+                            response(rs);
+                        }
                     }
+                }
+                catch (Exception ex)
+                {
+                    re = false;
+                    LogMessager.WriteInfo("form upload response exception : " + ex.StackTrace);
                 }
             }
             return re;
