@@ -16,6 +16,8 @@ namespace CloudManagerment.Utility
 
         private static LocalServerListener _instence;
 
+        private HttpListener _listener;
+
         /// <summary>
         /// 收到回传的内容（失败时为空）
         /// </summary>
@@ -36,7 +38,12 @@ namespace CloudManagerment.Utility
         public void StartMonitorMsg(string url)
         {
             LogMessager.WriteInfo("Wait for the authorization of " + url);
+            if (_listener != null)
+            {
+                _listener.Close();
+            }
             HttpListener listener = new HttpListener();
+            _listener = listener;
             listener.Prefixes.Add(ListenUrl);
             listener.Start();
             new Thread(() => MonitorMsg(listener)) { Name = "LocalServerListener", IsBackground = true }.Start();
@@ -74,7 +81,10 @@ namespace CloudManagerment.Utility
             {
                 listener.Close();
             }
-            callBackTaskEvent?.Invoke(message);
+            if (listener == _listener)
+            {
+                callBackTaskEvent?.Invoke(message);
+            }
         }
     }
 }
