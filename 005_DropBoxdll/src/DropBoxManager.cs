@@ -132,7 +132,7 @@ namespace DropBoxdll
                             }
 
                             int index = fileModel.FileId.LastIndexOf(fileModel.FileName);
-                            fileModel.ParentId = fileModel.FileId.Remove(index);
+                            fileModel.ParentId = RemoveLastCharacters(fileModel.FileId.Remove(index));
                             fileList.Add(fileModel);
                         }
                     }
@@ -431,7 +431,8 @@ namespace DropBoxdll
            }, file, CancellationToken.None, TaskCreationOptions.None, scheduler).ContinueWith((t, obj) => {
                if (t.Status != TaskStatus.RanToCompletion)
                {
-                    DoTask(file, scheduler);
+                    file.delStatus = false.ToString();
+                    OnDeletelistCallback(file);
                }
            }, file);
         }
@@ -568,6 +569,10 @@ namespace DropBoxdll
                         {
                             WaitUploadTask.Add(taskId, uploadmodel);
                         }
+                        else
+                        {
+                            return false;
+                        }
                     }
                     StartTask(OperaType.Upload);
                     result = uploadTask.Result.Result;
@@ -590,6 +595,10 @@ namespace DropBoxdll
                         if (!WaitDownloadTask.ContainsKey(taskId))//下载
                         {
                             WaitDownloadTask.Add(taskId, downloadmodel);
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
                     StartTask(OperaType.Download);
@@ -631,6 +640,10 @@ namespace DropBoxdll
                 {
                     WaitUploadTask.Add(taskId, uploadmodel);
                 }
+                else
+                {
+                    return false;
+                }
             }
             StartTask(OperaType.Upload);
             return uploadTask.Result.Result;
@@ -667,6 +680,10 @@ namespace DropBoxdll
                 if (!WaitDownloadTask.ContainsKey(taskId))//下载
                 {
                     WaitDownloadTask.Add(taskId, downloadmodel);
+                }
+                else
+                {
+                    return false;
                 }
             }
             StartTask(OperaType.Download);
@@ -806,13 +823,18 @@ namespace DropBoxdll
         /// <returns></returns>
         public override bool Cancel(string taskid, OperaType operaType)
         {
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
-            }
-            if (WaitDownloadTask.ContainsKey(taskid))
-            {
-                WaitDownloadTask.Remove(taskid);
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitDownloadTask.Remove(taskid);
+                }
             }
             switch (operaType)
             {
@@ -866,13 +888,18 @@ namespace DropBoxdll
         /// <returns></returns>
         public override bool Pause(string taskid, OperaType operaType)
         {
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
-            }
-            if (WaitDownloadTask.ContainsKey(taskid))
-            {
-                WaitDownloadTask.Remove(taskid);
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitDownloadTask.Remove(taskid);
+                }
             }
             switch (operaType)
             {
