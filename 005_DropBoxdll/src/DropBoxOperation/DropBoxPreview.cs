@@ -36,9 +36,7 @@ namespace DropBoxdll.DropBoxOperation
             http.TimeOutSet(10000);
             http.AddHead("Dropbox-API-Arg", post_data);
             http.AddHead("Authorization", string.Format("Bearer {0}", accessToken));
-            http.GetHttpResponse("");
-
-            return null;
+            return http.GetHttpResponse("");
         }
     }
 }
