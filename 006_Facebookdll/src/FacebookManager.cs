@@ -253,6 +253,10 @@ namespace Facebookdll
                 {
                     WaitDownloadTask.Add(taskId, new TaskModel { cancellationTokenSource = cts, task = downloadTask });
                 }
+                else
+                {
+                    return false;
+                }
             }
             StartTask();
             return downloadTask.Result.Result;
@@ -357,6 +361,10 @@ namespace Facebookdll
         {
             lock (this)
             {
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid]?.cancellationTokenSource?.Cancel();
+                }
                 WaitDownloadTask.Remove(taskid);
                 if (DownloadTask.ContainsKey(taskid))
                 {
