@@ -672,6 +672,10 @@ namespace GoogleDrivedll
                             {
                                 WaitUploadTask.Add(taskId, taskModel);
                             }
+                            else
+                            {
+                                return false;
+                            }
                         }
                         //上传任务开始
                         StartTask(OperaType.Upload);
@@ -697,6 +701,10 @@ namespace GoogleDrivedll
                             if (!WaitDownloadTask.ContainsKey(taskId))
                             {
                                 WaitDownloadTask.Add(taskId, taskModel);
+                            }
+                            else
+                            {
+                                return false;
                             }
                         }
                         StartTask(OperaType.Download);
@@ -739,6 +747,10 @@ namespace GoogleDrivedll
                 {
                     WaitUploadTask.Add(taskId, TaskModel);
                 }
+                else
+                {
+                    return false;
+                }
             }
             StartTask(OperaType.Upload);
             return startTask.Result.Result;
@@ -774,6 +786,10 @@ namespace GoogleDrivedll
                 if (!WaitDownloadTask.ContainsKey(taskId))
                 {
                     WaitDownloadTask.Add(taskId, TaskModel);
+                }
+                else
+                {
+                    return false;
                 }
             }
             StartTask(OperaType.Download);
@@ -921,13 +937,18 @@ namespace GoogleDrivedll
         /// <returns></returns>
         public override bool Cancel(string taskid, OperaType operaType)
         {
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
-            }
-            if (WaitDownloadTask.ContainsKey(taskid))
-            {
-                WaitDownloadTask.Remove(taskid);
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitDownloadTask.Remove(taskid);
+                }
             }
             switch (operaType)
             {
@@ -988,13 +1009,18 @@ namespace GoogleDrivedll
         /// <returns></returns>
         public override bool Pause(string taskid, OperaType operaType)
         {
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
-            }
-            if (WaitDownloadTask.ContainsKey(taskid))
-            {
-                WaitDownloadTask.Remove(taskid);
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitDownloadTask.Remove(taskid);
+                }
             }
             switch (operaType)
             {
