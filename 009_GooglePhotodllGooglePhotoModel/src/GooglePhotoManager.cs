@@ -296,6 +296,10 @@ namespace GooglePhotodll
                 {
                     WaitDownloadTask.Add(taskId, new TaskModel { cancellationTokenSource = cts, task = downloadTask });
                 }
+                else
+                {
+                    return false;
+                }
             }
             StartTask();
             return downloadTask.Result.Result;
@@ -400,6 +404,10 @@ namespace GooglePhotodll
         {
             lock (this)
             {
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource?.Cancel();
+                }
                 WaitDownloadTask.Remove(taskid);
                 if (DownloadTask.ContainsKey(taskid))
                 {
