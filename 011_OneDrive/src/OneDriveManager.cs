@@ -711,6 +711,10 @@ namespace OneDrive
                         {
                             WaitUploadTask.Add(taskId, uploadTask);
                         }
+                        else
+                        {
+                            return false;
+                        }
                     }
                     StartTask(operaType);
                     isStart = uploadtask.Result.Result;
@@ -732,6 +736,10 @@ namespace OneDrive
                         if (!WaitDownloadTask.ContainsKey(taskId))
                         {
                             WaitDownloadTask.Add(taskId, downloadTask);
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
                     StartTask(operaType);
@@ -777,6 +785,10 @@ namespace OneDrive
                 {
                     WaitUploadTask.Add(taskId, uploadTask);
                 }
+                else
+                {
+                    return false;
+                }
             }
             StartTask(OperaType.Upload);
             return uploadlisttask.Result.Result;
@@ -811,6 +823,10 @@ namespace OneDrive
                 if (!WaitDownloadTask.ContainsKey(taskId))
                 {
                     WaitDownloadTask.Add(taskId, downloadTask);
+                }
+                else
+                {
+                    return false;
                 }
             }
             StartTask(OperaType.Download);
@@ -959,13 +975,18 @@ namespace OneDrive
         /// <returns>Boolean</returns>
         public override bool Cancel(string taskid, OperaType operaType)
         {
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
-            }
-            if (WaitDownloadTask.ContainsKey(taskid))
-            {
-                WaitDownloadTask.Remove(taskid);
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitDownloadTask.Remove(taskid);
+                }
             }
             switch (operaType)
             {
@@ -1025,13 +1046,18 @@ namespace OneDrive
         /// <returns>Boolean</returns>
         public override bool Pause(string taskid, OperaType operaType)
         {
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
-            }
-            if (WaitDownloadTask.ContainsKey(taskid))
-            {
-                WaitDownloadTask.Remove(taskid);
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitDownloadTask.Remove(taskid);
+                }
             }
             switch (operaType)
             {
