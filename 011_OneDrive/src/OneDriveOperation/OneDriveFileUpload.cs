@@ -251,7 +251,7 @@ namespace OneDrive.OneDriveOperation
                             }
                         });
 
-                        if (!upLoadresult)
+                        if (!upLoadresult && !uploadList.Contains(source))
                         {
                             source.LoadStatus = false;
                             source.ErrorCode = "result";
