@@ -189,7 +189,7 @@ namespace PClouddll
                     if (fileLists.result == "0")
                     {
 
-                        if (fileLists != null && fileLists.metadata.contents.Count > 0)
+                        if (fileLists != null && fileLists.metadata.contents != null)
                         {
                             foreach (var item in fileLists.metadata.contents)
                             {
@@ -603,7 +603,8 @@ namespace PClouddll
             {
                 if (t.Status != TaskStatus.RanToCompletion)
                 {
-                    DoTask(file, scheduler);
+                    file.delStatus = false.ToString();
+                    OnDeletelistCallback(file);
                 }
             }, file);
         }
@@ -797,6 +798,10 @@ namespace PClouddll
                         {
                             WaitUploadTask.Add(taskId, uploadTask);
                         }
+                        else
+                        {
+                            return false;
+                        }
                     }
                     StartTask(operaType);
 
@@ -823,6 +828,10 @@ namespace PClouddll
                         if (!WaitDownloadTask.ContainsKey(taskId))
                         {
                             WaitDownloadTask.Add(taskId, downTask);
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
                     StartTask(operaType);
@@ -856,6 +865,10 @@ namespace PClouddll
                 {
                     WaitUploadTask.Add(taskId, uploadTask);
                 }
+                else
+                {
+                    return false;
+                }
             }
             StartTask(OperaType.Upload);
 
@@ -882,6 +895,10 @@ namespace PClouddll
                 if (!WaitDownloadTask.ContainsKey(taskId))
                 {
                     WaitDownloadTask.Add(taskId, downTask);
+                }
+                else
+                {
+                    return false;
                 }
             }
             StartTask(OperaType.Download);
@@ -1030,14 +1047,19 @@ namespace PClouddll
 
             #region --Remove Task--
 
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
-            }
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
 
-            if (WaitDownloadTask.ContainsKey(taskid))
-            {
-                WaitDownloadTask.Remove(taskid);
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitDownloadTask.Remove(taskid);
+                }
             }
 
             #endregion
@@ -1103,14 +1125,19 @@ namespace PClouddll
         {
             #region --Remove Task--
 
-            if (WaitUploadTask.ContainsKey(taskid))
+            lock (this)
             {
-                WaitUploadTask.Remove(taskid);
-            }
+                if (WaitUploadTask.ContainsKey(taskid))
+                {
+                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitUploadTask.Remove(taskid);
+                }
 
-            if (WaitDownloadTask.ContainsKey(taskid))
-            {
-                WaitDownloadTask.Remove(taskid);
+                if (WaitDownloadTask.ContainsKey(taskid))
+                {
+                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
+                    WaitDownloadTask.Remove(taskid);
+                }
             }
             #endregion
             switch (operaType)
