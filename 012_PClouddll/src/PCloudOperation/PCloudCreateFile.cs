@@ -40,7 +40,7 @@ namespace PClouddll.PCloudOperation
                 {
                     s.Append(k);
                     s.Append("=");
-                    s.Append(dic[k]);
+                    s.Append(System.Uri.EscapeDataString(dic[k]));
                     s.Append("&");
                 }
                 datas = s.ToString();
