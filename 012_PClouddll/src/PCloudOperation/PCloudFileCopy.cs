@@ -22,7 +22,7 @@ namespace PClouddll.PCloudOperation
                 ToolHelper.SysLog.LogMessager.WriteInfo("pcloud : token is null.");
                 return null;
             }
-            if (string.IsNullOrEmpty(src) || des == "root" || des == "/")
+            if (string.IsNullOrEmpty(des) || des == "root" || des == "/")
             {
                 des = "0";
             }
