@@ -39,7 +39,7 @@ namespace PClouddll.PCloudUrl
         /// <returns></returns>
         public string RenameFolderUrl(string folderid, string toname)
         {
-            return string.Format("https://{0}/renamefolder?folderid={1}&toname={2}", HOST, folderid, toname);
+            return string.Format("https://{0}/renamefolder?folderid={1}&toname={2}", HOST, folderid, System.Uri.EscapeDataString(toname));
         }
         /// <summary>
         /// 重命名文件
@@ -49,7 +49,7 @@ namespace PClouddll.PCloudUrl
         /// <returns></returns>
         public string RenameFileUrl(string fileid, string toname)
         {
-            return string.Format("https://{0}/renamefile?fileid={1}&toname={2}", HOST, fileid, toname);
+            return string.Format("https://{0}/renamefile?fileid={1}&toname={2}", HOST, fileid, System.Uri.EscapeDataString(toname));
         }
         /// <summary>
         /// 移动文件夹
