@@ -164,17 +164,19 @@ namespace SyncCloudLib.CloudSync
             {
                 while (!isClosed)
                 {
-                    if (_cln != null)
+                    var cln = _cln;
+                    if (cln != null)
                     {
-                        if (_cln.ReadyState == WebSocketState.Open)
+                        if (cln.ReadyState == WebSocketState.Open)
                         {
                             _eventWait.WaitOne();
                             string content;
                             if (_runningIdQueue.TryDequeue(out content))
                             {
-                                if (_cln.ReadyState == WebSocketState.Open)
+                                cln = _cln;
+                                if (cln != null && cln.ReadyState == WebSocketState.Open)
                                 {
-                                    _cln.Send(content);
+                                    cln.Send(content);
                                 }
                             }
                             else
