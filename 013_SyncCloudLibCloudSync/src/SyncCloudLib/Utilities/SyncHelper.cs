@@ -430,7 +430,9 @@ namespace SyncCloudLib.Utilities
             {
                 if (processClient == null | isReCreate)
                 {
+                    processClient?.CancelProgressTask();
                     processClient = new ProcessClient(requestUrl, OnSyncPropgressEvent);
+                    isConnected = false;
                 }
 
                 if (!isConnected && !processClient.Start())
