@@ -365,6 +365,7 @@ namespace ToolHelper.Download
                 catch (Exception ex)
                 {
                     LogMessager.WriteInfo("Create file stream exception:" + ex.Message);
+                    this.IsError = true;
                 }
 
                 // 缓存  1M  
@@ -412,6 +413,7 @@ namespace ToolHelper.Download
                         if (tempNum == -22)
                         {
                             donwload.RanRect[0] = donwload.RanRect[0] + Convert.ToInt32(donwload.ReadSize);
+                            donwload.ReadSize = 0;
                             if (PollingResponse(donwload))
                             {
                                 continue;
@@ -421,6 +423,12 @@ namespace ToolHelper.Download
                         if (tempNum <= 0 && donwload.ReadSize >= donwload.RectSize)
                         {
                             this._threadCompleteNum++;
+                            break;
+                        }
+
+                        if (tempNum <= 0)
+                        {
+                            this.IsError = true;
                             break;
                         }
 
@@ -468,9 +476,17 @@ namespace ToolHelper.Download
             }
 
             //当线程全部执行完成之后，就进行文件的拼接
-            if (this._threadCompleteNum == this._threadNum)
+            bool allComplete = false;
+            lock (locker)
             {
-                this._threadCompleteNum = 0;
+                if (this._threadCompleteNum == this._threadNum)
+                {
+                    this._threadCompleteNum = 0;
+                    allComplete = true;
+                }
+            }
+            if (allComplete)
+            {
 
                 //释放资源
                 DisposeHttpResource();
@@ -641,6 +657,7 @@ namespace ToolHelper.Download
                                 catch (Exception ex)
                                 {
                                     LogMessager.WriteInfo("Merge files exception:" + ex.Message);
+                                    return false;
                                 }
                             }
                         }
