@@ -185,13 +185,21 @@ namespace AnyTransforCloud.Tests
             Directory.CreateDirectory(Path.Combine(local, "Album", "Sub"));
             File.WriteAllBytes(Path.Combine(local, "Album", "a.txt"), Data(5));
             File.WriteAllBytes(Path.Combine(local, "Album", "Sub", "b.txt"), Data(6));
-            Assert.Equal("True|100|a.txt:True,b.txt:True", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, a =>
-            {
-                string task = Guid.NewGuid().ToString();
-                return Transfer(task, () => CloudManager.UploadFolder(a[0], a[1], "root", task));
-            }));
+            Assert.Equal("True|100|a.txt:True,b.txt:True", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, UploadFolder));
             Assert.Equal("Album/,Album/Sub/,Album/Sub/b.txt,Album/a.txt", Tree());
             Assert.Equal(Data(6), root["Album"]["Sub"]["b.txt"].Content);
+
+            drive.ExpiresTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
+            Assert.Equal("False|-1|", program.Run(new[] { drive.Id, Path.Combine(local, "Album") }, UploadFolder));
+        }
+
+        /// <summary>
+        /// A folder upload as UploadCloudDataManager starts it, a[] = drive, local folder
+        /// </summary>
+        private static string UploadFolder(string[] a)
+        {
+            string task = Guid.NewGuid().ToString();
+            return Transfer(task, () => CloudManager.UploadFolder(a[0], a[1], "root", task));
         }
 
         [Fact]
@@ -223,14 +231,23 @@ namespace AnyTransforCloud.Tests
             box.Add(trip, "a.jpg", Data(7));
             box.Add(box.Add(trip, "Day2"), "b.txt", Data(8));
             string local = LocalFolder("box");
-            Assert.Equal("True|100|a.jpg:True,b.txt:True", program.Run(new[] { drive.Id, trip.Id, local }, a =>
-            {
-                var folder = new FileInformation { FileId = a[1], FileName = "Trip", IsFolder = true };
-                string task = Guid.NewGuid().ToString();
-                return Transfer(task, () => CloudManager.DownloadFolder(a[0], folder, a[2], task));
-            }));
+            Assert.Equal("True|100|a.jpg:True,b.txt:True", program.Run(new[] { drive.Id, trip.Id, local, "Trip" }, DownloadFolder));
             Assert.Equal(Data(7), File.ReadAllBytes(Path.Combine(local, "Trip", "a.jpg")));
             Assert.Equal(Data(8), File.ReadAllBytes(Path.Combine(local, "Trip", "Day2", "b.txt")));
+
+            Assert.Equal("True|-1|", program.Run(new[] { drive.Id, box.Add(root, "Empty").Id, local, "Empty" }, DownloadFolder));
+            drive.ExpiresTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
+            Assert.Equal("False|-1|", program.Run(new[] { drive.Id, trip.Id, LocalFolder("box"), "Trip" }, DownloadFolder));
+        }
+
+        /// <summary>
+        /// A folder download as ExportCloudDataManager starts it, a[] = drive, folder id, local folder, folder name
+        /// </summary>
+        private static string DownloadFolder(string[] a)
+        {
+            var folder = new FileInformation { FileId = a[1], FileName = a[3], IsFolder = true };
+            string task = Guid.NewGuid().ToString();
+            return Transfer(task, () => CloudManager.DownloadFolder(a[0], folder, a[2], task));
         }
 
         /// <summary>

@@ -177,6 +177,7 @@ namespace AnyTransforCloud.Tests
 
             Assert.Equal("a.txt|True;b.txt|True", program.Run(new[] { drive, "Download", trip.Id.ToString(), local, "Trip" }, FolderTransfer));
             Assert.Equal(Data(6), File.ReadAllBytes(Path.Combine(local, "Trip", "Days", "b.txt")));
+            Assert.True(program.Run(new[] { drive, PCloud.Add(root, "Empty").Id.ToString(), local }, a => CloudManager.DownloadFolder(a[0], new FileInformation { FileId = a[1], FileName = "Empty", IsFolder = true }, a[2], "f3")));
         }
 
         [Fact]
@@ -189,6 +190,21 @@ namespace AnyTransforCloud.Tests
 
             Assert.Equal(Line(false, drive + ":44", ";" + Line(false, "big.bin", big.Id, "") + ";"), program.Run(new[] { drive, big.Id.ToString(), local, "Download", "c1", "Cancel", "big.bin", "12000000" }, Transfer));
             Assert.Equal(5242880, new FileInfo(Path.Combine(local, "big.bin")).Length);
+
+            Assert.Equal(Line(true, false), program.Run(new[] { drive, big.Id.ToString(), local }, a =>
+            {
+                var manager = (PClouddll.PCloudManager)CloudManager.GetCloud(a[0]);
+                for (int i = 0; i < 10; i++)
+                {
+                    manager.DownloadTask.Add("running" + i, new CancellationTokenSource());
+                }
+                bool result = true;
+                var queued = new Thread(() => result = CloudManager.Start(a[0], new FileInformation { FileId = a[1], FileName = "big.bin", FileSize = 12000000 }, a[2], OperaType.download, "q1"));
+                queued.Start();
+                SpinWait.SpinUntil(() => manager.WaitDownloadTask.ContainsKey("q1"), 10000);
+                CloudManager.Cancel(a[0], "q1", OperaType.download);
+                return Line(queued.Join(10000), result);
+            }));
         }
 
         [Fact]
@@ -222,6 +238,10 @@ namespace AnyTransforCloud.Tests
             Item archived = docs["Archive"];
             Assert.Equal(Line(archived.Id, "f" + a.Id, "f" + b.Id, "f" + root["c.txt"].Id, true, "alpha.txt:True;c.txt:True"), result);
             Assert.Equal(new[] { "Docs", "Archive", "b.txt", "c.txt" }, root.All().Skip(1).Select(i => i.Name));
+
+            string named = program.Run(new[] { drive, b.Id.ToString() }, i => Line(CloudManager.CreateFolder(i[0], "root", "Q & A"), CloudManager.ReNameFile(i[0], i[1], "b & c.txt")));
+            Assert.Equal(Line(root["Q & A"].Id, "f" + b.Id), named);
+            Assert.Equal("b & c.txt", b.Name);
         }
 
         [Fact]
