@@ -1,5 +1,5 @@
 // Stand-in for the product's account server (the address is the program's appSettings "AccountServer"; the paths are
-// in 003_CloudManagerment/src/Utility/URLManager.cs): sign-up, sign-in with the two-factor step, account state,
+// in CloudManagerment/src/Utility/URLManager.cs): sign-up, sign-in with the two-factor step, account state,
 // promotions, invites, feedback uploads, the drives (their tokens, order and the services to add), history, favorites and
 // shares, kept in memory.
 // Every account is unpaid (vip_days 0) unless a test sets its VipDays. It does not reach the clouds: a file is named

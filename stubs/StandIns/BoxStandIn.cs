@@ -1,5 +1,5 @@
 // Stand-in for the Box API (https://api.box.com/2.0 and https://upload.box.com/api/2.0, the paths in
-// 002_Boxdll/src/BoxUrl/BoxUtilities.cs): per Box user a folder tree with file bytes, kept in memory. A user is a
+// Boxdll/src/BoxUrl/BoxUtilities.cs): per Box user a folder tree with file bytes, kept in memory. A user is a
 // "box" drive of the account stand-in, known by its token until the drive's expiry. It answers folder listings and
 // search by pages, folder creation, copy, move, rename, delete, multipart uploads, upload sessions (parts checked by
 // range and SHA-1, the commit by the file's SHA-1), ranged downloads (answered here where Box redirects to its

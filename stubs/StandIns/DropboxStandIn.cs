@@ -1,5 +1,5 @@
 // Stand-in for the Dropbox API v2 (api.dropboxapi.com and content.dropboxapi.com, the paths in
-// 005_DropBoxdll/src/DropboxUrl/DropboxUtilities.cs; a test sends both hosts here): list_folder paged by cursor, search,
+// DropBoxdll/src/DropboxUrl/DropboxUtilities.cs; a test sends both hosts here): list_folder paged by cursor, search,
 // get_metadata, create_folder_v2, move_v2, copy_v2, delete_v2, get_space_usage, upload, upload sessions, ranged download
 // and image thumbnails, over an in-memory folder tree with file bytes for each access token a test opens.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook Graph API v3.0 as 006_Facebookdll calls it (graph.facebook.com): the user (me), the albums
+// Stand-in for the Facebook Graph API v3.0 as Facebookdll calls it (graph.facebook.com): the user (me), the albums
 // (me/albums), an album's photos, the uploaded videos (me/videos/uploaded) and a photo or video by id, paged by limit and
 // the after cursor, each answer holding the fields asked for. The images and videos themselves, the CDN links the answers
 // hand out, are served at media/{id} (ranges too). A user is reached by their access_token; an expired one is answered

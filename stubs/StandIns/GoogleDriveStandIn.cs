@@ -1,4 +1,4 @@
-// Stand-in for the Google Drive v3 API as 007_GoogleDrivedll calls it: www.googleapis.com/drive/v3 (about, files: list
+// Stand-in for the Google Drive v3 API as GoogleDrivedll calls it: www.googleapis.com/drive/v3 (about, files: list
 // and search, metadata, media with ranges, create folder, rename, move, copy, delete), the resumable upload at
 // /upload/drive/v3/files and the session URL it hands out, and the files' thumbnail links (docs.google.com/feeds/vt;
 // an image's thumbnail is the image itself). Each user's drive is a folder tree with file bytes in memory, reached by

@@ -1,4 +1,4 @@
-// Stand-in for the Google Photos feed as 009_GooglePhotodllGooglePhotoModel reads it: the Picasa Web Albums data API
+// Stand-in for the Google Photos feed as GooglePhotodll reads it: the Picasa Web Albums data API
 // (GData 2, alt=json) at picasaweb.google.com/data/feed/api/user/default: the user's album feed (with max-results=0 for
 // the user's names), the kind=photo query over all albums (q), an album's photo feed and a photo's own feed, paged by
 // start-index and max-results. The media$content and media$thumbnail links it hands out (s72, s144, s288) are served at

@@ -1,4 +1,4 @@
-// Stand-in for the Instagram API v1 as 008_Instagramdll calls it: api.instagram.com/v1/users/self/?access_token= (the
+// Stand-in for the Instagram API v1 as Instagramdll calls it: api.instagram.com/v1/users/self/?access_token= (the
 // user's profile with its counts), users/self/media/recent/ (the user's photos and videos, newest first, paged by count
 // and max_id with pagination.next_url), and the photos and videos at media/{id} (ranges too), the CDN links (file_url)
 // the library downloads. A user is reached by their access_token; another token is answered 400

@@ -1,4 +1,4 @@
-// Stand-in for the Microsoft Graph OneDrive API as 011_OneDrive calls it: graph.microsoft.com/v1.0/me/drive (quota,
+// Stand-in for the Microsoft Graph OneDrive API as OneDrive calls it: graph.microsoft.com/v1.0/me/drive (quota,
 // items, children pages, search, create folder, rename and move, copy, delete, content with ranges, thumbnails,
 // createUploadSession) and api.onedrive.com (the upload session URLs, the copy monitors and the thumbnail links; an
 // image's thumbnail is the image itself). Each user's drive is a folder tree with file bytes in memory, reached by the

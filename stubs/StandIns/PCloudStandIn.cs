@@ -1,4 +1,4 @@
-// Stand-in for the pCloud API (api.pcloud.com, the paths in 012_PClouddll/src/PCloudUrl/PCloudUtilities.cs) and for the
+// Stand-in for the pCloud API (api.pcloud.com, the paths in PClouddll/src/PCloudUrl/PCloudUtilities.cs) and for the
 // download host its getfilelink answers name: accounts by access token, each a folder tree with file bytes, in memory.
 // Answers carry pCloud's "result" codes; an unknown token is answered 401. A thumbnail is the image scaled into the size, as PNG.
 using System;

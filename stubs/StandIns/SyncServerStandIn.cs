@@ -1,5 +1,5 @@
 // Stand-in for the sync server: the task endpoints SyncCloudLib's CloudSyncClient calls, on the paths of
-// 003_CloudManagerment/src/Utility/URLManager.cs (POST /api/sync-tasks, PATCH /api/sync-tasks/{id}, GET
+// CloudManagerment/src/Utility/URLManager.cs (POST /api/sync-tasks, PATCH /api/sync-tasks/{id}, GET
 // /api/sync-tasks/running|waiting|completed?page=n, PATCH running/{id}/cancel, PATCH completed/{id}/retry, DELETE
 // waiting/{id} and completed/{id}), and the progress websocket ProcessClient sends {"id":...} to (WebSocketSharp's
 // WebSocketServer on a second loopback port, at /progress). Tasks per bearer token, in memory: a delivered task waits for
