@@ -306,10 +306,10 @@ namespace Boxdll
         /// Query thumbnail
         /// </summary>
         /// <param name="fileId"></param>
-        /// <param name="stuff"></param>
+        /// <param name="suffix"></param>
         /// <param name="thumbnailSize"></param>
         /// <returns></returns>
-        public override byte[] GetThumbnails(string fileId, string stuff, ThumbnailSize thumbnailSize)
+        public override byte[] GetThumbnails(string fileId, string suffix, ThumbnailSize thumbnailSize)
         {
             var height = 0;
             var width = 0;
@@ -329,7 +329,7 @@ namespace Boxdll
                     break;
             }
             var thumbnail = new BoxGetThumbnail();
-            var response = thumbnail.GetThumbnails(Cloud.CloudToken, fileId, stuff, height, width);
+            var response = thumbnail.GetThumbnails(Cloud.CloudToken, fileId, suffix, height, width);
             if (response != null)
             {
                 if (response.ResponseCode == "OK")

@@ -7,7 +7,7 @@ namespace Boxdll.BoxOperation
 {
     public class BoxGetThumbnail
     {
-        public HttpResponse GetThumbnails<T>(T t, string fileId,string stuff,int w, int h)
+        public HttpResponse GetThumbnails<T>(T t, string fileId,string suffix,int w, int h)
         {
             var access_token = t as string;
             if (string.IsNullOrEmpty(access_token))
@@ -16,11 +16,11 @@ namespace Boxdll.BoxOperation
                 return null;
             }
             var bu = new BoxUtilities();
-            if(stuff!="png")
+            if(suffix!="png")
             {
-                stuff = "jpg";
+                suffix = "jpg";
             }
-            var httpReq = new HttpReqNetClient(bu.ThumbnailUrl(fileId,stuff,w,h), "GET");
+            var httpReq = new HttpReqNetClient(bu.ThumbnailUrl(fileId,suffix,w,h), "GET");
             httpReq.TimeOutSet(10000);
             httpReq.AddHead("Authorization", $"Bearer {access_token}");
             return httpReq.GetThumbnailResponse("");

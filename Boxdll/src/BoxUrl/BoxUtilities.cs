@@ -115,9 +115,9 @@ namespace Boxdll.BoxUrl
             return string.Format("https://{0}{1}/users/me", HOST, PATH);
         }
 
-        public string ThumbnailUrl(string fileId,string stuff,int w,int h)
+        public string ThumbnailUrl(string fileId,string suffix,int w,int h)
         {
-            return string.Format("https://{0}{1}/files/{2}/thumbnail.{3}?min_height={4}&min_width={5}", HOST, PATH, fileId,stuff,h,w);
+            return string.Format("https://{0}{1}/files/{2}/thumbnail.{3}?min_height={4}&min_width={5}", HOST, PATH, fileId,suffix,h,w);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace PClouddll.PCloudOperation
     /// </summary>
     public class PcloudGetThumbnail
     {
-        public HttpResponse GetThumbnails<T>(T t,string fileId,string stuff,int w,int h)
+        public HttpResponse GetThumbnails<T>(T t,string fileId,string suffix,int w,int h)
         {
             string token = t as string;
             if (string.IsNullOrEmpty(token))
