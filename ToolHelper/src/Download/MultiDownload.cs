@@ -157,7 +157,7 @@ namespace ToolHelper.Download
         private string _dirPath = "";
         private object locker = new object();
 
-        private List<DonwloadMode> _donwloadList = new List<DonwloadMode>();
+        private List<DownloadMode> _downloadList = new List<DownloadMode>();
 
         DateTime sdateTime = DateTime.Now;
       
@@ -269,49 +269,49 @@ namespace ToolHelper.Download
                 string tempFile = Path.Combine(_dirPath, filename + ".tmp");
                 _tempFiles.Add(tempFile);
 
-                DonwloadMode donwloadModeObj = new DonwloadMode();
-                donwloadModeObj.SavePath = tempFile;
-                donwloadModeObj.RanRect = new int[] { RangeList[0], RangeList[1] };
-                _donwloadList.Add(donwloadModeObj);
+                DownloadMode downloadModeObj = new DownloadMode();
+                downloadModeObj.SavePath = tempFile;
+                downloadModeObj.RanRect = new int[] { RangeList[0], RangeList[1] };
+                _downloadList.Add(downloadModeObj);
 
                 this._thread[i] = new Thread(this.Download);
                 this._thread[i].Name = filename;
-                this._thread[i].Start((object)donwloadModeObj);
+                this._thread[i].Start((object)downloadModeObj);
             }
         }
 
         /// <summary>
         /// 创建请求流
         /// </summary>
-        private void CreateHttpFileStream(DonwloadMode donwload, bool requestError = false)
+        private void CreateHttpFileStream(DownloadMode download, bool requestError = false)
         {
             try
             {
-                int[] range = donwload.RanRect;
-                donwload.Httprequest = (HttpWebRequest)HttpWebRequest.Create(_fileUrl);
+                int[] range = download.RanRect;
+                download.Httprequest = (HttpWebRequest)HttpWebRequest.Create(_fileUrl);
                 if (requestError)
                 {
                     //15 秒钟超时
-                    donwload.Httprequest.ReadWriteTimeout = 15 * 1000;
-                    donwload.Httprequest.Timeout = 40 * 1000;
+                    download.Httprequest.ReadWriteTimeout = 15 * 1000;
+                    download.Httprequest.Timeout = 40 * 1000;
                 }
-                donwload.Httprequest.AddRange(range[0], range[1]);//设置Range值 这句是关键
-                donwload.Httpresponse = (HttpWebResponse)donwload.Httprequest.GetResponse();
-                donwload.RectSize = donwload.Httpresponse.ContentLength;
+                download.Httprequest.AddRange(range[0], range[1]);//设置Range值 这句是关键
+                download.Httpresponse = (HttpWebResponse)download.Httprequest.GetResponse();
+                download.RectSize = download.Httpresponse.ContentLength;
 
-                donwload.HttpFileStream = donwload.Httpresponse.GetResponseStream();
+                download.HttpFileStream = download.Httpresponse.GetResponseStream();
 
 
             }
             catch (Exception ex)
             {
-                donwload.HttpFileStream = null;
+                download.HttpFileStream = null;
                 LogMessager.WriteInfo("GetResponseStream exception:" + ex.Message);
             }
 
         }
 
-        private bool PollingResponse(DonwloadMode donwload)
+        private bool PollingResponse(DownloadMode download)
         {
             bool status = false;
             for (int i = 0; i < 3; i++)
@@ -321,8 +321,8 @@ namespace ToolHelper.Download
                     break;
                 }
 
-                CreateHttpFileStream(donwload, true);
-                if (donwload.HttpFileStream != null)
+                CreateHttpFileStream(download, true);
+                if (download.HttpFileStream != null)
                 {
                     status = true;
                     break;
@@ -337,30 +337,30 @@ namespace ToolHelper.Download
         /// </summary>
         private void Download(object obj)
         {
-            DonwloadMode donwload = obj as DonwloadMode;
-            int[] range = donwload.RanRect;
+            DownloadMode download = obj as DownloadMode;
+            int[] range = download.RanRect;
             //当线程重试了3次时，都不能获取网络文件流，才终止运算
-            if (donwload.TryNum == 0)
+            if (download.TryNum == 0)
             {
                
-                CreateHttpFileStream(donwload);
+                CreateHttpFileStream(download);
             }
             else
             {
-                CreateHttpFileStream(donwload, true);
+                CreateHttpFileStream(download, true);
             }
 
-            if (donwload.HttpFileStream != null)
+            if (download.HttpFileStream != null)
             {
                 try
                 {
-                    string directname = Path.GetDirectoryName(donwload.SavePath);
+                    string directname = Path.GetDirectoryName(download.SavePath);
                     if (!Directory.Exists(directname))
                     {
                         Directory.CreateDirectory(directname);
                     }
 
-                    donwload.LocalFileStram = new FileStream(donwload.SavePath, FileMode.Create);
+                    download.LocalFileStram = new FileStream(download.SavePath, FileMode.Create);
                 }
                 catch (Exception ex)
                 {
@@ -385,20 +385,20 @@ namespace ToolHelper.Download
                         try
                         {
                             oByteArray = new byte[buffer];
-                            tempNum = donwload.HttpFileStream.Read(oByteArray, 0, oByteArray.Length);
+                            tempNum = download.HttpFileStream.Read(oByteArray, 0, oByteArray.Length);
                             //记录读流的值，根据实际读取的平均值重新分配 buffer
                             if (tempNum < buffer)
                             {
-                                if (donwload.RelBuffer.Count() == 6)
+                                if (download.RelBuffer.Count() == 6)
                                 {
-                                    int m= Convert.ToInt32(donwload.RelBuffer.Sum() / 6);
+                                    int m= Convert.ToInt32(download.RelBuffer.Sum() / 6);
                                     buffer = DistributionBuffer(m);
                                   
-                                    donwload.RelBuffer.Clear();
+                                    download.RelBuffer.Clear();
                                 }
                                 else
                                 {
-                                    donwload.RelBuffer.Add(tempNum);
+                                    download.RelBuffer.Add(tempNum);
                                 }
                             }
                         }
@@ -412,15 +412,15 @@ namespace ToolHelper.Download
 
                         if (tempNum == -22)
                         {
-                            donwload.RanRect[0] = donwload.RanRect[0] + Convert.ToInt32(donwload.ReadSize);
-                            donwload.ReadSize = 0;
-                            if (PollingResponse(donwload))
+                            download.RanRect[0] = download.RanRect[0] + Convert.ToInt32(download.ReadSize);
+                            download.ReadSize = 0;
+                            if (PollingResponse(download))
                             {
                                 continue;
                             }
                         }
 
-                        if (tempNum <= 0 && donwload.ReadSize >= donwload.RectSize)
+                        if (tempNum <= 0 && download.ReadSize >= download.RectSize)
                         {
                             this._threadCompleteNum++;
                             break;
@@ -432,7 +432,7 @@ namespace ToolHelper.Download
                             break;
                         }
 
-                        donwload.ReadSize = donwload.ReadSize + tempNum;
+                        download.ReadSize = download.ReadSize + tempNum;
 
 
                         this._downloadSize = this._downloadSize + tempNum;//记录每次读取的总数
@@ -440,9 +440,9 @@ namespace ToolHelper.Download
                         OnProgressMessage (progressVal, tempNum);
 
                         //写入本地文件
-                        if (donwload.LocalFileStram != null)
+                        if (download.LocalFileStram != null)
                         {
-                            donwload.LocalFileStram.Write(oByteArray, 0, tempNum);
+                            download.LocalFileStram.Write(oByteArray, 0, tempNum);
                         }
                     }
 
@@ -451,10 +451,10 @@ namespace ToolHelper.Download
             }
             else
             {
-                if (donwload.TryNum < 3)
+                if (download.TryNum < 3)
                 {
-                    donwload.TryNum = donwload.TryNum + 1;
-                    Download(donwload);
+                    download.TryNum = download.TryNum + 1;
+                    Download(download);
                 }
                 else
                 {
@@ -557,7 +557,7 @@ namespace ToolHelper.Download
         {
             try
             {
-                foreach (var item in _donwloadList)
+                foreach (var item in _downloadList)
                 {
                     if (item.LocalFileStram != null)
                     {
@@ -586,7 +586,7 @@ namespace ToolHelper.Download
             }
             catch (Exception ex)
             {
-                LogMessager.WriteInfo("Dispose donwload resource exception:" + ex.Message);
+                LogMessager.WriteInfo("Dispose download resource exception:" + ex.Message);
             }
 
 

@@ -130,7 +130,7 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
             {
                 _instence = new CloudTransferManager();
                 _instence.TransferDataList.CollectionChanged += _instence.OnUploadCollectionChange;
-                _instence.DownLoadDataList.CollectionChanged += _instence.OnDonwloadingCollectionChange;
+                _instence.DownLoadDataList.CollectionChanged += _instence.OnDownloadingCollectionChange;
                 return _instence;
             }
             return _instence;
@@ -582,7 +582,7 @@ namespace AnyTrans_for_Cloud.Utilities.Caches
         }
 
         #region event
-        private void OnDonwloadingCollectionChange(object sender, NotifyCollectionChangedEventArgs e)
+        private void OnDownloadingCollectionChange(object sender, NotifyCollectionChangedEventArgs e)
         {
         }
 

@@ -116,7 +116,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
             {
                 //赋值URL
                 string expireLimitText = "";
-                string donwloadCount = "";
+                string downloadCountText = "";
                 string passwordStr = "";
 
                 this.urlTxt.ButtonText = this.currentShareItem.ShareLink;
@@ -210,10 +210,10 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
 
                 if (this.downLoadCountTxt.SelectedItem != null)
                 {
-                    donwloadCount = this.downLoadCountTxt.Text;
+                    downloadCountText = this.downLoadCountTxt.Text;
                 }
 
-                this.CreateShareTextPanel(expireLimitText, donwloadCount, passwordStr);
+                this.CreateShareTextPanel(expireLimitText, downloadCountText, passwordStr);
             }));
         }
 
@@ -264,7 +264,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
             return Utilities.LanguageResManager.GetResourceValue("ShareSetting_Modify_ValidTime_1");
         }
 
-        private void CreateShareTextPanel(string expireTxt, string donwloadCount, string password)
+        private void CreateShareTextPanel(string expireTxt, string downloadCountText, string password)
         {
             this.sharePanel.Children.Clear();
 
@@ -292,7 +292,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
                 this.sharePanel.Children.Add(expire_border);
             }
 
-            if (!string.IsNullOrEmpty(donwloadCount))
+            if (!string.IsNullOrEmpty(downloadCountText))
             {
                 TextBlock textDown = new TextBlock();
                 textDown.Text = Utilities.LanguageResManager.GetResourceValue("ShareSettingControl_shareDownloadTip");
@@ -301,7 +301,7 @@ namespace AnyTrans_for_Cloud.View.ChildWindow
                 this.sharePanel.Children.Add(textDown);
 
                 TextBlock textDownNum = new TextBlock();
-                textDownNum.Text = donwloadCount;
+                textDownNum.Text = downloadCountText;
                 textDownNum.Foreground = Utilities.LanguageResManager.GetBrushValue("Normal_PressedFontColor");
                 textDownNum.Margin = new Thickness(2, 0, 0, 0);
                 textDownNum.FontSize = 12;

@@ -7,7 +7,7 @@ namespace ToolHelper.Download
     /// <summary>
     /// 多线程下载中一个线程的分段信息
     /// </summary>
-    public class DonwloadMode
+    public class DownloadMode
     {
         /// <summary>
         /// 分段临时文件路径
