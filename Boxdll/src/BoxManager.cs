@@ -632,7 +632,7 @@ namespace Boxdll
                         boxDownload.ProgressEvent += Boxload_ProgressEvent;
                         boxDownload.FinishedEvent += Boxload_FinishedEvent;
                         var task = new Task<Task<bool>>(async () => await boxDownload.DownloadFile(Cloud.CloudToken, source, target, taskId, ct), ct);
-                        var downlaodTask = new TaskModel
+                        var downloadTask = new TaskModel
                         {
                             cancellationTokenSource = cts,
                             task = task
@@ -641,7 +641,7 @@ namespace Boxdll
                         {
                             if (!WaitDownloadTask.ContainsKey(taskId))
                             {
-                                WaitDownloadTask.Add(taskId, downlaodTask);
+                                WaitDownloadTask.Add(taskId, downloadTask);
                             }
                             else
                             {
@@ -710,7 +710,7 @@ namespace Boxdll
             boxDownloadFolder.ProgressEvent += Boxload_ProgressEvent;
             boxDownloadFolder.FinishedEvent += Boxload_FinishedEvent;
             var task = new Task<Task<bool>>(async () => await boxDownloadFolder.DownloadFolder(Cloud.CloudToken, downloaditem, downlist, totalSize, loadsize, taskId, ct), ct);
-            var downlaodTask = new TaskModel
+            var downloadTask = new TaskModel
             {
                 cancellationTokenSource = cts,
                 task = task
@@ -719,7 +719,7 @@ namespace Boxdll
             {
                 if (!WaitDownloadTask.ContainsKey(taskId))
                 {
-                    WaitDownloadTask.Add(taskId, downlaodTask);
+                    WaitDownloadTask.Add(taskId, downloadTask);
                 }
                 else
                 {

@@ -137,18 +137,18 @@ namespace AnyTrans_for_Cloud.LoadingWinControl
                 MainCloudControl ParentControl = ProgramCaches.getInstence().MainCloudView;
                 if (PresentationSource.FromVisual(_placementTarget) != null && _placementTarget != null && Owner != null && ParentControl != null)
                 {
-                    Point loaction = _placementTarget.PointFromScreen(new Point(0, 0));
-                    loaction = new Point((width - this.ActualWidth) / 2, (height - this.ActualHeight) / 2);
+                    Point location = _placementTarget.PointFromScreen(new Point(0, 0));
+                    location = new Point((width - this.ActualWidth) / 2, (height - this.ActualHeight) / 2);
                     Point size = new Point(_placementTarget.ActualWidth, _placementTarget.ActualHeight);
 
                     HwndSource wpfHandle = (HwndSource)HwndSource.FromVisual(Owner);//PresentationSource能获取当前的PresentedSource
                     HwndTarget windowTarget = wpfHandle.CompositionTarget;
 
-                    loaction = (parentPanel ?? ParentControl.rightBorder).TranslatePoint(loaction, Owner);
-                    loaction = windowTarget.TransformToDevice.Transform(loaction);
+                    location = (parentPanel ?? ParentControl.rightBorder).TranslatePoint(location, Owner);
+                    location = windowTarget.TransformToDevice.Transform(location);
                     size = windowTarget.TransformToDevice.Transform(size);
 
-                    Win32.POINT newPoint = new Win32.POINT(loaction);
+                    Win32.POINT newPoint = new Win32.POINT(location);
                     Win32.ClientToScreen(wpfHandle.Handle, ref newPoint);
                     Win32.POINT newSize = new Win32.POINT(size);
 

@@ -449,20 +449,20 @@ namespace AnyTrans_for_Cloud.TransferManager
         }
 
         /// <summary>
-        /// Create UploadFileModel log and send to GA server.
+        /// Create the downloaded file's log and send it to the GA server.
         /// </summary>
-        /// <param name="uploadFileModel"></param>
+        /// <param name="downloadFileModel"></param>
         /// <param name="eventAction"></param>
         /// <param name="totalCount"></param>
-        private static void CreateMessageSendToGA(CloudDetailEntityModel uploadFileModel, EventAction eventAction, int totalCount,
+        private static void CreateMessageSendToGA(CloudDetailEntityModel downloadFileModel, EventAction eventAction, int totalCount,
                                            int successCount)
         {
             try
             {
-                long fileSize = uploadFileModel.FileSize;
-                string fileType = uploadFileModel.FileType.ToString();
+                long fileSize = downloadFileModel.FileSize;
+                string fileType = downloadFileModel.FileType.ToString();
                 var endTime = DateTime.Now;
-                TimeSpan ts = endTime.Subtract(uploadFileModel.StartTrasferTime);
+                TimeSpan ts = endTime.Subtract(downloadFileModel.StartTrasferTime);
                 var seconds = Math.Round(ts.TotalSeconds, 2);
                 var speed = ToolsHelperView.GetFileSizeString((long)(fileSize / seconds), 2, true);
                 StringBuilder infoBuilder = new StringBuilder();

@@ -206,9 +206,9 @@ namespace OneDrive.OneDriveOperation
                              httpNetClient.ContentLength(inParam.Length);
                              httpNetClient.AddHead("Content-Range", httpHear);
                          },
-                        (progress, tatol, speed, taskid) =>
+                        (progress, total, speed, taskid) =>
                         {
-                            ProgressEvent?.Invoke(progress, tatol, speed, taskid);
+                            ProgressEvent?.Invoke(progress, total, speed, taskid);
                         },
                         0,
                         (response, proceed) =>

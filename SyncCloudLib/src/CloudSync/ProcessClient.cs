@@ -30,7 +30,7 @@ namespace SyncCloudLib.CloudSync
             _clientAccessProgressUrl = clientAccessProgressUrl;
         }
 
-        private bool BulidConnection()
+        private bool BuildConnection()
         {
             bool retVal = false;
             if (_cln == null)
@@ -49,7 +49,7 @@ namespace SyncCloudLib.CloudSync
                 catch (Exception ex)
                 {
                     LogMessager.WriteInfo("Bulid cloud task connection exception:" + ex.Message);
-                    TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.INFO, "Method Name: SyncCloudLib.CloudSync.ProcessClient.BulidConnection(); Exception:" + ex.Message);
+                    TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.INFO, "Method Name: SyncCloudLib.CloudSync.ProcessClient.BuildConnection(); Exception:" + ex.Message);
                     retVal = false;
                     CloseConnect();
                 }
@@ -72,7 +72,7 @@ namespace SyncCloudLib.CloudSync
             }
             else
             {
-                if (BulidConnection())
+                if (BuildConnection())
                 {
                     SendCacheTaskRequestProgress();
                 }
@@ -125,7 +125,7 @@ namespace SyncCloudLib.CloudSync
 
         public bool Start()
         {
-            if (BulidConnection())
+            if (BuildConnection())
             {
                 RequestTaskProgress();
                 return true;
