@@ -40,7 +40,6 @@ namespace AnyTrans_for_Cloud.TransferManager
     public class ExportCloudDataManager
     {
         public iCLoudDriveDetailViewModel icloudManagerViewModel;
-        private object lockObj = new object();
         public void ExportCloudData(List<CloudDetailEntityModel> exportItems, string ExportFolder)
         {
             if (exportItems == null)
@@ -96,12 +95,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                                 }));
                     }
                     ProgramCaches.getInstence().MainCloudView?.MainTopControl?.OpenTransferTips(ListViewSourceTypeEnum.downloadComplete, cloudTransferM.DownLoadDataList.Count);
-                    CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
-                    CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
-                    CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
-                    CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
-                    CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
-                    CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
+                    ListenToCloudTransfers();
                     foreach (var item in exportItems)
                     {
                         CancellationTokenSource cts = new CancellationTokenSource();
@@ -210,12 +204,7 @@ namespace AnyTrans_for_Cloud.TransferManager
                             });
                             cloudTransferM.DownLoadDataList.Add(_transferData);
                         }));
-                CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
-                CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
-                CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
-                CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
-                CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
-                CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
+                ListenToCloudTransfers();
                 CancellationTokenSource cts = new CancellationTokenSource();
                 CancellationToken ct = cts.Token;
                 Task task = new Task(() =>
@@ -249,6 +238,19 @@ namespace AnyTrans_for_Cloud.TransferManager
         }
 
         #region Cloud Transfer Progress events
+
+        /// <summary>
+        /// Hooks the download handlers to CloudManager's transfer events once, however many exports ran
+        /// </summary>
+        private static void ListenToCloudTransfers()
+        {
+            CloudManager.CloudException -= new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
+            CloudManager.CloudFinish -= new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
+            CloudManager.CloudProgress -= new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
+            CloudManager.CloudException += new Action<ExceptionEventHandler>(CloudManager_DownLoadCloudCloudException);
+            CloudManager.CloudFinish += new Action<CloudObject.EventHandler.FinishEventhandler>(CloudManager_DownLoadCloudFinish);
+            CloudManager.CloudProgress += new Action<CloudObject.EventHandler.ProgressEventhandler>(CloudManager_DownLoadCloudProgress);
+        }
 
         private static void CloudManager_DownLoadCloudCloudException(ExceptionEventHandler obj)
         {
