@@ -816,12 +816,9 @@ namespace DropBoxdll
 
         #region trans
         /// <summary>
-        /// 取消任务
+        /// Takes a task that still waits for a free slot off the queue and cancels it, so its Start returns
         /// </summary>
-        /// <param name="taskid"></param>
-        /// <param name="operaType"></param>
-        /// <returns></returns>
-        public override bool Cancel(string taskid, OperaType operaType)
+        private void CancelWaitingTask(string taskid)
         {
             lock (this)
             {
@@ -836,6 +833,17 @@ namespace DropBoxdll
                     WaitDownloadTask.Remove(taskid);
                 }
             }
+        }
+
+        /// <summary>
+        /// 取消任务
+        /// </summary>
+        /// <param name="taskid"></param>
+        /// <param name="operaType"></param>
+        /// <returns></returns>
+        public override bool Cancel(string taskid, OperaType operaType)
+        {
+            CancelWaitingTask(taskid);
             switch (operaType)
             {
                 case OperaType.Upload:
@@ -888,19 +896,7 @@ namespace DropBoxdll
         /// <returns></returns>
         public override bool Pause(string taskid, OperaType operaType)
         {
-            lock (this)
-            {
-                if (WaitUploadTask.ContainsKey(taskid))
-                {
-                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
-                    WaitUploadTask.Remove(taskid);
-                }
-                if (WaitDownloadTask.ContainsKey(taskid))
-                {
-                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
-                    WaitDownloadTask.Remove(taskid);
-                }
-            }
+            CancelWaitingTask(taskid);
             switch (operaType)
             {
                 case OperaType.Upload:

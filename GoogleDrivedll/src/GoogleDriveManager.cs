@@ -930,12 +930,9 @@ namespace GoogleDrivedll
         }
 
         /// <summary>
-        /// 取消上传或者下载任务
+        /// Takes a task that still waits for a free slot off the queue and cancels it, so its Start returns
         /// </summary>
-        /// <param name="taskid"></param>
-        /// <param name="operaType"></param>
-        /// <returns></returns>
-        public override bool Cancel(string taskid, OperaType operaType)
+        private void CancelWaitingTask(string taskid)
         {
             lock (this)
             {
@@ -950,6 +947,17 @@ namespace GoogleDrivedll
                     WaitDownloadTask.Remove(taskid);
                 }
             }
+        }
+
+        /// <summary>
+        /// 取消上传或者下载任务
+        /// </summary>
+        /// <param name="taskid"></param>
+        /// <param name="operaType"></param>
+        /// <returns></returns>
+        public override bool Cancel(string taskid, OperaType operaType)
+        {
+            CancelWaitingTask(taskid);
             switch (operaType)
             {
                 case OperaType.Upload:
@@ -1009,19 +1017,7 @@ namespace GoogleDrivedll
         /// <returns></returns>
         public override bool Pause(string taskid, OperaType operaType)
         {
-            lock (this)
-            {
-                if (WaitUploadTask.ContainsKey(taskid))
-                {
-                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
-                    WaitUploadTask.Remove(taskid);
-                }
-                if (WaitDownloadTask.ContainsKey(taskid))
-                {
-                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
-                    WaitDownloadTask.Remove(taskid);
-                }
-            }
+            CancelWaitingTask(taskid);
             switch (operaType)
             {
                 case OperaType.Upload:

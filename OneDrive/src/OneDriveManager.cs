@@ -968,12 +968,9 @@ namespace OneDrive
         }
 
         /// <summary>
-        /// 取消任务
+        /// Takes a task that still waits for a free slot off the queue and cancels it, so its Start returns
         /// </summary>
-        /// <param name="taskid">任务Id</param>
-        /// <param name="operaType">任务类型</param>
-        /// <returns>Boolean</returns>
-        public override bool Cancel(string taskid, OperaType operaType)
+        private void CancelWaitingTask(string taskid)
         {
             lock (this)
             {
@@ -988,6 +985,17 @@ namespace OneDrive
                     WaitDownloadTask.Remove(taskid);
                 }
             }
+        }
+
+        /// <summary>
+        /// 取消任务
+        /// </summary>
+        /// <param name="taskid">任务Id</param>
+        /// <param name="operaType">任务类型</param>
+        /// <returns>Boolean</returns>
+        public override bool Cancel(string taskid, OperaType operaType)
+        {
+            CancelWaitingTask(taskid);
             switch (operaType)
             {
                 case OperaType.Upload:
@@ -1046,19 +1054,7 @@ namespace OneDrive
         /// <returns>Boolean</returns>
         public override bool Pause(string taskid, OperaType operaType)
         {
-            lock (this)
-            {
-                if (WaitUploadTask.ContainsKey(taskid))
-                {
-                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
-                    WaitUploadTask.Remove(taskid);
-                }
-                if (WaitDownloadTask.ContainsKey(taskid))
-                {
-                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
-                    WaitDownloadTask.Remove(taskid);
-                }
-            }
+            CancelWaitingTask(taskid);
             switch (operaType)
             {
                 case OperaType.Upload:

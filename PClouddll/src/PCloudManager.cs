@@ -1042,11 +1042,11 @@ namespace PClouddll
         #endregion
         #region --Cancel the task--
 
-        public override bool Cancel(string taskid, OperaType operaType)
+        /// <summary>
+        /// Takes a task that still waits for a free slot off the queue and cancels it, so its Start returns
+        /// </summary>
+        private void CancelWaitingTask(string taskid)
         {
-
-            #region --Remove Task--
-
             lock (this)
             {
                 if (WaitUploadTask.ContainsKey(taskid))
@@ -1061,6 +1061,14 @@ namespace PClouddll
                     WaitDownloadTask.Remove(taskid);
                 }
             }
+        }
+
+        public override bool Cancel(string taskid, OperaType operaType)
+        {
+
+            #region --Remove Task--
+
+            CancelWaitingTask(taskid);
 
             #endregion
 
@@ -1125,20 +1133,7 @@ namespace PClouddll
         {
             #region --Remove Task--
 
-            lock (this)
-            {
-                if (WaitUploadTask.ContainsKey(taskid))
-                {
-                    WaitUploadTask[taskid].cancellationTokenSource.Cancel();
-                    WaitUploadTask.Remove(taskid);
-                }
-
-                if (WaitDownloadTask.ContainsKey(taskid))
-                {
-                    WaitDownloadTask[taskid].cancellationTokenSource.Cancel();
-                    WaitDownloadTask.Remove(taskid);
-                }
-            }
+            CancelWaitingTask(taskid);
             #endregion
             switch (operaType)
             {
