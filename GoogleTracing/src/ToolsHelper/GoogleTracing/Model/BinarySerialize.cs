@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace ToolsHelper.GoogleTracing.Model {
@@ -37,7 +38,7 @@ namespace ToolsHelper.GoogleTracing.Model {
             FileInfo fileInfo = new FileInfo( filePath );
             T result;
             using ( FileStream fileStream = new FileStream( filePath,FileMode.Open ) ) {
-                BinaryFormatter binaryFormatter = new BinaryFormatter( );
+                BinaryFormatter binaryFormatter = new BinaryFormatter( ) { Binder = new OnlyTBinder( ) };
                 try {
                     result = (T)binaryFormatter.Deserialize( fileStream ); ;
                 } catch ( Exception ex ) {
@@ -49,5 +50,17 @@ namespace ToolsHelper.GoogleTracing.Model {
 
         }
         #endregion
+
+        /// <summary>
+        /// 只允许还原 T, 文件被改成其它类型时抛出
+        /// </summary>
+        private sealed class OnlyTBinder : SerializationBinder {
+            public override Type BindToType( string assemblyName,string typeName ) {
+                if ( typeName == typeof( T ).FullName ) {
+                    return typeof( T );
+                }
+                throw new SerializationException( "Unexpected type: " + typeName );
+            }
+        }
     }
 }
