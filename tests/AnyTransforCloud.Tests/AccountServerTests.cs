@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Threading;
 using CloudManagerment;
 using CloudManagerment.Model;
+using CloudManagerment.Utility;
 using CloudObject;
 using CloudObject.EventHandler;
 using StandIns;
@@ -162,6 +164,25 @@ namespace AnyTransforCloud.Tests
             Assert.True(program.Run(url, u => CloudManager.FeedBackMethod("Slow upload", "It stops at 50%.", new List<string> { u }) != null));
             var sent = Server[email].Feedback.Single();
             Assert.Equal(Line("Slow upload", "It stops at 50%.", url), Line(sent["title"], sent["description"], string.Join(",", (List<string>)sent["file"])));
+
+            string retried = program.Run(file, f => WebRequest.RegisterPrefix(URLManager.URL_Feedbackupload, new RefusedOnce()) ? Upload(f, false) : null);
+            Assert.Equal("log lines", Encoding.UTF8.GetString(Server[email].Uploads[retried]));
+        }
+
+        /// <summary>
+        /// The first request goes to a closed port (a network that fails once), the next ones where they were meant
+        /// </summary>
+        private sealed class RefusedOnce : IWebRequestCreate
+        {
+            private bool refused;
+
+            public WebRequest Create(Uri uri)
+            {
+                Uri closed = new Uri("http://127.0.0.1:" + StandInServer.FreePort() + "/");
+                bool first = !refused;
+                refused = true;
+                return WebRequest.CreateDefault(first ? closed : uri);
+            }
         }
 
         [Fact]

@@ -12,11 +12,13 @@ namespace CloudManagerment.Feedback
 {
     public class FeedbackUpload
     {
+        private HttpWebRequest request;
+
         public async Task<bool> UpLoadFile(string token, FBUploadModel fbfile,string taskid,  Action<double, long, string> ProgressEvent, Action<string> response = null )
         {
             bool success = false;
             int chunkSize = 1024 * 512;
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Utility.URLManager.URL_Feedbackupload);
+            request = (HttpWebRequest)WebRequest.Create(Utility.URLManager.URL_Feedbackupload);
             try
             {
 
@@ -42,7 +44,7 @@ namespace CloudManagerment.Feedback
                 long contentLength = startBytes.Length + fileInfo.Length + endBytes.Length;
                 #endregion
                 using (FileStream fs = new FileStream(fbfile.FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                using(Stream sendStream = await TryConnect(boundary, contentLength, "POST", request, token))
+                using(Stream sendStream = await TryConnect(boundary, contentLength, "POST", token))
                 {
                    // 先把开始分隔串
                     await sendStream.WriteAsync(startBytes, 0, startBytes.Length);
@@ -122,7 +124,7 @@ namespace CloudManagerment.Feedback
         }
         
         
-        private async Task<Stream> TryConnect(string boundary, long contentLength, string method, HttpWebRequest request, string accessToken)
+        private async Task<Stream> TryConnect(string boundary, long contentLength, string method, string accessToken)
         {
             Stream sendStream = null;
             var tryCount = 3;
@@ -143,6 +145,7 @@ namespace CloudManagerment.Feedback
                         sendStream.Dispose();
                         sendStream = null;
                     }
+                    request = (HttpWebRequest)WebRequest.Create(Utility.URLManager.URL_Feedbackupload);//失败的请求不能再用
                     Thread.Sleep(1000 * tryCount);
                 }
                 catch (Exception ex)
@@ -153,6 +156,7 @@ namespace CloudManagerment.Feedback
                         sendStream = null;
                     }
                     LogMessager.WriteInfo("upload TryConnect exception : " + ex.StackTrace);
+                    request = (HttpWebRequest)WebRequest.Create(Utility.URLManager.URL_Feedbackupload);//失败的请求不能再用
                     Thread.Sleep(1000 * tryCount);
                 }
             }
