@@ -65,7 +65,7 @@ namespace DropBoxdll.DropBoxModel
         /// 大小
         /// </summary>
         [DataMember(Name = "size")]
-        public int size { get; set; }
+        public long size { get; set; }
 
         /// <summary>
         /// 文件内容的散列值
