@@ -8,6 +8,7 @@ using AnyTrans_for_Cloud.iCloud.Operation;
 using AnyTrans_for_Cloud.iCloud.Tools;
 using CloudObject;
 using StandIns;
+using ToolHelper.Common;
 using ToolHelper.Serializa;
 using Xunit;
 using static AnyTransforCloud.Tests.CloudJobs;
@@ -106,7 +107,7 @@ namespace AnyTransforCloud.Tests
             Assert.Equal(0, client.CookieCloudLogin(cookie));
             Assert.Equal(appleId, client.LoginTwoResponse.dsInfoModel.appleId);
             Assert.Equal("https://p28-docws.icloud.com:443", client.webservicesdocwsurl);
-            Assert.Equal(421, new iCloudClient().CookieCloudLogin("X-APPLE-WEBAUTH-TOKEN=expired"));
+            Assert.Equal(421, new iCloudClient().CookieCloudLogin(Base64Helper.Base64Decode("X-APPLE-WEBAUTH-TOKEN=expired")));
         }
 
         [Fact]

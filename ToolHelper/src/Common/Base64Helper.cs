@@ -63,9 +63,9 @@ namespace ToolHelper.Common
                 return "";
             }
             string decode = string.Empty;
-            byte[] bytes = Convert.FromBase64String(result);
             try
             {
+                byte[] bytes = Convert.FromBase64String(result);
                 decode = encodeType.GetString(bytes);
             }
             catch
