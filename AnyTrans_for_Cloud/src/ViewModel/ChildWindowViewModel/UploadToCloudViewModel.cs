@@ -89,8 +89,8 @@ namespace AnyTrans_for_Cloud.ViewModel.ChildWindowViewModel
                         if (entity != null)
                         {
                             entity.ResetCheckedState();
+                            TargetCloudList.Add(entity);
                         }
-                        TargetCloudList.Add(entity);
                     }
                 }
             }
