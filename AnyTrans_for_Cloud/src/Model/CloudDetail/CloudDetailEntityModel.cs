@@ -19,19 +19,29 @@ namespace AnyTrans_for_Cloud.Model.CloudDetail
     {
         public CloudDetailEntityModel()
         {
-            RadioNotification.GetInstence().LanguageUpdatedEvent += delegate()
+            //只弱引用模型，浏览过的文件模型不再使用后可被回收，回收后解除订阅
+            WeakReference<CloudDetailEntityModel> weakModel = new WeakReference<CloudDetailEntityModel>(this);
+            RadioNotification.LanguageUpdatedHandler languageUpdated = null;
+            languageUpdated = delegate()
             {
-                OnPropertyChanged("FileType");
-                if (!string.IsNullOrEmpty(this.FileNameKey))
+                CloudDetailEntityModel model;
+                if (!weakModel.TryGetTarget(out model))
                 {
-                    FileName = LanguageResManager.GetResourceValue(FileNameKey);
+                    RadioNotification.GetInstence().LanguageUpdatedEvent -= languageUpdated;
+                    return;
                 }
-                if (!string.IsNullOrEmpty(this.ShareExpireLimitKey))
+                model.OnPropertyChanged("FileType");
+                if (!string.IsNullOrEmpty(model.FileNameKey))
                 {
-                    ShareExpireLimit = LanguageResManager.GetResourceValue(ShareExpireLimitKey);
+                    model.FileName = LanguageResManager.GetResourceValue(model.FileNameKey);
+                }
+                if (!string.IsNullOrEmpty(model.ShareExpireLimitKey))
+                {
+                    model.ShareExpireLimit = LanguageResManager.GetResourceValue(model.ShareExpireLimitKey);
                 }
                 
             };
+            RadioNotification.GetInstence().LanguageUpdatedEvent += languageUpdated;
         }
 
 
