@@ -3668,7 +3668,6 @@ namespace CloudManagerment
             var cloudclass = GetCloud(cloudid, false);
             if (cloudclass != null)
             {
-                cloudclass.Progress += CloudOnProgress;
                 List<FileInformation> DownloadList = new List<FileInformation>();
                 long total = 0;
                 CancellationTokenSource cts = new CancellationTokenSource();
@@ -3676,7 +3675,6 @@ namespace CloudManagerment
                 if (isStopAll) return false;
                 if (DownloadList.Count <= 0 && source.Childrens == null)
                 {
-                    cloudclass.Progress -= CloudOnProgress;
                     OnCloudFinish(new FinishEventhandler(cloudid, taskId, null, null, false));
                     return false;
                 }
@@ -3735,7 +3733,6 @@ namespace CloudManagerment
                         TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.Error, "Method Name: DownloadFolder(); Exception:" + ex.Message);
                     }
                 }
-                cloudclass.Progress -= CloudOnProgress;
                 return DownloadList.All(f => f.LoadStatus == true);
             }
             return false;
@@ -3852,7 +3849,6 @@ namespace CloudManagerment
             int result = -1;
             var srcCloudObj = GetCloud(sourceCloud);
             var tarCloudObj = GetCloud(targetCloud);
-            Cloudbase eventCloudObj = null;
             try
             {
                 string taskId = syncTaskId;
@@ -3873,11 +3869,6 @@ namespace CloudManagerment
                 }
                 string tmpFile = Path.Combine(Application.StartupPath, "TMP");
 
-                srcCloudObj.Exception += CloudOnException;
-                srcCloudObj.FinishEvent += CloudOnFinishEvent;
-                srcCloudObj.Progress += CloudOnProgress;
-                eventCloudObj = srcCloudObj;
-
                 RefreshCloudToken(sourceCloud);
                 CancellationTokenSource cts = new CancellationTokenSource();
                 var pt = cts.Token;
@@ -3885,16 +3876,7 @@ namespace CloudManagerment
                 {
                     if (srcCloudObj != null && DownloadFolder(sourceCloud, sourceFile, tmpFile, taskId))
                     {
-                        srcCloudObj.Exception -= CloudOnException;
-                        srcCloudObj.FinishEvent -= CloudOnFinishEvent;
-                        srcCloudObj.Progress -= CloudOnProgress;
-
                         var ps = tmpFile + "/" + sourceFile.FileName;
-
-                        tarCloudObj.Exception += CloudOnException;
-                        tarCloudObj.FinishEvent += CloudOnFinishEvent;
-                        tarCloudObj.Progress += CloudOnProgress;
-                        eventCloudObj = tarCloudObj;
 
                         RefreshCloudToken(targetCloud);
                         CancellationTokenSource ctst = new CancellationTokenSource();
@@ -3910,11 +3892,6 @@ namespace CloudManagerment
                 {
                     if (srcCloudObj != null && srcCloudObj.Start(sourceFile, tmpFile, OperaType.DownLoad, taskId))
                     {
-                        srcCloudObj.Exception -= CloudOnException;
-                        srcCloudObj.FinishEvent -= CloudOnFinishEvent;
-                        srcCloudObj.Progress -= CloudOnProgress;
-                        eventCloudObj = null;
-
                         var ps = tmpFile + "/" + sourceFile.FileName;
                         FileInfo fi = new FileInfo(ps);
                         FileInformation fileInfo = new FileInformation()
@@ -3925,10 +3902,6 @@ namespace CloudManagerment
                             ParentId = targetFile
                         };
 
-                        tarCloudObj.Exception += CloudOnException;
-                        tarCloudObj.FinishEvent += CloudOnFinishEvent;
-                        tarCloudObj.Progress += CloudOnProgress;
-                        eventCloudObj = tarCloudObj;
                         RefreshCloudToken(targetCloud);
                         CancellationTokenSource ctst = new CancellationTokenSource();
                         var vpt = ctst.Token;
@@ -3939,10 +3912,6 @@ namespace CloudManagerment
                     }
                     else
                     {
-                        srcCloudObj.Exception -= CloudOnException;
-                        srcCloudObj.FinishEvent -= CloudOnFinishEvent;
-                        srcCloudObj.Progress -= CloudOnProgress;
-                        eventCloudObj = null;
                         result = 4;
                     }
                 }
@@ -3952,13 +3921,6 @@ namespace CloudManagerment
                 result = 5;
                 LogMessager.WriteInfo("Get Clouds error: " + ex.Message);
                 TracingUserAction.getInstence().CreateExceptionToAnayticsLibrary(ExceptionLevel.Error, "Method Name: Sync2Cloud(); Exception:" + ex.Message);
-            }
-
-            if (eventCloudObj != null)
-            {
-                eventCloudObj.Exception -= CloudOnException;
-                eventCloudObj.FinishEvent -= CloudOnFinishEvent;
-                eventCloudObj.Progress -= CloudOnProgress;
             }
             return result;
         }

@@ -251,8 +251,9 @@ namespace AnyTransforCloud.Tests
         }
 
         /// <summary>
-        /// Sync2Cloud: a missing file (4), a folder (0), then a file whose name the download saved otherwise ("/" becomes
-        /// "_", 5); an upload to the target and a download from the source still finish once each
+        /// Sync2Cloud: a missing file (4), a folder (0; its download and its upload each finish once), then a file whose
+        /// name the download saved otherwise ("/" becomes "_", 5); an upload to the target and a download from the source
+        /// still finish once each
         /// </summary>
         [Fact]
         public void PasteAFolderToOneDrive_ArrivesWhole_AndBothDrivesStillFinishTheirTransfersOnce()
@@ -265,10 +266,10 @@ namespace AnyTransforCloud.Tests
             program.Redirect("graph.microsoft.com", OneDriveTests.onedrive.Value.Url);
             program.Redirect("api.onedrive.com", OneDriveTests.onedrive.Value.Url);
             OneDriveStandIn.User user = OneDriveTests.onedrive.Value.AddUser(target.Token, "paste", 5L << 30);
-            Assert.Equal(new[] { "4", "0", "5", "True|100|c.txt:True", "True|100|Day/a.jpg:True" }, program.Run(new[] { source.Id, target.Id, trip.Id, LocalFile("box", "c.txt", Data(9)), photo.Id, LocalFolder("box") }, a => new[]
+            Assert.Equal(new[] { "4", "True|100|a.jpg:True,b.txt:True;a.jpg:True,b.txt:True", "5", "True|100|c.txt:True", "True|100|Day/a.jpg:True" }, program.Run(new[] { source.Id, target.Id, trip.Id, LocalFile("box", "c.txt", Data(9)), photo.Id, LocalFolder("box") }, a => new[]
             {
                 CloudManager.Sync2Cloud(a[0], a[1], new FileInformation { FileId = "404", FileName = "gone.txt", FileSize = 1 }, "root", "p1").ToString(),
-                CloudManager.Sync2Cloud(a[0], a[1], new FileInformation { FileId = a[2], FileName = "Trip", IsFolder = true }, "root", "p2").ToString(),
+                Transfer("p2", () => CloudManager.Sync2Cloud(a[0], a[1], new FileInformation { FileId = a[2], FileName = "Trip", IsFolder = true }, "root", "p2") == 0),
                 CloudManager.Sync2Cloud(a[0], a[1], new FileInformation { FileId = a[4], FileName = "Day/a.jpg", FileSize = 7 }, "root", "p3").ToString(),
                 Upload(a[1], a[3], "root"),
                 Download(a[0], a[4], "Day/a.jpg", 7, a[5]),
