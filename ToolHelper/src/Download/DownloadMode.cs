@@ -17,7 +17,7 @@ namespace ToolHelper.Download
         /// <summary>
         /// 分段范围 [起, 止]
         /// </summary>
-        public int[] RanRect { get; set; }
+        public long[] RanRect { get; set; }
 
         /// <summary>
         /// 分段应读取的大小

@@ -246,13 +246,13 @@ namespace ToolHelper.Download
             }
 
             //每个线程下载的文件大小;
-            int threadSize = (int)((long)this._fileSize / this._threadNum);
+            long threadSize = this._fileSize / this._threadNum;
 
             //最后一个线程要加上这个;
-            int lastThreSize = (int)((long)this._fileSize % this._threadNum);
+            long lastThreSize = this._fileSize % this._threadNum;
             for (short i = 0; i < this._threadNum; i++)
             {
-                List<int> RangeList = new List<int>();
+                List<long> RangeList = new List<long>();
                 RangeList.Add(i * threadSize);
                 if (lastThreSize != 0 && (this._threadNum - 1 == i))
                 {
@@ -271,7 +271,7 @@ namespace ToolHelper.Download
 
                 DownloadMode downloadModeObj = new DownloadMode();
                 downloadModeObj.SavePath = tempFile;
-                downloadModeObj.RanRect = new int[] { RangeList[0], RangeList[1] };
+                downloadModeObj.RanRect = new long[] { RangeList[0], RangeList[1] };
                 _downloadList.Add(downloadModeObj);
 
                 this._thread[i] = new Thread(this.Download);
@@ -287,7 +287,7 @@ namespace ToolHelper.Download
         {
             try
             {
-                int[] range = download.RanRect;
+                long[] range = download.RanRect;
                 download.Httprequest = (HttpWebRequest)HttpWebRequest.Create(_fileUrl);
                 if (requestError)
                 {
@@ -338,7 +338,7 @@ namespace ToolHelper.Download
         private void Download(object obj)
         {
             DownloadMode download = obj as DownloadMode;
-            int[] range = download.RanRect;
+            long[] range = download.RanRect;
             //当线程重试了3次时，都不能获取网络文件流，才终止运算
             if (download.TryNum == 0)
             {
@@ -412,7 +412,7 @@ namespace ToolHelper.Download
 
                         if (tempNum == -22)
                         {
-                            download.RanRect[0] = download.RanRect[0] + Convert.ToInt32(download.ReadSize);
+                            download.RanRect[0] = download.RanRect[0] + download.ReadSize;
                             download.ReadSize = 0;
                             if (PollingResponse(download))
                             {
