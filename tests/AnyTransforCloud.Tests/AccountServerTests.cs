@@ -178,10 +178,12 @@ namespace AnyTransforCloud.Tests
 
             public WebRequest Create(Uri uri)
             {
-                Uri closed = new Uri("http://127.0.0.1:" + StandInServer.FreePort() + "/");
-                bool first = !refused;
+                if (refused)
+                {
+                    return WebRequest.CreateDefault(uri);
+                }
                 refused = true;
-                return WebRequest.CreateDefault(first ? closed : uri);
+                return WebRequest.CreateDefault(new Uri("http://127.0.0.1:" + StandInServer.FreePort() + "/"));
             }
         }
 
